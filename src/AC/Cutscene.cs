@@ -1,0 +1,10 @@
+namespace AC
+{
+    /// <summary>
+    /// Adds nothing to ActionList; exists as a separate serializable type.
+    /// </summary>
+    [System.Serializable]
+    public class Cutscene : ActionList {
+
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Adv
+{
+    public class advActionIcon : MonoBehaviour
+    {
+        public string IconName;
+    }
+}

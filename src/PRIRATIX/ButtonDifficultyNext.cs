@@ -1,0 +1,37 @@
+using UnityEngine;
+
+
+namespace PRIRATIX
+{
+  #region Классы
+  /// <summary>
+  /// Класс кнопки, переключающей значение сложность на следующее.
+  /// </summary>
+  public class ButtonDifficultyNext : ButtonBase
+  {
+    #region Поля
+    /// <summary>
+    /// Ссылка на DifficultySelector, который необходимо вывести на кнопку.
+    /// </summary>
+    public DifficultySelector Difficulty;
+
+    #endregion
+
+    #region Методы
+    /// <summary>
+    /// Вызывает следующую сложность.
+    /// </summary>
+    protected override void OnClick()
+    {
+      // Without a selector assigned, the click does nothing.
+      if (Difficulty)
+      {
+        Difficulty.DifficultyNextClick();
+      }
+    }
+    #endregion
+
+  }
+  #endregion
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace PRIRATIX {
+	/// <summary>
+	/// Эффект исчезновения.
+	/// </summary>
+	public class FadeoutEffect : FadeEffectBase {
+	
+	}
+
+}
