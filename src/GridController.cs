@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using PRIRATIX;
+using Minigames;
 
 public class GridController : MinigameController
 {

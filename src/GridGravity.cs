@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using PRIRATIX;
+using Minigames;
 
 public class GridGravity : MonoBehaviour
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using PRIRATIX;
 using Rewired;
+using Minigames;
 
 
 /// <summary>

@@ -13,7 +13,7 @@ public class IntroDoor : MonoBehaviour
     {
         if(SingletonMB<GameManager>.Instance.GetDifficulty() != GameManager.GameDifficulty.Expert)
         {
-            bool bInteractiveHelp = Profile.LoadGlobalVar("InteractiveHelp", false);
+            bool bInteractiveHelp = Profile.LoadGlobalVar<bool>("InteractiveHelp", false);
             bool bTutorialStarted = TutorialsManager.GetInstance().IsTutorialEnded("IntroDoor");
             // Resets every action so the door scene starts fresh while its tutorial is unfinished
             // and help is on.
@@ -39,7 +39,7 @@ public class IntroDoor : MonoBehaviour
             TutorialsManager.OnTutorialClose += HandleOnTutorialClose;
             LongTouchObject.OnLongTouchStartBroadcast += HandleOnLongTouchStartBroadcast;
             // A missing InteractiveHelp value reads as false here, so no tutorial shows.
-            bool bInteractiveHelp = Profile.LoadGlobalVar("InteractiveHelp", false);
+            bool bInteractiveHelp = Profile.LoadGlobalVar<bool>("InteractiveHelp", false);
             if (bInteractiveHelp)
             {
                 bool bTutorialEnded = TutorialsManager.GetInstance().IsTutorialEnded("Mobile_LongTouch");

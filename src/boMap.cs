@@ -58,7 +58,7 @@ public class boMap : MonoBehaviour
 		PRIRATIX.PlayerCursor.ResetCursor();
 
 		// Closing the map marks its tutorial as finished even if it was not completed.
-		PRIRATIX.TutorialsManager.GetInstance().SetTutorialEnded("Map");
+		PRIRATIX.TutorialsManager.GetInstance().SetTutorialEnded("Map", true);
 		PRIRATIX.TutorialsManager.GetInstance().TutorialClose();
 
 		PRIRATIX.GamepadManager.OnActivate -= OnRewiredActivate;

@@ -14,13 +14,13 @@ namespace Adv
 
         private List<string> ActionsToHint = new List<string>();
         
-        protected void OnEnable()
+        protected override void OnEnable()
         {
             base.OnEnable();
             advActionsManager.OnActionExecute += OnActionExecute;
         }
 
-        protected void OnDisable()
+        protected override void OnDisable()
         {
             base.OnDisable();
             advActionsManager.OnActionExecute -= OnActionExecute;

@@ -1,4 +1,3 @@
-using DBLocalizationNS;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

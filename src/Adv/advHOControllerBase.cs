@@ -126,16 +126,16 @@ namespace Adv
 		{
 		}
 
-		protected void OnDestroy()
+		protected virtual void OnDestroy()
 		{
 		}
 
-		protected void OnEnable()
+		protected virtual void OnEnable()
 		{
 			
 		}
 
-		protected void OnDisable()
+		protected virtual void OnDisable()
 		{
 			
 		}

@@ -166,7 +166,7 @@ namespace Adv
 				}
 			}
 			
-			advInventoryItem[] itemsArray = advInventoryManager.GetInstance().GetAllItems(true);
+			advInventoryItem[] itemsArray = advInventoryManager.GetInstance().GetAllItems(true).ToArray();
 			foreach (advInventoryItem item in itemsArray)
 			{
 				if (!addMode || (addMode && !ItemInVisualExist(item)))

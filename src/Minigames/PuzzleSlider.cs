@@ -1,6 +1,5 @@
 using UnityEngine;
 using PRIRATIX;
-using GZ.DungeonScene;
 using DG.Tweening;
 
 

@@ -1,6 +1,5 @@
 using System;
 using PRIRATIX;
-using GZ.DungeonScene;
 using UnityEngine;
 
 using System.Collections.Generic;

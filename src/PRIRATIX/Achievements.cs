@@ -24,7 +24,7 @@ namespace PRIRATIX{
 			// A null or destroyed instance is looked up again in the game references.
 			if (!_instance)
 			{ 
-				_instance = PRIRATIX.AdvGame.GetReferences().achievements;
+				_instance = AdvGame.GetReferences().achievements;
 
 				if (_instance == null)
 				{

@@ -149,7 +149,7 @@ namespace PRIRATIX
 			{
 				Achievements.GetInstance().OnItemCollected += HandleOnItemCollected;
 			}
-			ZENNOTO.Achievement.OnItemValueChange += new Achievement.ItemValueChangeHandler(HandleOnItemValueChange);
+			PRIRATIX.Achievement.OnItemValueChange += new Achievement.ItemValueChangeHandler(HandleOnItemValueChange);
 		}
 
 		void OnDisable()
@@ -160,10 +160,10 @@ namespace PRIRATIX
 			}
 			// A fresh delegate still unsubscribes, because delegates compare equal by target and
 			// method.
-			ZENNOTO.Achievement.OnItemValueChange -= new Achievement.ItemValueChangeHandler(HandleOnItemValueChange);
+			PRIRATIX.Achievement.OnItemValueChange -= new Achievement.ItemValueChangeHandler(HandleOnItemValueChange);
 		}
 
-		void HandleOnItemValueChange(ZENNOTO.Achievement item)
+		void HandleOnItemValueChange(PRIRATIX.Achievement item)
 		{
 			if (item == null)
 			{
@@ -238,7 +238,7 @@ namespace PRIRATIX
 						{
 							continue;
 						}
-						ZENNOTO.Achievement aLinkedAchiev = a.Value.GetLinkedAchiev();
+						PRIRATIX.Achievement aLinkedAchiev = a.Value.GetLinkedAchiev();
 
 						if(ach.completed){
 							a.Value.SetSteamUnlocked(true);
@@ -317,7 +317,7 @@ namespace PRIRATIX
 						if (!m_Achievements[str].GetSteamUnlocked())
 						{
 							string realID = string.Empty;
-							ZENNOTO.Achievement linkedAchiev = m_Achievements[str].GetLinkedAchiev();
+							PRIRATIX.Achievement linkedAchiev = m_Achievements[str].GetLinkedAchiev();
 							if (mLinkedAchievements.ContainsKey(str) && linkedAchiev!=null)
 							{
 								realID = mLinkedAchievements[str];

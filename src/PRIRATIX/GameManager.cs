@@ -711,7 +711,7 @@ namespace PRIRATIX
                 {
                     sequence.AddSequenceEvent(SequenceEvent_RunCutscene.Create("Main_Intro_Full_Part1"));
                     sequence.AddSequenceEvent(SequenceEvent_RunCutscene.Create("Main_Intro_Full_Part2"));
-                    sequence.AddSequenceEvent(SequenceEvent_RunLevel.Create("Intro_Room"));
+                    sequence.AddSequenceEvent(SequenceEvent_RunLevel.Create("Intro_Room", true, false, true));
 
                     SequenceMB sequenceMB = SequenceMB.Create(sequence);
                     if (sequenceMB)

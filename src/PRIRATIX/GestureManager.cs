@@ -1,4 +1,4 @@
-using PRIRATIX.Adv;
+using Adv;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -45,7 +45,7 @@ namespace PRIRATIX
 			}
 		}
 
-		public bool HitTest(Vector2 pos, float radius)
+		public bool HitTest(Vector2 pos, float radius = 0f)
 		{
 			if (collider3D != null)
 				return HitTest3D(pos, radius);

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Adv;
 using PRIRATIX;
-using Adv.InventorySystem;
 
 namespace PRIRATIX
 {

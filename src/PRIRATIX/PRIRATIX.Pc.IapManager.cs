@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using PRIRATIX;
-using AdvConst;
 using Adv;
 
 namespace PRIRATIX

@@ -86,7 +86,7 @@ namespace PRIRATIX
         /// If a value with the same name already exists, it is replaced, even when the new value
         /// has another type.
         /// </summary>
-        public static void SaveGlobalVar <T>(string varName, T varValue, bool bCommon)
+        public static void SaveGlobalVar <T>(string varName, T varValue, bool bCommon = false)
         {
             Initialize();
 
@@ -108,7 +108,7 @@ namespace PRIRATIX
         /// <summary>
         /// Returns default(T) when the name is missing or was saved with another type.
         /// </summary>
-        public static T LoadGlobalVar<T>(string varName, bool bCommon)
+        public static T LoadGlobalVar<T>(string varName, bool bCommon = false)
         {
             Initialize();
 
@@ -128,7 +128,7 @@ namespace PRIRATIX
             VarsMap varsMap = TempProfileMode ? GlobalVarsTemp : bCommon ? GlobalVarsCommon : GlobalVarsUnique;
             varsMap.Map.Remove(varName);
         }
-        public static bool IsGlobalVarExist(string varName, bool bCommon)
+        public static bool IsGlobalVarExist(string varName, bool bCommon = false)
         {
             Initialize();
 

@@ -29,7 +29,7 @@ namespace PRIRATIX
 		}
 		
 		//-----------------------------------------
-		public static SequenceEvent_LoadPanel Create(string _sceneName, bool _bFader, bool _bUnloadAllPanels, bool _bUloadMenu = false)
+		public static SequenceEvent_LoadPanel Create(string _sceneName, bool _bFader, bool _bUnloadAllPanels = false, bool _bUloadMenu = false)
 		{
 			var es = UnityEngine.ScriptableObject.CreateInstance<SequenceEvent_LoadPanel>();			
 			es.sceneName = _sceneName ;

@@ -231,7 +231,7 @@ namespace PRIRATIX
 		/// </summary>
 		/// <returns>Coroutine.</returns>
 		/// <param name="dlg">delegate on Video finish</param>
-		public Coroutine WaitForVideoEnd(VideoEndHandler dlg)
+		public Coroutine WaitForVideoEnd(VideoEndHandler dlg = null)
 		{
 			return StartCoroutine(CheckVideoEnd(dlg));
 		}

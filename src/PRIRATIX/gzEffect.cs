@@ -56,7 +56,7 @@ namespace PRIRATIX
         public event AnimationDelegate OnAnimationEvent;
 
         //불려지는(coroutine) 클라쪽, 메서드
-        public Coroutine WaitForAnimation(AnimationDelegate dlg)
+        public Coroutine WaitForAnimation(AnimationDelegate dlg = null)
         {
             return StartCoroutine(CheckAnimation(dlg));
             //CheckAnimation(AnimationDelegate dlg)라는 메서드에 dlg 델리게이트 대리자를 등록한다
@@ -98,7 +98,7 @@ namespace PRIRATIX
         /// position kept; otherwise it keeps the prefab's own pose under the chosen world-position
         /// rule.
         /// </summary>
-        public static gzEffect InstantiateEffect(gzEffect effect_prefub, Transform parent, bool bSetPosition, bool bWorldPositionStays = true)
+        public static gzEffect InstantiateEffect(gzEffect effect_prefub, Transform parent, bool bSetPosition = false, bool bWorldPositionStays = true)
         {
             gzEffect fx;
             if (bSetPosition)

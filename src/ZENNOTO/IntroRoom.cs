@@ -91,7 +91,7 @@ namespace ZENNOTO
             else
             {
                 bool bOptionExist = Profile.IsGlobalVarExist("InteractiveHelp", false);
-                bool bInteractiveHelp = Profile.LoadGlobalVar("InteractiveHelp", false);
+                bool bInteractiveHelp = Profile.LoadGlobalVar<bool>("InteractiveHelp", false);
                 // When the question is unanswered, help is assumed on so the scene starts reset in
                 // case the player says yes.
                 if (!bOptionExist || bInteractiveHelp)
@@ -119,7 +119,7 @@ namespace ZENNOTO
             if (SingletonMB<GameManager>.Instance.GetDifficulty() != GameManager.GameDifficulty.Expert)
             {
                 bool bOptionExist = Profile.IsGlobalVarExist("InteractiveHelp", false);
-				bool bInteractiveHelp = Profile.LoadGlobalVar("InteractiveHelp", false);
+				bool bInteractiveHelp = Profile.LoadGlobalVar<bool>("InteractiveHelp", false);
 				// No saved answer yet means the question is asked; the answer then comes back
 				// through OnAnswer.
 				if (!bOptionExist)
@@ -146,7 +146,7 @@ namespace ZENNOTO
 
         void OnAnswer()
         {
-            bool bTutorailOn = Profile.LoadGlobalVar("InteractiveHelp", false);
+            bool bTutorailOn = Profile.LoadGlobalVar<bool>("InteractiveHelp", false);
             SetTutorialOn(bTutorailOn);
             if (bTutorailOn)
             {

@@ -1,6 +1,5 @@
 using System.Security.Cryptography;
 using Adv;
-using Diary;
 using PRIRATIX;
 using UnityEngine;
 using UnityEngine.UI;

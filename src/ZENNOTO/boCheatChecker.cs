@@ -13,7 +13,7 @@ namespace ZENNOTO
             // collected, and so is each member of a group.
             if (SingletonMB<CheatsManager>.Instance.GetCheatOn(CheatName) && collection)
             {
-                CollectionItem[] items = collection.GetAllItems();
+                CollectionItem[] items = collection.GetAllItems().ToArray();
                 foreach (CollectionItem item in items)
                 {
                     collection.SetItemCollected(item, true);

@@ -22,8 +22,8 @@ namespace ZENNOTO
 				{
 					if ( item != null )
 					{
-						// Forced, so buttons are turned off whatever state they are in.
-						item.SetButtonEnabled( false, isForced: true );
+						// Each button is also put back to its normal state as it is turned off.
+						item.SetButtonEnabled( false, ResetState: true );
 					}
 				}
 			}
@@ -49,7 +49,7 @@ namespace ZENNOTO
 				{
 					if ( ButtonsToDisable[i] != null )
 					{
-						ButtonsToDisable[i].SetButtonEnabled( true, isForced: true );
+						ButtonsToDisable[i].SetButtonEnabled( true, ResetState: true );
 					}
 				}
 			}

@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.Time (Unity engine, not in the repo): game time advances by a fixed 1/60 s
+// a frame, scaled by timeScale; the unscaled clocks advance by 1/60 s a frame regardless.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public const float FrameLength = 1f / 60f;
+        static double gameTime, unscaled;
+        static float scale = 1f;
+
+        public static float time => (float)gameTime;
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float smoothDeltaTime => deltaTime;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float unscaledTime => (float)unscaled;
+        public static float realtimeSinceStartup => (float)unscaled;
+        public static float timeSinceLevelLoad => (float)gameTime;
+        public static int frameCount { get; private set; }
+        public static float timeScale
+        {
+            get { return scale; }
+            set { scale = value < 0f ? 0f : value; }
+        }
+        internal static double timeAsDouble => gameTime;
+
+        internal static void Advance()
+        {
+            frameCount++;
+            unscaledDeltaTime = FrameLength;
+            deltaTime = FrameLength * scale;
+            gameTime += deltaTime;
+            unscaled += FrameLength;
+        }
+
+        internal static void ResetTime()
+        {
+            gameTime = 0; unscaled = 0; scale = 1f; frameCount = 0; deltaTime = 0f; unscaledDeltaTime = 0f;
+        }
+    }
+}
