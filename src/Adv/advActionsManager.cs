@@ -154,7 +154,7 @@ namespace Adv
 		/// </summary>
 		public advAction GetAction(string SceneName, string ActionName)
 		{
-			if (!Actions.ContainsKey(SceneName))
+			if (!this.Actions.ContainsKey(SceneName))
 			{
 				return null;
 			}

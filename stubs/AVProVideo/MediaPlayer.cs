@@ -35,12 +35,7 @@ namespace RenderHeads.Media.AVProVideo
             listeners.Add(call);
         }
 
-        public void RemoveListener(System.Action<MediaPlayer, EventType, ErrorCode> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void Invoke(MediaPlayer mp, EventType et, ErrorCode code)
+        internal void Invoke(MediaPlayer mp, EventType et, ErrorCode code)
         {
             foreach (var l in listeners.ToArray())
                 l(mp, et, code);

@@ -144,6 +144,19 @@ namespace DG.Tweening
             playing = true;
         }
 
+        // Jumps to a time of the tween (delay excluded); reaching the end completes it.
+        public void Goto(float to, bool andPlay = false)
+        {
+            if (!active) return;
+            EnsureStarted();
+            delayElapsed = delay;
+            completed = false;
+            elapsed = Math.Max(0f, to);
+            if (loops >= 0 && (duration <= 0f || elapsed >= duration * Math.Max(1, loops))) { Complete(true); return; }
+            ApplyAt(elapsed);
+            playing = andPlay;
+        }
+
         public bool IsComplete() { return completed; }
         public bool IsInitialized() { return started; }
         public void ForceInit() { if (active) EnsureStarted(); }

@@ -9,9 +9,7 @@ namespace GooglePlayGames.BasicApi
 {
     public class Achievement
     {
-        public string Id { get; set; }
         public int CurrentSteps { get; set; }
-        public bool IsUnlocked { get; set; }
     }
 }
 
@@ -65,12 +63,7 @@ namespace GooglePlayGames
         public BasicApi.Achievement GetAchievement(string achievementId)
         {
             var a = Social.StandInFind(achievementId);
-            return new BasicApi.Achievement
-            {
-                Id = achievementId,
-                CurrentSteps = a != null ? a.currentSteps : 0,
-                IsUnlocked = a != null && a.completed,
-            };
+            return new BasicApi.Achievement { CurrentSteps = a != null ? a.currentSteps : 0 };
         }
 
         public void LoadAchievements(Action<IAchievement[]> callback)

@@ -19,7 +19,9 @@ namespace SWS
             if (tween != null)
                 tween.Kill();
             StandInProgress = 0f;
-            tween = DOTween.To(() => StandInProgress, x => StandInProgress = x, 1f, 1f);
+            tween = DOTween.To(() => StandInProgress, x => StandInProgress = x, 1f, 1f).SetEase(Ease.Linear);
+            // Kept alive at its end so the game can scrub it back (DOTween stand-in internals).
+            tween.autoKill = false;
         }
 
         // Pauses the movement; with seconds > 0 it resumes after that much game time.
@@ -27,7 +29,7 @@ namespace SWS
         {
             StopAllCoroutines();
             if (tween != null)
-                tween.playing = false;
+                tween.playing = false; // DOTween stand-in internals: pause without rewinding
             if (seconds > 0f)
                 StartCoroutine(ResumeAfter(seconds));
         }

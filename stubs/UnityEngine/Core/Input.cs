@@ -27,6 +27,17 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
+        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
+
+        static KeyCode KeyFromName(string name)
+        {
+            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
+            foreach (KeyCode k in System.Enum.GetValues(typeof(KeyCode)))
+                if (string.Equals(k.ToString(), name.Replace(" ", ""), System.StringComparison.OrdinalIgnoreCase)) return k;
+            throw new System.ArgumentException("Input Key named: " + name + " is unknown");
+        }
         public static bool anyKey => keysHeld.Count > 0 || held[0] || held[1] || held[2];
         public static bool anyKeyDown => keysDown.Count > 0 || down[0] || down[1] || down[2];
         public static float GetAxis(string axisName) { return 0f; }

@@ -50,9 +50,9 @@ namespace UnityEngine
         RuntimeAnimatorController m_Controller;
         float m_Speed = 1f;
         readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
-        int m_StateHash;
-        float m_StateTime;
-        float m_LastTime;
+        [System.NonSerialized] int m_StateHash;
+        [System.NonSerialized] float m_StateTime;
+        [System.NonSerialized] float m_LastTime;
 
         // Enabling the animator (also when it is created) restarts the default state.
         void OnEnable()

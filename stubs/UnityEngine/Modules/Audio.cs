@@ -34,17 +34,19 @@ namespace UnityEngine
     {
         public static float volume = 1f;
         public static bool pause;
+
+        static AudioListener() { Engine.ResetStatics += () => { volume = 1f; pause = false; }; }
     }
 
     public class AudioSource : Behaviour
     {
         AudioClip m_Clip;
         float m_Pitch = 1f;
-        bool m_Playing;
-        bool m_Paused;
-        float m_Start;        // clock value at which playback position 0 was (or would have been)
-        float m_PausedAt;     // position when paused
-        float m_OneShotEnd = -1f;
+        [System.NonSerialized] bool m_Playing;
+        [System.NonSerialized] bool m_Paused;
+        [System.NonSerialized] float m_Start;        // clock value at which playback position 0 was (or would have been)
+        [System.NonSerialized] float m_PausedAt;     // position when paused
+        [System.NonSerialized] float m_OneShotEnd = -1f;
 
         public float volume = 1f;
         public bool loop;

@@ -6,6 +6,8 @@ namespace UnityEngine
         public static Color color = Color.white;
         public static int depth;
 
+        static GUI() { Engine.ResetStatics += () => { color = Color.white; depth = 0; }; }
+
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
         public static void Label(Rect position, string text) { }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity player's mouse messages (OnMouseDown/Up/UpAsButton/Drag/Enter/Over/Exit):
-// at the start of each frame the mouse is ray-cast from the screen cameras (highest depth first)
-// against the 3D and the 2D colliders, and the hit objects get the messages by name. A message
-// that returns IEnumerator runs as a coroutine, as in Unity.
+// at the start of each frame the mouse is ray-cast from the cameras that render to the screen
+// (highest depth first, each against the layers it renders) into the 3D and the 2D colliders; the
+// first 3D and the first 2D object hit get the messages by name. A message that returns IEnumerator
+// runs as a coroutine, as in Unity.
 
 namespace UnityEngine
 {
@@ -29,34 +30,37 @@ namespace UnityEngine
         {
             Vector3 mouse = Input.mousePosition;
             var hit = new GameObject[2];
-            var done = new bool[2];
             Camera[] cams = Camera.allCameras;
             for (int i = cams.Length - 1; i >= 0; i--)
             {
                 Camera cam = cams[i];
                 if (cam.targetTexture != null || !cam.pixelRect.Contains(mouse))
                     continue;
-                int mask = cam.cullingMask & cam.eventMask & Physics.DefaultRaycastLayers;
+                int mask = cam.cullingMask & Physics.DefaultRaycastLayers;
                 Ray ray = cam.ScreenPointToRay(mouse);
                 float dist = cam.farClipPlane - cam.nearClipPlane;
-                bool clears = cam.clearFlags == CameraClearFlags.Skybox || cam.clearFlags == CameraClearFlags.SolidColor;
-                if (!done[0])
-                {
-                    RaycastHit h;
-                    if (Physics.Raycast(ray, out h, dist, mask)) { hit[0] = h.collider.gameObject; done[0] = true; }
-                    else if (clears) done[0] = true;
-                }
-                if (!done[1])
+                RaycastHit h;
+                if (hit[0] == null && Physics.Raycast(ray, out h, dist, mask))
+                    hit[0] = h.collider.gameObject;
+                if (hit[1] == null)
                 {
                     RaycastHit2D h2 = Physics2D.GetRayIntersection(ray, dist, mask);
-                    if (h2.collider != null) { hit[1] = h2.collider.gameObject; done[1] = true; }
-                    else if (clears) done[1] = true;
+                    if (h2.collider != null) hit[1] = h2.collider.gameObject;
                 }
             }
 
             for (int s = 0; s < 2; s++)
             {
                 GameObject cur = hit[s];
+                GameObject prev = s_Over[s];
+                s_Over[s] = cur;
+                if (!ReferenceEquals(prev, cur))
+                {
+                    if (prev != null) Send(prev, "OnMouseExit");
+                    if (cur != null) Send(cur, "OnMouseEnter");
+                }
+                if (cur != null) Send(cur, "OnMouseOver");
+
                 if (Input.GetMouseButtonDown(0))
                 {
                     if (cur != null) { s_Down[s] = cur; Send(cur, "OnMouseDown"); }
@@ -67,21 +71,12 @@ namespace UnityEngine
                     s_Down[s] = null;
                     if (down != null)
                     {
-                        if (down == cur) Send(down, "OnMouseUpAsButton");
                         Send(down, "OnMouseUp");
+                        if (down == cur) Send(down, "OnMouseUpAsButton");
                     }
                 }
                 else if (Input.GetMouseButton(0) && s_Down[s] != null)
                     Send(s_Down[s], "OnMouseDrag");
-
-                GameObject prev = s_Over[s];
-                if (!ReferenceEquals(prev, cur))
-                {
-                    if (prev != null) Send(prev, "OnMouseExit");
-                    if (cur != null) Send(cur, "OnMouseEnter");
-                }
-                if (cur != null) Send(cur, "OnMouseOver");
-                s_Over[s] = cur;
             }
         }
 

@@ -22,12 +22,12 @@ namespace UnityEngine
         public bool loop;
         public float startLifetime = 1f;
 
-        bool m_Playing;
-        bool m_Played;
+        [System.NonSerialized] bool m_Playing;
+        [System.NonSerialized] bool m_Played;
         bool m_Emission = true;
-        float m_EmitEnd;
-        float m_EmissionOffAt = float.PositiveInfinity;
-        Particle[] m_Particles = new Particle[0];
+        [System.NonSerialized] float m_EmitEnd;
+        [System.NonSerialized] float m_EmissionOffAt = float.PositiveInfinity;
+        [System.NonSerialized] Particle[] m_Particles = new Particle[0];
 
         static float Now { get { return Time.time; } }
 

@@ -30,21 +30,19 @@ namespace UnityEngine
 
         internal virtual Bounds ComputeBounds()
         {
+            Vector2[] outline = LocalOutline();
+            float z = transform.position.z;
+            if (outline.Length == 0)
+                return new Bounds(new Vector3(transform.position.x, transform.position.y, z), Vector3.zero);
+            float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
+            foreach (Vector2 p in outline)
             {
-                Vector2[] outline = LocalOutline();
-                float z = transform.position.z;
-                if (outline.Length == 0)
-                    return new Bounds(new Vector3(transform.position.x, transform.position.y, z), Vector3.zero);
-                float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
-                foreach (Vector2 p in outline)
-                {
-                    Vector3 w = transform.TransformPoint(new Vector3(p.x, p.y, 0f));
-                    minX = Mathf.Min(minX, w.x); maxX = Mathf.Max(maxX, w.x);
-                    minY = Mathf.Min(minY, w.y); maxY = Mathf.Max(maxY, w.y);
-                }
-                return new Bounds(new Vector3((minX + maxX) * 0.5f, (minY + maxY) * 0.5f, z),
-                                  new Vector3(maxX - minX, maxY - minY, 0f));
+                Vector3 w = transform.TransformPoint(new Vector3(p.x, p.y, 0f));
+                minX = Mathf.Min(minX, w.x); maxX = Mathf.Max(maxX, w.x);
+                minY = Mathf.Min(minY, w.y); maxY = Mathf.Max(maxY, w.y);
             }
+            return new Bounds(new Vector3((minX + maxX) * 0.5f, (minY + maxY) * 0.5f, z),
+                              new Vector3(maxX - minX, maxY - minY, 0f));
         }
 
         // The point is in world space; a disabled collider or an inactive object is never hit.
@@ -116,11 +114,9 @@ namespace UnityEngine
 
         internal override Bounds ComputeBounds()
         {
-            {
-                Vector2 c = WorldCenter;
-                float r = WorldRadius;
-                return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(r * 2f, r * 2f, 0f));
-            }
+            Vector2 c = WorldCenter;
+            float r = WorldRadius;
+            return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(r * 2f, r * 2f, 0f));
         }
     }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
         public int sortingOrder;
 
         Material m_SharedMaterial;
-        bool m_OwnMaterial;
+        [System.NonSerialized] bool m_OwnMaterial;
         int m_SortingLayerID;
 
         // Sorting layers by name; "Default" is 0, other names get ids in the order they are first used.
@@ -125,6 +125,8 @@ namespace UnityEngine
 
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
+        Material() { }
+
         public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
@@ -163,8 +165,8 @@ namespace UnityEngine
         public TextureWrapMode wrapMode;
         public FilterMode filterMode = FilterMode.Bilinear;
 
-        public virtual int width { get { return m_Width; } set { m_Width = value; } }
-        public virtual int height { get { return m_Height; } set { m_Height = value; } }
+        public int width { get { return m_Width; } }
+        public int height { get { return m_Height; } }
     }
 
     public class Texture2D : Texture
@@ -173,20 +175,17 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
 
+        // A blank placeholder (art that has no file): 32x32 opaque white.
+        Texture2D() : this(32, 32) { }
+
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
         // A new texture is opaque white.
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            m_Width = Mathf.Max(1, width);
-            m_Height = Mathf.Max(1, height);
             this.format = format;
-            m_Pixels = new Color[m_Width * m_Height];
-            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = Color.white;
+            Resize(width, height);
         }
-
-        public override int width { get { return m_Width; } set { Resize(value, m_Height); } }
-        public override int height { get { return m_Height; } set { Resize(m_Width, value); } }
 
         public bool Resize(int width, int height)
         {
@@ -292,15 +291,10 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
-        public float characterSize = 1f;
-        public TextAnchor anchor;
     }
 
     // Old per-camera layers; nothing to draw.

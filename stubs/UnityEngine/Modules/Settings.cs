@@ -16,6 +16,8 @@ namespace UnityEngine
         internal static Texture2D texture;
         internal static Vector2 hotspot;
 
+        static Cursor() { Engine.ResetStatics += () => { visible = true; lockState = CursorLockMode.None; texture = null; }; }
+
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
             Cursor.texture = texture;
@@ -26,6 +28,8 @@ namespace UnityEngine
     public static class QualitySettings
     {
         static int s_Level;
+
+        static QualitySettings() { Engine.ResetStatics += () => s_Level = 0; }
 
         public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
 
