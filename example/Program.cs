@@ -18,7 +18,7 @@ static class Program
     {
         float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 10f;
         StandIn.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Application.persistentDataPath = args.Length > 1 ? args[1] : Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
+        Application.persistentDataPath = args.Length > 1 ? args[1] : Path.Combine(Directory.GetCurrentDirectory(), "PersistentData", "Game");
 
         bool quit = false;
         Application.quitting += () => quit = true;

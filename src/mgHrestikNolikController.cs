@@ -3,13 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Minigames;
 
-public enum HrestikNolikFigure
-{
-	Unknown,
-	Hrestik,
-	Nolik
-}
-
 public class HrestikNolikItem
 {
 	public GameObject obj;
