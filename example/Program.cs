@@ -31,8 +31,51 @@ static class Program
         return 0;
     }
 
+    // The host's observer: reports before and after the game's own Update of each frame.
+    class BootReport : MonoBehaviour
+    {
+        void Update() { Report(); }
+        void LateUpdate() { Report(); }
+    }
+
+    // What the boot has done so far, read off the game's own objects.
+    static readonly HashSet<object> reported = new HashSet<object>();
+    static List<LoadingAction> lastSteps = new List<LoadingAction>();
+    static string language;
+
+    static void Report()
+    {
+        foreach (Transform singleton in PRIRATIX.SceneManager.GetSingletonsRoot().transform)
+        {
+            if (reported.Add(singleton.gameObject)) Console.WriteLine("[start] singleton created: " + singleton.name);
+        }
+        gzApplicationParams settings = UnityEngine.Object.FindObjectOfType<gzApplicationParams>();
+        if (settings != null && reported.Add(settings))
+        {
+            Console.WriteLine("[start] settings loaded: gamepad " + settings.IsGamepadEnabled + ", pause panel " + settings.IsGlobalPausePanel
+                + ", save folder " + gzApplication.GetAppSaveDataPath());
+        }
+        LoadingManager loading = UnityEngine.Object.FindObjectOfType<LoadingManager>();
+        if (loading != null)
+        {
+            var steps = new List<LoadingAction>((List<LoadingAction>)typeof(LoadingManager)
+                .GetField("actions", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(loading));
+            foreach (LoadingAction step in lastSteps)
+            {
+                if (!steps.Contains(step)) Console.WriteLine("[start] loading step run: " + step.GetType().Name);
+            }
+            lastSteps = steps;
+        }
+        if (settings != null && I2.Loc.LocalizationManager.CurrentLanguage != language)
+        {
+            language = I2.Loc.LocalizationManager.CurrentLanguage;
+            Console.WriteLine("[start] language: " + language);
+        }
+    }
+
     static void BuildFirstScene()
     {
+        new GameObject("Boot report").AddComponent<BootReport>();
         var camera = new GameObject("UI Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>().orthographic = true;

@@ -56,7 +56,7 @@ namespace Game.Tests
                     {
                         if (f.IsLiteral) continue;
                         object v = f.GetValue(null);
-                        initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, v is IList || v is IDictionary ? null : v));
+                        initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, (v is IList && !(v is Array)) || v is IDictionary ? null : v));
                     }
                 }
             }

@@ -269,15 +269,14 @@ namespace Adv
 					itemsCounter ++;
 				}
 
-				// The target is clamped to the eligible count, so the random loop never draws from
-				// an empty index list.
+				// The target is clamped to the eligible count.
 				if(itemsCounter < hoItemsCount)
 					hoItemsCount = itemsCounter;
 
 				// Starts at SelectedItems.Count, so preselected entries already fill part of the
-				// target. Items in one group collapse to a single entry, so the final count can
-				// end up below the target.
-				for (int i = SelectedItems.Count; i < hoItemsCount; i++)
+				// target. Preselected items of one group collapse to a single entry, so the draws
+				// also stop when no index is left.
+				for (int i = SelectedItems.Count; i < hoItemsCount && itemsIndicies.Count > 0; i++)
 				{
 					// Each drawn index is removed afterwards, so no item is picked twice.
 					int ri = Random.Range(0, itemsIndicies.Count);
@@ -445,6 +444,8 @@ namespace Adv
 
 			item.gameObject.SetActive(true);
 			item.IsEffect = true;
+		    // Moving is blocked while the effect plays; OnHOItemFindEffectEnd lifts the block.
+		    SingletonMB<GameManager>.Instance.LockMove = true;
 
             advHOLabel label = item.Label;
 			advHOItemGroup group = GetItemGroup(item);
@@ -492,8 +493,6 @@ namespace Adv
 				renderer.sortingLayerID = ItemSortingLayerIDDuringEffect;
 			}
 
-		    // Moving is blocked while the effect plays; OnHOItemFindEffectEnd lifts the block.
-		    SingletonMB<GameManager>.Instance.LockMove = true;
             effect.WaitForAnimation(() =>
                 {
 					OnHOItemFindEffectEnd(item, effect);

@@ -412,7 +412,7 @@ namespace Adv
 
 				if(action.bMoveZoom)
 				{
-					advLocation location = PRIRATIX.SingletonMB<advMap>.Instance.GetLocation(action.SceneName);
+					advLocation location = PRIRATIX.SingletonMB<advMap>.Instance.GetLocation(action.MoveToSceneName);
 					if(location == null)
 					{
 						priority = 3;

@@ -65,17 +65,17 @@ namespace Adv
         {
             SetupButtonCharge();
 
-            // On Expert the charge is never started; coroutines are stopped so a running charge
-            // cannot re-enable the button.
+            // On Expert the charge is never started; coroutines are stopped after Disable so neither
+            // a running charge nor Disable's own step to Charge can re-enable the button.
             if (PRIRATIX.GameManager.Instance.GetDifficulty() != GameManager.GameDifficulty.Expert)
             {
                 base.Initialize();
             }
             else
             {
+                SetState(ButtonChargeStates.Disable);
                 CoroutineManager.Instance.StopClassCoroutines(this);
                 StopAllCoroutines();
-                SetState(ButtonChargeStates.Disable);
             }
         }
 

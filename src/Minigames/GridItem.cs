@@ -416,6 +416,8 @@ namespace Minigames
                         }
                         else
                         {
+                            // Set before the grid's move event, whose win check reads bInGrid.
+                            bInGrid = true;
                             cntr.PlaceItemToGrid(this, NewX, NewY, true);
                         }
 

@@ -145,7 +145,7 @@ namespace Minigames
 		protected override void CheckWinState()
 		{
 			if (!IsActive()) return;
-			SetWinState(mLastProgress >= ProgressToWin);
+			SetWinState(mLastProgress >= 100);
 		}
 		/// <summary>
 		/// Создание итоговой текстуры миниигры

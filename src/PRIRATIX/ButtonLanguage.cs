@@ -24,6 +24,7 @@ namespace PRIRATIX
             if (toggle.value)
             {
                 I2.Loc.LocalizationManager.CurrentLanguage = Language;
+                PlayerPrefs.SetString("SavedLanguage", Language);
             }
         }
 

@@ -467,6 +467,8 @@ namespace PRIRATIX
 		// true - кинул
 		public virtual bool DragDrop(DropZone zone)
 		{
+			// Drop handlers (GridItem) read IsSwipe, and the drop comes before DragEnd.
+			CheckSwipe();
 			bool bRes = false;
 			if(OnDropBroadcast != null)
 			{

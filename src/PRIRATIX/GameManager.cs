@@ -594,8 +594,8 @@ namespace PRIRATIX
         }
 
         /// <summary>
-        /// With a fader the panel loads between fade in and fade out; without one all scenes are
-        /// unloaded at once first.
+        /// All scenes are unloaded and the panel loaded: with a fader between fade in and fade out,
+        /// without one at once.
         /// </summary>
         public void StartCutscene(string sceneName, bool bFader = true)
         {
@@ -610,7 +610,7 @@ namespace PRIRATIX
                     Fader fader = Fader.Create();
 
                     sequence.AddSequenceEvent(SequenceEvent_Fader.Create(fader, true));
-                    sequence.AddSequenceEvent(SequenceEvent_LoadPanel.Create(sceneName, false));
+                    sequence.AddSequenceEvent(SequenceEvent_LoadPanel.Create(sceneName, false, true, true));
                     sequence.AddSequenceEvent(SequenceEvent_Fader.Create(fader, false));
 
                     SequenceMB sequenceMB = SequenceMB.Create(sequence);

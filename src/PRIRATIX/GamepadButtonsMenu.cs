@@ -29,10 +29,14 @@ namespace PRIRATIX
         void OnEnable()
         {
             delta = 0f;
+            GamepadManager.AddInputEventDelegate_AxisActive(SelectActionName, OnSelect);
+            GamepadManager.AddInputEventDelegate_ButtonRelease(ClickActionName, OnClick);
         }
 
         void OnDisable()
         {
+            GamepadManager.RemoveInputEventDelegate_AxisActive(SelectActionName, OnSelect);
+            GamepadManager.RemoveInputEventDelegate_ButtonRelease(ClickActionName, OnClick);
         }
 
         // Use this for initialization

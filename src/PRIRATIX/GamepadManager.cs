@@ -24,9 +24,10 @@ namespace PRIRATIX
 		// Use this for initialization
 		void Awake ()
 		{
-			// Starts inactive, so OnEnable does not subscribe to the input manager events until
-			// something enables this object.
-			gameObject.SetActive(false);
+			// Takes the first Rewired player. Stays inactive (OnEnable does not subscribe to the
+			// input manager events, Update does not run) unless the application enables the gamepad.
+			SelectPlayer (0);
+			gameObject.SetActive(gzApplication.IsGamepadEnabled());
 		}
 		
 		void OnEnable()
@@ -58,6 +59,14 @@ namespace PRIRATIX
 					Debug.Log("Joystick founded: " + ctrl.name+" ("+ctrl.hardwareName+").");
 					player.controllers.AddController (ctrl, true);
 				}
+
+				// The player's button and axis events reach the per-action dispatchers below.
+				player.RemoveInputEventDelegate (ButtonPress);
+				player.RemoveInputEventDelegate (ButtonRelease);
+				player.RemoveInputEventDelegate (AxisActive);
+				player.AddInputEventDelegate (ButtonPress, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed);
+				player.AddInputEventDelegate (ButtonRelease, UpdateLoopType.Update, InputActionEventType.ButtonJustReleased);
+				player.AddInputEventDelegate (AxisActive, UpdateLoopType.Update, InputActionEventType.AxisActive);
 			}
 		}
 
@@ -213,8 +222,7 @@ namespace PRIRATIX
 		// Запрос к геймпаду (активация геймпада по нажатию кнопки)
 		public bool TryActivate() // см. Update()
 		{
-			// Reports whether any button was pressed while gameplay is unlocked. Update discards
-			// the result, so calling it there has no effect on activation.
+			// Reports whether any button was pressed while gameplay is unlocked.
 			bool bFind = false;
 			
 			if(CurrentPlayer != null)
@@ -233,7 +241,7 @@ namespace PRIRATIX
 		void Update()
 		{
 			// Проверка активации
-			TryActivate();
+			if(TryActivate()) gzInputManager.IsGamepadActive = true;
 			
 			// При нажатии контроля мышью разрешаем нажатие
 			if(_clickLockCounter > 0) _clickLockCounter--;

@@ -1200,8 +1200,24 @@ namespace PRIRATIX
             }
         }
 
+        /// <summary>
+        /// Click-click captures follow the pointer, and the top object under the pointer (mouse or
+        /// gamepad cursor) becomes the over-zone: the previous one gets ZoneOver(false), the new
+        /// one ZoneOver(true).
+        /// </summary>
         void Update()
         {
+            Drag_ClickClick();
+
+            List<GestureObjectBase> list = SelectObjects(gzInputManager.GetMousePosition());
+            GestureObjectBase over = list.Count > 0 ? list[0] : null;
+            if (over != overZone)
+            {
+                ResetMouseOver();
+                overZone = over;
+                if (overZone != null)
+                    overZone.ZoneOver(true);
+            }
         }
 
         /// <summary>

@@ -174,6 +174,11 @@ namespace PRIRATIX
 	        }  
 	    }
 
+	    void Update()
+	    {
+	        CheckHideTimer();
+	    }
+
 	    /// <summary>
 	    /// Any mouse movement restarts the countdown and shows the cursor. With t = 3, the cursor
 	    /// hides after 3 seconds without movement.

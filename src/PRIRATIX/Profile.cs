@@ -489,12 +489,13 @@ namespace PRIRATIX
         }
 
         /// <summary>
-        /// Builds a file name from string.GetHashCode. This hash is not stable across runtimes, and
-        /// two names can give the same file.
+        /// Builds a file name from a hash of the name that is the same in every run; two names can
+        /// give the same file.
         /// </summary>
         private static string Hash(string name)
         {
-            uint hash = (uint)name.GetHashCode();
+            uint hash = 2166136261;
+            foreach (char c in name) hash = (hash ^ c) * 16777619;
             string hashName = string.Format("{0}", hash);
 
             return hashName;

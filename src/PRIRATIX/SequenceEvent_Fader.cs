@@ -16,6 +16,11 @@ namespace PRIRATIX
 		public bool isFadeIn = true ;
 
 		//-----------------------------------------
+		public SequenceEvent_Fader()
+		{
+		}
+		
+		//-----------------------------------------
 		public SequenceEvent_Fader(Fader _fader, bool _isFadeIn)
 		{
 			fader = _fader ;

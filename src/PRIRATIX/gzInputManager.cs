@@ -77,6 +77,14 @@ namespace PRIRATIX
         {
         }
 
+        void Update()
+        {
+            // The mouse takes over again once it moves farther than the threshold from where it
+            // gave way to the gamepad.
+            if (!_isMouseActive && (Input.mousePosition - MousePos_MouseDeactivated).magnitude > MouseActivateTreshold)
+                IsMouseActive = true;
+        }
+
         public static Vector3 SetMousePosition(Vector3 pos)
         {
             return MousePosition = pos;

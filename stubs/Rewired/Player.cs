@@ -1,5 +1,7 @@
 // Stand-in for Rewired's Player (Unity plug-in, not in the repo): reads the action states the host sets through
-// ReInput.StandIn*; keeps the controllers assigned to it.
+// ReInput.StandIn*; keeps the controllers assigned to it and raises the input event delegates added to it at the
+// start of each frame (ReInput.OnFrameStart): a press, a release, and an axis that is not 0 (a pressed button's is 1).
+using System;
 using System.Collections.Generic;
 
 namespace Rewired
@@ -52,6 +54,39 @@ namespace Rewired
         {
             this.id = id;
             this.name = name;
+        }
+
+        private sealed class InputEventHandler
+        {
+            public Action<InputActionEventData> callback;
+            public InputActionEventType type;
+        }
+
+        private readonly List<InputEventHandler> handlers = new List<InputEventHandler>();
+
+        // Called for every action with an event of this type (the update loop is always Update here).
+        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType)
+        {
+            handlers.Add(new InputEventHandler { callback = callback, type = eventType });
+        }
+
+        // Removes every registration of the callback.
+        public void RemoveInputEventDelegate(Action<InputActionEventData> callback)
+        {
+            handlers.RemoveAll(h => h.callback == callback);
+        }
+
+        internal void RaiseEvents(string actionName, ReInput.ActionState s)
+        {
+            float axis = GetAxis(actionName);
+            foreach (InputEventHandler h in handlers.ToArray())
+            {
+                bool fire = h.type == InputActionEventType.ButtonJustPressed ? s.current && !s.previous
+                          : h.type == InputActionEventType.ButtonJustReleased ? !s.current && s.previous
+                          : axis != 0f;
+                if (fire)
+                    h.callback(new InputActionEventData { actionName = actionName, axis = axis });
+            }
         }
 
         public bool GetButtonDown(string actionName)

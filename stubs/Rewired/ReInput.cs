@@ -1,6 +1,6 @@
 // Stand-in for Rewired's ReInput (Unity plug-in, not in the repo): the players, the connected joysticks (none) and
 // the actions. Action states come from the host through the StandIn* calls below; they take effect at the start
-// of the next frame (Engine.FrameStart), where every Player reads them.
+// of the next frame (Engine.FrameStart), where every Player reads them and raises its input event delegates.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -83,6 +83,9 @@ namespace Rewired
                 s.pressQueued = false;
                 s.axis = s.hostAxis;
             }
+            foreach (KeyValuePair<string, ActionState> a in new List<KeyValuePair<string, ActionState>>(states))
+                foreach (Player p in _players.list.ToArray())
+                    p.RaiseEvents(a.Key, a.Value);
         }
 
         internal static ActionState State(string action)

@@ -43,8 +43,11 @@ namespace Rewired
         internal readonly List<ControllerMap> maps = new List<ControllerMap>();
     }
 
-    // Only the parameter type of the game's action handlers; nothing in the game registers them with a Player,
-    // so this stand-in never raises one.
+    public enum UpdateLoopType { Update }
+
+    public enum InputActionEventType { ButtonJustPressed, ButtonJustReleased, AxisActive }
+
+    // What a Player hands the delegates added with AddInputEventDelegate: the action and its axis value.
     public struct InputActionEventData
     {
         internal float axis;

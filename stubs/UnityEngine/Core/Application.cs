@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application (Unity engine, not in the repo): data folders (the host may set
-// persistentDataPath), level loading through StandIn.Scenes, Quit raising OnApplicationQuit.
+// persistentDataPath), level loading through StandIn.Scenes, Quit raising OnApplicationQuit, the network state the host sets.
 using System;
 using System.IO;
 
@@ -10,6 +10,11 @@ namespace UnityEngine
         static string dataFolder;
 
         public static event Action quitting;
+
+        static Application()
+        {
+            Engine.ResetStatics += () => StandInReachability = NetworkReachability.NotReachable;
+        }
 
         public static string persistentDataPath
         {
@@ -32,7 +37,9 @@ namespace UnityEngine
         public static string companyName => "Company";
         public static string unityVersion => "5.6.0f3";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        // Stand-in only: the network the host gives the game; offline unless a test sets it.
+        public static NetworkReachability StandInReachability = NetworkReachability.NotReachable;
+        public static NetworkReachability internetReachability => StandInReachability;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;

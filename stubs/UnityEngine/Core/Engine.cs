@@ -499,6 +499,7 @@ namespace UnityEngine
             Input.ResetInput();
             Resources.ClearCache();
             PlayerPrefs.ClearCache();
+            Random.InitState(0);
             ResetStatics?.Invoke();
         }
 

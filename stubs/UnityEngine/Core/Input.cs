@@ -74,6 +74,8 @@ namespace UnityEngine
 
     public static class Screen
     {
+        static Screen() { Engine.ResetStatics += () => fullScreen = true; }
+
         public static int width => 1280;
         public static int height => 720;
         public static float dpi => 96f;

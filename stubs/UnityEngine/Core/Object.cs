@@ -90,7 +90,14 @@ namespace UnityEngine
             foreach (Object o in Engine.FindObjects(type)) return o;
             return null;
         }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjects(type).ToArray(); }
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            // As in Unity, the array's element type is the requested type, so it casts to e.g. advActionMB[].
+            List<Object> found = Engine.FindObjects(type);
+            Array arr = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
+            return (Object[])arr;
+        }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjects(typeof(T)).ConvertAll(o => (T)o).ToArray(); }
     }

@@ -95,8 +95,21 @@ namespace UnityEngine
                 JsonElement root = doc.RootElement;
                 if (root.TryGetProperty("$type", out JsonElement typeName)) return LoadScriptable(root, typeName.GetString(), name);
                 Engine.creatingAsset++;
-                try { return BuildGameObject(root); }
-                finally { Engine.creatingAsset--; }
+                var outer = pending;
+                pending = new List<KeyValuePair<Action<object>, KeyValuePair<Type, string>>>();
+                try
+                {
+                    GameObject go = BuildGameObject(root);
+                    // "#Child/Path" (or "#" for the prefab itself) is a reference inside the prefab.
+                    foreach (var ref_ in pending)
+                    {
+                        Transform t = ref_.Value.Value.Length == 0 ? go.transform : go.transform.Find(ref_.Value.Value);
+                        if (t == null) { Debug.LogError("Resources: no object #" + ref_.Value.Value + " in " + go.name); continue; }
+                        ref_.Key(ref_.Value.Key == typeof(GameObject) ? (object)t.gameObject : t.GetComponent(ref_.Value.Key));
+                    }
+                    return go;
+                }
+                finally { Engine.creatingAsset--; pending = outer; }
             }
         }
 
@@ -146,6 +159,8 @@ namespace UnityEngine
             return null;
         }
 
+        static List<KeyValuePair<Action<object>, KeyValuePair<Type, string>>> pending;
+
         static void Populate(object target, JsonElement e)
         {
             Type type = target.GetType();
@@ -153,6 +168,11 @@ namespace UnityEngine
             {
                 if (p.Name == "$type") continue;
                 FieldInfo f = FindField(type, p.Name);
+                if (f != null && pending != null && p.Value.ValueKind == JsonValueKind.String && p.Value.GetString().StartsWith("#") && typeof(Object).IsAssignableFrom(f.FieldType))
+                {
+                    pending.Add(new KeyValuePair<Action<object>, KeyValuePair<Type, string>>(v => f.SetValue(target, v), new KeyValuePair<Type, string>(f.FieldType, p.Value.GetString().Substring(1))));
+                    continue;
+                }
                 if (f != null) { f.SetValue(target, Convert(p.Value, f.FieldType)); continue; }
                 PropertyInfo prop = type.GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (prop != null && prop.CanWrite) prop.SetValue(target, Convert(p.Value, prop.PropertyType));

@@ -1,0 +1,355 @@
+using System.Linq;
+using UnityEngine.Analytics;
+using PRIRATIX;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+using ZENNOTO;
+
+namespace Game.Tests
+{
+    public class AchievementTests
+    {
+        const string Note = "AchievementNotification";
+        // Play Games ids of GPManager's table.
+        const string FinishId = "CgkIutb_upgMEAIQJA", HalfId = "CgkIutb_upgMEAIQHg", AllId = "CgkIutb_upgMEAIQKA";
+
+        // The achievements asset (Resources "References") with the content the editor gives it.
+        static Achievements Setup()
+        {
+            Achievements achs = Achievements.GetInstance();
+            achs.Name = "Achievements";
+            achs.NotificationSceneName = Note;
+            achs.NotificationEnabledSerialized = true;
+            Ach(achs, "OneCollectible", 1);
+            Ach(achs, "HalfTheCollectibles", 2, true);
+            Ach(achs, "FinishMainGame", 1);
+            Ach(achs, "AllAchievements", 40, true).NotificationEnabled = false;
+            GameHost.AddScene(Note, () => new[] { new GameObject("note").AddComponent<AchievementNotification>().gameObject });
+            return achs;
+        }
+
+        static Achievement Ach(Collection c, string name, int condition, bool progress = false)
+        {
+            var a = ScriptableObject.CreateInstance<Achievement>();
+            a.Name = name; a.ConditionValue = condition; a.IsProgress = progress; a.Collection = c;
+            c.GetAllItems().Add(a);
+            return a;
+        }
+
+        static Collection Figurines(params string[] names)
+        {
+            var c = ScriptableObject.CreateInstance<Collection>();
+            c.Name = "Figurines";
+            foreach (string n in names.Length > 0 ? names : new[] { "Owl", "Cat" })
+            {
+                var item = ScriptableObject.CreateInstance<CollectionItem>();
+                item.Name = n; item.Collection = c;
+                c.GetAllItems().Add(item);
+            }
+            return c;
+        }
+
+        static void Collect(Collection c, string item)
+        {
+            var action = ScriptableObject.CreateInstance<advActionCollectItem>();
+            action.collection = c; action.item = c.GetItem(item);
+            action.Run(null);
+        }
+
+        // Ends the program as the player does, boots again on the same data folder.
+        static void Restart()
+        {
+            Application.Quit();
+            string data = Application.persistentDataPath;
+            GameHost.Boot();
+            Application.persistentDataPath = data;
+            GameHost.LoadScene("Empty", () => new[] { new GameObject("empty") });
+        }
+
+        static Camera cam;
+        static GameObject Button<T>(string name, float x) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.position = new Vector3(x, 0, 0);
+            go.AddComponent<BoxCollider>(); go.AddComponent<T>();
+            return go;
+        }
+
+        static GameObject UICam()
+        {
+            var go = new GameObject("UI Camera");
+            go.transform.position = new Vector3(0, 0, -10);
+            cam = go.AddComponent<Camera>(); go.AddComponent<UICamera>();
+            return go;
+        }
+
+        static void Click(GameObject go)
+        {
+            Vector3 s = cam.WorldToScreenPoint(go.transform.position);
+            StandIn.Click(new Vector2(s.x, s.y));
+            StandIn.Frame(2);
+        }
+
+        [Fact]
+        public void FigurinesRaiseAchievementProgressUntilItCompletesWithANotificationAndItIsSaved()
+        {
+            GameHost.Boot();
+            Achievements achs = Setup();
+            var checker = boAchievementsChecker.Instance;
+            Collection figurines = Figurines();
+            StandIn.Frame();
+
+            Collect(figurines, "Owl");
+            var half = (Achievement)achs.GetItem("HalfTheCollectibles");
+            Assert.Equal(1, half.ProgressValue);
+            Assert.False(half.Collected);
+            Assert.True(achs.IsItemCollected("OneCollectible"));
+            StandIn.Frame(2);
+            Assert.True(PRIRATIX.SceneManager.IsSceneLoaded(Note));
+
+            Collect(figurines, "Cat");
+            Assert.True(half.Collected);
+            Assert.Equal(2, ((Achievement)achs.GetItem("AllAchievements")).ProgressValue);
+            StandIn.Run(3.5f);   // the first notification stands 3 s, then the queued one shows
+            Assert.True(PRIRATIX.SceneManager.IsSceneLoaded(Note));
+            StandIn.Run(3.5f);
+            Assert.False(PRIRATIX.SceneManager.IsSceneLoaded(Note));
+
+            Restart();
+            achs = Setup();
+            Assert.Equal(2, ((Achievement)achs.GetItem("HalfTheCollectibles")).ProgressValue);
+            Assert.True(achs.IsItemCollected("HalfTheCollectibles"));
+        }
+
+        [Fact]
+        public void ACollectedItemIsSavedAsCollectedAndNew()
+        {
+            GameHost.Boot();
+            GameHost.LoadScene("Empty", () => new[] { new GameObject("empty") });
+            Collect(Figurines(), "Cat");
+
+            Restart();
+            Collection figurines = Figurines();
+            Assert.True(figurines.IsItemCollected("Cat"));
+            Assert.False(figurines.IsItemCollected("Owl"));
+            Assert.Equal("Cat", figurines.GetNewItemInCollection().Name);
+        }
+
+        [Fact]
+        public void ASignedInUserGetsAchievementProgressReported()
+        {
+            GameHost.Boot();
+            Application.StandInReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Social.StandInSignInSucceeds = true;
+            foreach (string id in new[] { FinishId, HalfId, AllId })
+                Social.StandInAchievements.Add(new StandInAchievement { id = id });
+            Achievements achs = Setup();
+            var gp = GPManager.Instance;
+            StandIn.Frame(2);
+            Assert.True(Social.localUser.authenticated);
+            Assert.Equal(0, PlayerPrefs.GetInt("GPManager"));
+
+            achs.AddItemProgressValue("HalfTheCollectibles", 1);
+            achs.SetItemCollected("FinishMainGame", true);
+            StandIn.Frame(5);
+
+            Assert.Equal(1, Social.StandInFind(HalfId).currentSteps);
+            Assert.True(Social.StandInFind(FinishId).completed);
+            Assert.Equal(1, Social.StandInFind(AllId).currentSteps);
+        }
+
+        [Fact]
+        public void WithoutSignInNothingIsReportedAndTheAchievementsButtonOpensTheGamesPanel()
+        {
+            GameHost.Boot();
+            Application.StandInReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Social.StandInAchievements.Add(new StandInAchievement { id = FinishId });
+            Achievements achs = Setup();
+            var gp = GPManager.Instance;
+            GameObject list = Button<AchievementsClick>("Achievements", 0);
+            list.GetComponent<AchievementsClick>().SceneName = "AchievementsList";
+            GameHost.AddScene("AchievementsList", () => new[] { new GameObject("list") });
+            GameHost.LoadScene("MainMenu", () => new[] { UICam(), list });
+            StandIn.Frame(2);
+            Assert.False(Social.localUser.authenticated);
+            Assert.Equal(1, PlayerPrefs.GetInt("GPManager"));   // a failed sign-in is not asked again
+
+            achs.SetItemCollected("FinishMainGame", true);
+            StandIn.Frame(5);
+            Assert.False(Social.StandInFind(FinishId).completed);
+
+            Click(list);
+            Assert.True(PRIRATIX.SceneManager.IsSceneLoaded("AchievementsList"));
+            Assert.Equal(0, Social.StandInAchievementsUIShown);
+        }
+
+        [Fact]
+        public void AfterAFailedSignInTheLoginButtonSignsInAndReportsWhatWasEarnedMeanwhile()
+        {
+            GameHost.Boot();
+            PlayerPrefs.SetInt("GPManager", 1);   // the last launch's sign-in failed: this one does not ask
+            Application.StandInReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Social.StandInSignInSucceeds = true;
+            foreach (string id in new[] { FinishId, HalfId })
+                Social.StandInAchievements.Add(new StandInAchievement { id = id });
+            Achievements achs = Setup();
+            achs.SetItemCollected("FinishMainGame", true, true);
+            achs.AddItemProgressValue("HalfTheCollectibles", 1);
+            var gp = GPManager.Instance;
+            GameObject login = null, list = null;
+            GameHost.LoadScene("Options", () =>
+            {
+                login = Button<GPButtonLogin>("Login", -2);
+                var b = login.GetComponent<GPButtonLogin>();
+                b.mLabelLogin = new GameObject("SignIn").AddComponent<UILabel>();
+                b.mLabelLogout = new GameObject("SignOut").AddComponent<UILabel>();
+                list = Button<AchievementsClick>("Achievements", 2);
+                list.GetComponent<AchievementsClick>().SceneName = "AchievementsList";
+                return new[] { UICam(), login, list };
+            });
+            StandIn.Frame(2);
+            Assert.False(Social.localUser.authenticated);
+
+            Click(login);
+            StandIn.Frame(3);
+            Assert.True(Social.localUser.authenticated);
+            Assert.Equal(0, PlayerPrefs.GetInt("GPManager"));
+            Assert.True(login.GetComponent<GPButtonLogin>().mLabelLogout.gameObject.activeSelf);
+            Assert.True(Social.StandInFind(FinishId).completed);
+            Assert.Equal(1, Social.StandInFind(HalfId).currentSteps);
+
+            Click(list);   // signed in, the achievements button opens the service's list
+            Assert.Equal(1, Social.StandInAchievementsUIShown);
+            Assert.False(PRIRATIX.SceneManager.IsSceneLoaded("AchievementsList"));
+        }
+
+        [Fact]
+        public void EnteringTheMainMenuGrantsAllAchievementsOnlyWhenEveryOtherOneAndEveryGroupMemberIsCollected()
+        {
+            GameHost.Boot();
+            Achievements achs = Setup();
+            var group = ScriptableObject.CreateInstance<Achievement>();
+            group.Name = "Collectibles"; group.IsGroup = true;
+            foreach (string n in new[] { "OneCollectible", "HalfTheCollectibles" })
+            {
+                var member = achs.GetItem(n);
+                achs.GetAllItems().Remove(member);
+                group.ItemsInGroup.Add(member);
+            }
+            achs.GetAllItems().Insert(0, group);
+            var checker = boAchievementsChecker.Instance;
+            foreach (string n in new[] { "OneCollectible", "FinishMainGame" })
+                achs.SetItemCollected(n, true, true);
+            GameHost.LoadScene("MainMenu", () => new[] { new GameObject("menu") });
+            StandIn.Frame(2);
+            Assert.False(achs.IsItemCollected("AllAchievements"));
+
+            achs.SetItemCollected("HalfTheCollectibles", true, true);
+            PRIRATIX.SceneManager.Instance.UnloadScene("MainMenu");
+            StandIn.Frame(2);
+            GameHost.LoadScene("MainMenu", () => new[] { new GameObject("menu") });
+            StandIn.Frame(2);
+            Assert.True(achs.IsItemCollected("AllAchievements"));
+        }
+
+        [Fact]
+        public void AnalyticsRecordsADifficultyChangedInTheOptionsAndTheSessionTimeAtQuit()
+        {
+            GameHost.Boot();
+            GameHost.LoadScene("Options", () => new[] { new GameObject("Difficulty").AddComponent<DifficultySelector>().gameObject });
+            Object.FindObjectOfType<DifficultySelector>().SelectExpert();
+            PRIRATIX.SceneManager.Instance.UnloadScene("Options");
+            StandIn.Frame(3);
+
+            var e = Analytics.StandInEvents.Single(x => x.name == "Difficulty Set");
+            Assert.Equal("Expert", e.values["New Difficulty"]);
+            Assert.Equal("Hard", e.values["Old Difficulty"]);
+            Application.Quit();
+            Assert.Contains(Analytics.StandInEvents, x => x.name == "GameSession Time");
+        }
+
+        [Fact]
+        public void TheAchievementsListLeavesHiddenOnesOutShowsProgressAndDimsTheUncollected()
+        {
+            GameHost.Boot();
+            Achievements achs = Setup();
+            Achievement secret = Ach(achs, "Secret", 1);
+            secret.IsHidden = true;
+            achs.GetAllItems().Remove(secret); achs.GetAllItems().Insert(0, secret);
+            achs.GetItem("OneCollectible").CaptionID = "Achievements/ID_OneCollectible";
+            achs.AddItemProgressValue("HalfTheCollectibles", 1);
+            AchievementPlace[] places = null;
+            GameHost.LoadScene("Achievements", () =>
+            {
+                var panel = new GameObject("List");
+                panel.SetActive(false);
+                panel.AddComponent<AchievementsVisual>().collection = achs;
+                places = new AchievementPlace[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    var go = new GameObject("Place" + i);
+                    go.transform.parent = panel.transform;
+                    go.AddComponent<UIButton>(); go.AddComponent<UISprite>();
+                    places[i] = go.AddComponent<AchievementPlace>();
+                    places[i].DontInstantiateFromPrefab = true;
+                    places[i].ItemProgress = new GameObject("Progress").AddComponent<UIProgressBar>().gameObject;
+                    places[i].ItemCaption = new GameObject("Caption").AddComponent<UILabel>().gameObject;
+                    places[i].ItemCaption.AddComponent<I2.Loc.Localize>();
+                }
+                panel.SetActive(true);
+                return new[] { panel };
+            });
+            StandIn.Frame(2);
+
+            Assert.Equal("OneCollectible", places[0].CurrentCollectionItem.Name);
+            Assert.Equal("Achievements/ID_OneCollectible", places[0].ItemCaption.GetComponent<UILabel>().text);
+            Assert.False(places[0].GetComponent<UIButton>().isEnabled);
+            Assert.Equal(0.5f, places[0].GetComponent<UISprite>().color.a);
+            Assert.False(places[0].ItemProgress.activeSelf);
+            Assert.Equal("HalfTheCollectibles", places[1].CurrentCollectionItem.Name);
+            Assert.True(places[1].ItemProgress.activeSelf);
+            Assert.Equal(0.5f, places[1].ItemProgress.GetComponent<UIProgressBar>().value);
+        }
+
+        [Fact]
+        public void UncheckingTheFigurineNotificationBoxStopsLaterFigurineNotifications()
+        {
+            GameHost.Boot();
+            Collection figurines = Figurines("Owl", "Cat", "Bird");
+            figurines.NotificationSceneName = "FigurineNotification";
+            figurines.NotificationEnabledSerialized = true;
+            UIToggle box = null;
+            GameObject first = null;
+            GameHost.AddScene("FigurineNotification", () =>
+            {
+                box = Button<UIToggle>("Checkbox", 0).GetComponent<UIToggle>();
+                box.startsActive = true;
+                first = new GameObject("TextFirstLaunch");
+                var note = new GameObject("Notification").AddComponent<boFigurineNotification>();
+                note.CheckboxNotification = box; note.collection = figurines; note.TextFirstLaunch = first;
+                return new[] { UICam(), box.gameObject, first, note.gameObject };
+            });
+            GameHost.LoadScene("Empty", () => new[] { new GameObject("empty") });
+
+            Collect(figurines, "Owl");
+            StandIn.Frame(2);
+            Assert.True(first.activeSelf);
+            Assert.False(box.gameObject.activeSelf);
+            PRIRATIX.SceneManager.Instance.UnloadScene("FigurineNotification");
+            StandIn.Frame(2);
+
+            Collect(figurines, "Cat");
+            StandIn.Frame(2);
+            Assert.False(first.activeSelf);
+            Click(box.gameObject);
+            PRIRATIX.SceneManager.Instance.UnloadScene("FigurineNotification");
+            StandIn.Frame(2);
+
+            Collect(figurines, "Bird");
+            StandIn.Frame(2);
+            Assert.True(figurines.IsItemCollected("Bird"));
+            Assert.False(PRIRATIX.SceneManager.IsSceneLoaded("FigurineNotification"));
+        }
+    }
+}

@@ -1,0 +1,274 @@
+using System.Collections.Generic;
+using System.Linq;
+using Adv;
+using HedgehogTeam.EasyTouch;
+using PRIRATIX;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HiddenObjectTests
+    {
+        internal const string Scene = "Sisters_HO";
+
+        // PRIRATIX.Profile is internal to the game: a saved local variable is read through reflection.
+        internal static T Saved<T>(string name, string location) =>
+            (T)typeof(GameManager).Assembly.GetType("PRIRATIX.Profile").GetMethod("LoadLocalVar").MakeGenericMethod(typeof(T)).Invoke(null, new object[] { name, location });
+
+        internal static advAction Action(string name, string scene, string moveTo = "NULL", bool zoom = false, params advAction[] after)
+        {
+            var a = ScriptableObject.CreateInstance<advAction>();
+            a.Name = name; a.SceneName = scene; a.MoveToSceneName = moveTo; a.bMoveZoom = zoom;
+            foreach (advAction d in after) a.ActionDependencies.Add(new advAction.advActionDependency { Action = d });
+            return a;
+        }
+
+        internal static GameObject Go(string name, Transform parent = null, Vector3 pos = default, bool hit = false)
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent;
+            go.transform.position = pos;
+            if (hit) go.AddComponent<BoxCollider2D>();
+            return go;
+        }
+
+        internal static T Obj<T>(string name, Transform parent = null, Vector3 pos = default, bool hit = false) where T : Component =>
+            Go(name, parent, pos, hit).AddComponent<T>();
+
+        // An advActionMB holder as a scene holds it (its action set before it wakes); clickable unless manual.
+        internal static advActionMB ActionMB(string name, advAction action, Transform parent = null, bool manual = true, Vector3 pos = default)
+        {
+            GameObject go = Go(name, parent, pos, !manual);
+            go.SetActive(false);
+            if (!manual) go.AddComponent<ClickableObject>();
+            if (!manual && action.UseItem != null) go.AddComponent<DropZone>();
+            var mb = go.AddComponent<advActionMB>();
+            mb.Action = action;
+            mb.ManualExecute = manual;
+            go.SetActive(true);
+            return mb;
+        }
+
+        // A level's camera and the EasyTouch object that turns the pointer into taps.
+        internal static GameObject[] Level(params GameObject[] more)
+        {
+            Camera cam = Obj<Camera>("Camera");
+            cam.orthographic = true;
+            cam.tag = "MainCamera";
+            return more.Concat(new[] { cam.gameObject, Obj<EasyTouch>("EasyTouch").gameObject }).ToArray();
+        }
+
+        // The gameplay menu arrives through a MenuComparer (the mobile build's menu path); its root scene
+        // holds the anchor the menus go under, and the HUD.
+        internal static MenuComparer MenuComparerWithRoot(System.Func<GameObject[]> hud = null)
+        {
+            GameHost.AddScene("MenuRoot", () => new[] { Obj<UIAnchor>("anchor").gameObject }.Concat(hud == null ? new GameObject[0] : hud()));
+            var cmp = Obj<MenuComparer>("MenuComparer");
+            cmp.menuList = new List<GameObject> { new GameObject("HOMenu") };
+            cmp.menuList[0].SetActive(false);
+            cmp.rootSceneName = "MenuRoot";
+            Object.DontDestroyOnLoad(cmp.gameObject);
+            StandIn.Frame(2);
+            return cmp;
+        }
+
+        internal class HOScene
+        {
+            public advHOObserver Observer;
+            public advHOController Controller;
+            public advActionMB StageAction, FinishAction;
+            public List<advHOItem> Items = new List<advHOItem>();
+            public MenuComparer Menu;
+            public int Select;
+            public System.Action<HOScene, Transform> Extra;
+        }
+
+        // An HO level: one stage with a controller, its items, a labels prefab with two labels, the
+        // stage's action and the action run after it.
+        static GameObject[] BuildHO(HOScene s, string[] items)
+        {
+            s.Items.Clear();
+            Transform labelsParent = Go("Labels").transform;
+            labelsParent.tag = "HOLabelsParent";
+            Transform prefabs = Go("prefabs").transform;
+            prefabs.gameObject.SetActive(false);
+            Transform labels = Go("LabelsPrefab", prefabs).transform;
+            for (int i = 0; i < 2; i++) Obj<UILabel>("Label" + i, labels).gameObject.AddComponent<advHOLabel>();
+
+            Transform observer = Go("HOObserver").transform;
+            observer.gameObject.SetActive(false);
+            s.Controller = Obj<advHOController>("HO", observer);
+            s.Controller.LabelsPrefab = labels;
+            s.Controller.NumItemsToSelect = s.Select;
+            for (int i = 0; i < items.Length; i++) s.Items.Add(Obj<advHOItem>(items[i], s.Controller.transform, new Vector3(-3 + 2 * i, 1, 0), true));
+            s.StageAction = ActionMB("HO_Stage0", Action("HO_Stage0", Scene), observer);
+            s.FinishAction = ActionMB("HO_Finish", Action("HO_Finish", Scene), observer);
+            s.Observer = observer.gameObject.AddComponent<advHOObserver>();
+            s.Observer.stages.Add(new advHOObserver.advHOStage { controller = s.Controller, HOAction = s.StageAction });
+            s.Observer.HOFinishAction = s.FinishAction;
+            s.Extra?.Invoke(s, s.Controller.transform);
+            observer.gameObject.SetActive(true);
+            return Level(labelsParent.gameObject, prefabs.gameObject, observer.gameObject);
+        }
+
+        internal static HOScene LoadHO(System.Func<GameObject[]> hud, params string[] items) => LoadHO(new HOScene(), hud, items);
+        internal static HOScene LoadHO(HOScene s, System.Func<GameObject[]> hud, params string[] items)
+        {
+            s.Menu = MenuComparerWithRoot(hud);
+            GameHost.AddScene(Scene, () => BuildHO(s, items));
+            Reload(s, false);
+            return s;
+        }
+
+        // Loads the HO level (unloading it first if asked) and then its menu.
+        static void Reload(HOScene s, bool unload = true)
+        {
+            if (unload) PRIRATIX.SceneManager.Instance.UnloadScene(Scene, true);
+            StandIn.Frame(2);
+            PRIRATIX.SceneManager.Instance.LoadLevel(Scene);
+            StandIn.Frame(2);
+            s.Menu.LoadPanel("HOMenu");
+            StandIn.Frame(3);
+        }
+
+        internal static void ClickOn(Component c)
+        {
+            Vector3 p = Camera.main.WorldToScreenPoint(c.transform.position);
+            StandIn.Click(new Vector2(p.x, p.y));
+            StandIn.Frame(2);
+        }
+
+        static UILabel LabelOf(HOScene s, advHOItemBase item) => s.Controller.AllLabels.Single(l => l.Item == item).GetComponent<UILabel>();
+
+        [Fact]
+        public void FindingEveryListedItemFinishesTheStageAndSavesIt()
+        {
+            GameHost.Boot();
+            HOScene s = LoadHO(null, "Key", "Cup", "Ring");
+            List<advHOLabel> labels = s.Controller.AllLabels;
+            advHOItem first = (advHOItem)labels[0].Item;
+            ClickOn(first);
+            Assert.True(first.IsFinded());
+            Assert.DoesNotContain(labels, l => l.Item == first);
+            Assert.Equal(2, labels.Count(l => l.Item != null));
+            Assert.Equal(3, Saved<int>("_HOItemState_" + first.name, Scene));
+
+            foreach (advHOItem item in s.Items.Where(i => !i.IsFinded()).ToList()) ClickOn(item);
+            Assert.Equal(HOState.Finished, s.Controller.State);
+            StandIn.Run(4f);
+            Assert.True(s.StageAction.Action.GetExecuted());
+            Assert.True(s.FinishAction.Action.GetExecuted());
+            Assert.Equal(1, Saved<int>("_HO_Stage_", Scene));
+        }
+
+        [Fact]
+        public void ActionSequenceHOFinishesWhenItsLastActionRuns()
+        {
+            GameHost.Boot();
+            advActionMB step = null, last = null, stageAction = null;
+            advAHOController aho = null;
+            GameHost.AddScene(Scene, () =>
+            {
+                Transform observer = Go("HOObserver").transform;
+                observer.gameObject.SetActive(false);
+                aho = Obj<advAHOController>("AHO", observer);
+                aho.LastActionInSequenceName = "PutBack";
+                step = ActionMB("TakeKey", Action("TakeKey", Scene), aho.transform, false, new Vector3(-2, 0, 0));
+                last = ActionMB("PutBack", Action("PutBack", Scene, "NULL", false, step.Action), aho.transform, false, new Vector3(2, 0, 0));
+                stageAction = ActionMB("AHO_Stage0", Action("AHO_Stage0", Scene), observer);
+                observer.gameObject.AddComponent<advHOObserver>().stages.Add(new advHOObserver.advHOStage { controller = aho, HOAction = stageAction });
+                observer.gameObject.SetActive(true);
+                return Level(observer.gameObject);
+            });
+            PRIRATIX.SceneManager.Instance.LoadLevel(Scene);
+            StandIn.Frame(3);
+            Assert.Equal(HOState.Started, aho.State);
+
+            ClickOn(last);
+            Assert.False(last.Action.GetExecuted());
+            ClickOn(step);
+            Assert.Equal(HOState.Started, aho.State);
+            ClickOn(last);
+            Assert.Equal(HOState.Finished, aho.State);
+            StandIn.Run(4f);
+            Assert.True(stageAction.Action.GetExecuted());
+        }
+
+        [Fact]
+        public void ReloadedHOKeepsTheDrawnItemsAndWhatWasFound()
+        {
+            GameHost.Boot();
+            HOScene s = LoadHO(new HOScene { Select = 2 }, null, "Key", "Cup", "Ring", "Coin");
+            string[] drawn = s.Items.Where(i => i.IsInGame()).Select(i => i.name).OrderBy(n => n).ToArray();
+            Assert.Equal(2, drawn.Length);
+            advHOItem found = s.Items.First(i => i.IsInGame());
+            ClickOn(found);
+            Assert.True(found.IsFinded());
+            // Moving is blocked only while a find effect plays: here none plays.
+            GameManager.Instance.LockMove = true;
+            Assert.True(GameManager.Instance.LockMove);
+            GameManager.Instance.LockMove = false;
+
+            Reload(s);
+            Assert.Equal(drawn, s.Items.Where(i => i.IsInGame()).Select(i => i.name).OrderBy(n => n).ToArray());
+            advHOItem left = s.Items.Single(i => i.IsInGame() && !i.IsFinded());
+            Assert.False(s.Items.Single(i => i.name == found.name).gameObject.activeSelf);
+            Assert.Same(left, Assert.Single(s.Controller.AllLabels, l => l.Item != null).Item);
+        }
+
+        [Fact]
+        public void ActionItemIsLockedUntilItsActionRuns()
+        {
+            GameHost.Boot();
+            advActionMB open = null;
+            advHOItemAction box = null;
+            HOScene s = LoadHO(new HOScene
+            {
+                Extra = (sc, ho) =>
+                {
+                    open = ActionMB("OpenBox", Action("OpenBox", Scene), ho, false, new Vector3(0, -2, 0));
+                    box = Obj<advHOItemAction>("Box", ho, new Vector3(2, -2, 0), true);
+                    box.ActionMB = open;
+                    sc.Items.Add(box);
+                }
+            }, null, "Key");
+            Assert.Equal(s.Controller.LabelColorLocked, LabelOf(s, box).color);
+
+            ClickOn(box);
+            Assert.False(box.IsFinded());
+            ClickOn(open);
+            Assert.Equal(s.Controller.LabelColorActive, LabelOf(s, box).color);
+            ClickOn(box);
+            Assert.True(box.IsFinded());
+        }
+
+        [Fact]
+        public void GroupSharesOneLabelUntilItsLastItemIsFound()
+        {
+            GameHost.Boot();
+            var shells = new List<advHOItem>();
+            HOScene s = LoadHO(new HOScene
+            {
+                Extra = (sc, ho) =>
+                {
+                    Transform group = Obj<advHOItemGroup>("Shells", ho).transform;
+                    for (int i = 0; i < 2; i++)
+                    {
+                        shells.Add(Obj<advHOItem>("Shell" + i, group, new Vector3(-2 + 4 * i, -2, 0), true));
+                        shells[i].Preselect = true;
+                    }
+                    sc.Items.AddRange(shells);
+                }
+            }, null, "Key", "Cup");
+            advHOItemGroup g = shells[0].Group;
+            Assert.Equal("Shells_2", LabelOf(s, g).text);
+
+            ClickOn(shells[0]);
+            Assert.True(shells[0].IsFinded());
+            Assert.Equal("Shells", LabelOf(s, g).text);
+            ClickOn(shells[1]);
+            Assert.All(s.Controller.AllLabels, l => Assert.IsType<advHOItem>(l.Item));
+        }
+    }
+}
