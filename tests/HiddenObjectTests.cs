@@ -36,6 +36,16 @@ namespace Game.Tests
         internal static T Obj<T>(string name, Transform parent = null, Vector3 pos = default, bool hit = false) where T : Component =>
             Go(name, parent, pos, hit).AddComponent<T>();
 
+        // A prefab as a scene keeps one: under an inactive holder.
+        internal static GameObject Prefab(string name, Transform parent = null)
+        {
+            GameObject holder = Go("prefabs", parent);
+            holder.SetActive(false);
+            return Go(name, holder.transform);
+        }
+
+        internal static T Prefab<T>(string name, Transform parent = null) where T : Component => Prefab(name, parent).AddComponent<T>();
+
         // An advActionMB holder as a scene holds it (its action set before it wakes); clickable unless manual.
         internal static advActionMB ActionMB(string name, advAction action, Transform parent = null, bool manual = true, Vector3 pos = default)
         {
@@ -91,9 +101,7 @@ namespace Game.Tests
             s.Items.Clear();
             Transform labelsParent = Go("Labels").transform;
             labelsParent.tag = "HOLabelsParent";
-            Transform prefabs = Go("prefabs").transform;
-            prefabs.gameObject.SetActive(false);
-            Transform labels = Go("LabelsPrefab", prefabs).transform;
+            Transform labels = Prefab("LabelsPrefab", labelsParent).transform;
             for (int i = 0; i < 2; i++) Obj<UILabel>("Label" + i, labels).gameObject.AddComponent<advHOLabel>();
 
             Transform observer = Go("HOObserver").transform;
@@ -109,7 +117,7 @@ namespace Game.Tests
             s.Observer.HOFinishAction = s.FinishAction;
             s.Extra?.Invoke(s, s.Controller.transform);
             observer.gameObject.SetActive(true);
-            return Level(labelsParent.gameObject, prefabs.gameObject, observer.gameObject);
+            return Level(labelsParent.gameObject, observer.gameObject);
         }
 
         internal static HOScene LoadHO(System.Func<GameObject[]> hud, params string[] items) => LoadHO(new HOScene(), hud, items);
@@ -160,6 +168,64 @@ namespace Game.Tests
             Assert.True(s.StageAction.Action.GetExecuted());
             Assert.True(s.FinishAction.Action.GetExecuted());
             Assert.Equal(1, Saved<int>("_HO_Stage_", Scene));
+        }
+
+        [Fact]
+        public void FinishedStageGivesWayToTheNextStageOnTheNextVisit()
+        {
+            GameHost.Boot();
+            advHOController second = null;
+            HOScene s = LoadHO(new HOScene
+            {
+                Extra = (sc, ho) =>
+                {
+                    second = Obj<advHOController>("HO1", ho.parent);
+                    second.LabelsPrefab = sc.Controller.LabelsPrefab;
+                    Obj<advHOItem>("Shell", second.transform, new Vector3(0, -2, 0), true);
+                    var stage = ActionMB("HO_Stage1", Action("HO_Stage1", Scene), ho.parent);
+                    sc.Observer.stages.Add(new advHOObserver.advHOStage { controller = second, HOAction = stage });
+                }
+            }, null, "Key");
+            Assert.False(second.gameObject.activeSelf);
+            ClickOn(s.Items[0]);
+            StandIn.Run(4f);
+            Assert.Equal(1, s.Observer.CurrentStage);
+
+            Reload(s);
+            Assert.False(s.Controller.gameObject.activeSelf);
+            Assert.Equal(HOState.Started, second.State);
+            Assert.Equal("Shell", Assert.Single(second.AllLabels, l => l.Item != null).Item.name);
+        }
+
+        [Fact]
+        public void ReplayedSingleLevelRunsItsOwnFinishActionAndLeavesTheSaveAlone()
+        {
+            GameHost.Boot();
+            GameManager.Instance.IsSingleLevelMode = true;
+            HOScene s = LoadHO(new HOScene { Extra = (sc, ho) => sc.Observer.HOFinishAction_SingleLevel = ActionMB("HO_Replay", Action("HO_Replay", Scene), ho) }, null, "Key");
+            var run = new List<string>();
+            advActionsManager.OnActionExecute += a => run.Add(a.Name);
+            ClickOn(s.Items[0]);
+            StandIn.Run(4f);
+            Assert.Equal(new[] { "HO_Stage0", "HO_Replay" }, run);
+            Assert.False(GameManager.Instance.IsSingleLevelMode);
+            Assert.False(s.StageAction.Action.GetExecuted());
+            Assert.Equal(0, s.Observer.CurrentStage);
+        }
+
+        [Fact]
+        public void AutoplaySkipsTheHOStageOnce()
+        {
+            GameHost.Boot();
+            Assert.False(advAutoPlay.Instance.IsEnabled);
+            HOScene s = LoadHO(null, "Key");
+            var run = new List<string>();
+            advActionsManager.OnActionExecute += a => run.Add(a.Name);
+            CheatsManager.Instance.SetCheatOn("Auto", true);
+            StandIn.Frame(200);
+            Assert.Equal(new[] { "HO_Stage0", "HO_Finish" }, run);
+            Assert.False(s.Observer.IsSkipAvailable());
+            Assert.False(s.Items[0].IsFinded());
         }
 
         [Fact]
@@ -269,6 +335,42 @@ namespace Game.Tests
             Assert.Equal("Shells", LabelOf(s, g).text);
             ClickOn(shells[1]);
             Assert.All(s.Controller.AllLabels, l => Assert.IsType<advHOItem>(l.Item));
+        }
+
+        [Fact]
+        public void DraggingTheCandleOverThePipesOpensTheirZoomAndCarriesItIn()
+        {
+            GameHost.Boot();
+            advActionMB pipes = null;
+            DragableObject candle = null;
+            GameHost.AddScene("Bathroom", () =>
+            {
+                pipes = ActionMB("OpenPipes", Action("OpenPipes", "Bathroom", "Bathroom_Pipes", true), null, true, new Vector3(3, 0, 0));
+                pipes.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+                GameObject aho = Go("AHO");
+                aho.SetActive(false);
+                aho.AddComponent<BathroommAHO>().zoom_pipes = pipes;
+                aho.SetActive(true);
+                candle = Obj<DragableObject>("drag_SB_candle", null, new Vector3(-3, 0, 0), true);
+                return Level(pipes.gameObject, aho, candle.gameObject);
+            });
+            PRIRATIX.SceneManager.Instance.LoadLevel("Bathroom");
+            StandIn.Frame(3);
+
+            Vector3 from = Camera.main.WorldToScreenPoint(candle.transform.position), to = Camera.main.WorldToScreenPoint(pipes.transform.position);
+            StandIn.MouseMove(from);
+            StandIn.MouseDown();
+            for (int i = 1; i <= 10; i++)
+            {
+                StandIn.Frame();
+                StandIn.MouseMove(Vector3.Lerp(from, to, i / 10f));
+            }
+            StandIn.Frame(2);
+            Assert.True(pipes.Action.GetExecuted());
+            Assert.Equal(17, candle.gameObject.layer);
+            StandIn.MouseUp();
+            StandIn.Frame(2);
+            Assert.Equal(0, candle.gameObject.layer);
         }
     }
 }

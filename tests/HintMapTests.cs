@@ -4,6 +4,7 @@ using Adv;
 using PRIRATIX;
 using UnityEngine;
 using Xunit;
+using ZENNOTO;
 using static Game.Tests.HiddenObjectTests;
 
 namespace Game.Tests
@@ -53,10 +54,8 @@ namespace Game.Tests
                 hint = Button<advHintButton>("HintButton");
                 hint.ChargeTimeInSeconds = 5;
                 var effect = Obj<advHintEffect>("HintEffect");
-                GameObject prefabs = Go("prefabs", effect.transform);
-                prefabs.SetActive(false);
-                effect.EffectPrefabStage1 = Obj<gzEffect>("Fly", prefabs.transform);
-                effect.EffectPrefabStage2 = Obj<gzEffect>("Glow", prefabs.transform);
+                effect.EffectPrefabStage1 = Prefab<gzEffect>("Fly", effect.transform);
+                effect.EffectPrefabStage2 = Prefab<gzEffect>("Glow", effect.transform);
                 return new[] { UICam(), hint.gameObject, effect.gameObject };
             }, "Key", "Cup");
             var hinted = new List<GameObject>();
@@ -103,6 +102,7 @@ namespace Game.Tests
             Graph["Gate_Gate"] = new List<advAction> { open, Action("ToYard", "Gate_Gate", "Gate_Yard", false, open) };
             Graph["Gate_Yard"] = new List<advAction> { Action("Dig", "Gate_Yard", "NULL", false, open) };
             Assert.NotNull(advMap.Instance);
+            Tut("Map", Stage<Tutorial_ButtonNext>("Map0"), Stage<Tutorial_ButtonClose>("Map1"));
             GameHost.AddScene("Gate_Gate", () => new[] { Go("gate") });
             GameHost.AddScene("Map_Gate", () =>
             {
@@ -126,12 +126,14 @@ namespace Game.Tests
             Assert.True(Mark("Gate_Gate", "Available"));
             Assert.True(Loc("Gate_Gate").GetComponent<UIButton>().isEnabled);
             Assert.False(Loc("Gate_Yard").GetComponent<UIButton>().isEnabled);
+            Assert.Equal(1, TutorialsManager.GetInstance().TutorialCurrentStage());
 
             ClickButton(Loc("Gate_Gate"));
             StandIn.Run(3f);
             Assert.Equal("Gate_Gate", GameManager.Instance.GetCurrentLevelName());
             Assert.False(PRIRATIX.SceneManager.IsSceneLoaded("Map_Gate"));
             Assert.Equal("Gate_Gate", advMap.CurrentMainLocation.Name);
+            Assert.True(TutorialsManager.GetInstance().IsTutorialEnded("Map"));
         }
 
         [Fact]
@@ -150,25 +152,59 @@ namespace Game.Tests
             Assert.Equal(1, opened);
         }
 
+        static boDiaryButton DiaryIcon(Collection facts)
+        {
+            GameObject go = Go("Diary");
+            go.SetActive(false);
+            var icon = go.AddComponent<boDiaryButton>();
+            icon.DiaryOpened = Go("Opened", go.transform);
+            icon.DiaryClosed = Go("Closed", go.transform);
+            icon.DiaryCollections.Add(facts);
+            go.SetActive(true);
+            return icon;
+        }
+
+        [Fact]
+        public void DiaryIconOpensOnANewFactAndKeepsThatAcrossMenus()
+        {
+            GameHost.Boot();
+            var facts = ScriptableObject.CreateInstance<Collection>();
+            var fact = ScriptableObject.CreateInstance<CollectionItem>();
+            boDiaryButton icon = DiaryIcon(facts);
+            StandIn.Frame();
+            Assert.True(icon.DiaryClosed.activeSelf && !icon.DiaryOpened.activeSelf);
+
+            facts.SetItemCollected(fact, true, true);
+            Assert.True(icon.DiaryOpened.activeSelf && !icon.DiaryClosed.activeSelf);
+            Object.Destroy(icon.gameObject);
+            icon = DiaryIcon(facts);
+            StandIn.Frame(2);
+            Assert.True(icon.DiaryOpened.activeSelf);
+            facts.SetNewItemInCollection(null);
+            Assert.True(icon.DiaryClosed.activeSelf);
+        }
+
         // A tutorial stage whose prefab (kept under an inactive holder) is a button of type T.
         static TutorialStage Stage<T>(string name) where T : ButtonBase
         {
             var stage = ScriptableObject.CreateInstance<TutorialStage>();
-            GameObject holder = Go("prefabs");
-            holder.SetActive(false);
-            stage.StagePrefab = Button<T>(name, holder.transform, 0, 0).transform;
+            stage.StagePrefab = Button<T>(name, Prefab("holder").transform, 0, 0).transform;
             return stage;
+        }
+
+        static void Tut(string name, params TutorialStage[] stages)
+        {
+            var tutorial = ScriptableObject.CreateInstance<Tutorial>();
+            tutorial.TutorialName = name;
+            tutorial.GetAllTutorialStages().AddRange(stages);
+            TutorialsManager.GetAllTutorials().Add(tutorial);
         }
 
         [Fact]
         public void TutorialShowsItsStagesInTurnAndIsSavedAsEndedWhenClosedOnTheLast()
         {
             GameHost.Boot();
-            var tutorial = ScriptableObject.CreateInstance<Tutorial>();
-            tutorial.TutorialName = "Inventory";
-            tutorial.GetAllTutorialStages().Add(Stage<Tutorial_ButtonNext>("StageNext"));
-            tutorial.GetAllTutorialStages().Add(Stage<Tutorial_ButtonClose>("StageClose"));
-            TutorialsManager.GetAllTutorials().Add(tutorial);
+            Tut("Inventory", Stage<Tutorial_ButtonNext>("StageNext"), Stage<Tutorial_ButtonClose>("StageClose"));
             LoadLevel("Gate_Gate", () => new[] { UICam() });
             TutorialsManager tutorials = TutorialsManager.GetInstance();
 
@@ -293,9 +329,7 @@ namespace Game.Tests
             LoadLevel("Gate_Start", () =>
             {
                 var highlights = Obj<advHighlightsController>("Highlights");
-                GameObject prefabs = Go("prefabs", highlights.transform);
-                prefabs.SetActive(false);
-                highlights.HighlightEffectSmall = Obj<gzEffect>("Glow", prefabs.transform);
+                highlights.HighlightEffectSmall = Prefab<gzEffect>("Glow", highlights.transform);
                 stickMB = ActionMB("PickStick", stick, null, false, new Vector3(-2, 0, 0));
                 shelfMB = ActionMB("ZoomShelf", shelf, null, false, new Vector3(2, 0, 0));
                 return Level(highlights.gameObject, stickMB.gameObject, shelfMB.gameObject);
@@ -304,6 +338,32 @@ namespace Game.Tests
             StandIn.Run(60f);
             Assert.NotNull(stickMB.transform.Find("Glow(Clone)"));
             Assert.Null(shelfMB.transform.Find("Glow(Clone)"));
+        }
+
+        static GameObject Menu(string name) { var m = Obj<advMenuSelector>("menu"); m.MenuName = name; return m.gameObject; }
+
+        [Fact]
+        public void EachLevelShowsItsMenuAndClosingAZoomBringsBackTheLevelsMenu()
+        {
+            GameHost.Boot();
+            GameHost.AddScene("AdventureMenu", () => new[] { Go("adventure menu") });
+            GameHost.AddScene("ZoomMenu", () => new[] { Go("zoom menu") });
+            GameHost.AddScene("Gate_Box", () => new[] { Menu("ZoomMenu") });
+            LoadLevel("Gate_Start", () => new[] { Menu("AdventureMenu") });
+            StandIn.Frame(2);
+            Assert.Equal(RootObject.SceneType.Interface, PRIRATIX.SceneManager.GetLoadedScene("AdventureMenu").sceneType);
+            Assert.Equal("AdventureMenu", advGameplayMenuManager.Instance.GetLevelMenu(GameManager.Instance.GetCurrentLevel()));
+
+            GameManager.Instance.StartLevel("Gate_Box", false, true, false);
+            StandIn.Frame(3);
+            Assert.True(PRIRATIX.SceneManager.IsSceneLoaded("ZoomMenu"));
+            Assert.False(PRIRATIX.SceneManager.IsSceneLoaded("AdventureMenu"));
+
+            GameManager.Instance.CloseZoom("Gate_Box");
+            StandIn.Run(1f);
+            Assert.Equal("Gate_Start", GameManager.Instance.GetCurrentLevelName());
+            Assert.True(PRIRATIX.SceneManager.IsSceneLoaded("AdventureMenu"));
+            Assert.False(PRIRATIX.SceneManager.IsSceneLoaded("ZoomMenu"));
         }
     }
 }

@@ -1,5 +1,5 @@
-// Tests of the minigame framework (observer, controller, skip button) and of the grid, pipe, jigsaw,
-// painting, slider, switch, voltmeter and code-entry minigames, each built as its scene holds it.
+// Tests of the minigame framework (observer, controller, skip button) and of the grid (with gravity),
+// pipe, jigsaw, painting, slider, switch, voltmeter and code-entry minigames, built as their scenes hold them.
 using System.Collections.Generic;
 using Adv;
 using DG.Tweening;
@@ -305,19 +305,19 @@ namespace Game.Tests
         // A board the pieces are dropped on, as the scenes hold one under their draggable pieces.
         static void Board(Transform parent) { Box<DropZone>(Obj("board", parent), 700); }
 
-        static GridItem Cell<T>(string name, GridController grid, int x) where T : GestureObjectBase
+        static GridItem Cell<T>(string name, GridController grid, int x, int y = 0) where T : GestureObjectBase
         {
-            var item = Box<T>(Obj(name, grid.transform, (x + 0.5f) * 100, 50), 100).gameObject.AddComponent<GridItem>();
+            var item = Box<T>(Obj(name, grid.transform, (x + 0.5f) * 100, (y + 0.5f) * 100), 100).gameObject.AddComponent<GridItem>();
             item.controller = grid; item.Anchor = GridItem.AnchorType.Center;
             return item;
         }
 
-        static GridController Grid(Transform root, int cells)
+        static GridController Grid(Transform root, int cells, int rows = 1)
         {
-            var grid = Box<GridController>(Obj("grid", root, -50 * cells, -50), 0);
-            grid.GetComponent<BoxCollider2D>().size = new Vector2(100 * cells, 100);
-            grid.GetComponent<BoxCollider2D>().offset = new Vector2(50 * cells, 50);
-            grid.CellCountX = cells; grid.CellCountY = 1; grid.CellSizeX = grid.CellSizeY = 100;
+            var grid = Box<GridController>(Obj("grid", root, -50 * cells, -50 * rows), 0);
+            grid.GetComponent<BoxCollider2D>().size = new Vector2(100 * cells, 100 * rows);
+            grid.GetComponent<BoxCollider2D>().offset = new Vector2(50 * cells, 50 * rows);
+            grid.CellCountX = cells; grid.CellCountY = rows; grid.CellSizeX = grid.CellSizeY = 100;
             grid.Items = new List<GridItem>();
             return grid;
         }
@@ -344,6 +344,29 @@ namespace Game.Tests
             Drag(block, new Vector3(100, 0, 0), 3);    // a swipe: it slides on to the stone
             Assert.Equal(3, Saved<int>("block_X"));
             Assert.True(Won(obs));
+        }
+
+        [Fact]
+        public void GridGravityDropsABlockIntoTheCellFreedBelowIt()
+        {
+            GameHost.Boot();
+            GridItem stone = null, block = null;
+            Load(root =>
+            {
+                var grid = Grid(root, 2, 3);
+                grid.gameObject.AddComponent<DropZone>();
+                grid.Items.Add(stone = Cell<DragableObject>("stone", grid, 0, 0));
+                grid.Items.Add(block = Cell<DragableObject>("block", grid, 0, 2));
+                block.gameObject.AddComponent<GridGravity>();
+                return grid;
+            });
+            StandIn.Run(0.5f);
+            Assert.Equal(1, block.Y);             // it falls onto the stone
+            Drag(stone, new Vector3(100, 0, 0));
+            StandIn.Run(0.5f);
+            Assert.Equal(1, stone.X);
+            Assert.Equal(0, block.Y);
+            Assert.Equal(0, Saved<int>("block_Y"));
         }
 
         static PipePuzzleItem Pipe(string name, GridController grid, int x, bool horizontal)
@@ -473,17 +496,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SliderIsWonWhenMovedToItsTargetAlongThePath()
+        public void SliderIsWonAtItsTargetPointOfThePathAndIsLockedThere()
         {
             GameHost.Boot();
             PuzzleSlider slider = null;
-            var obs = LoadSlider<PuzzleSlider>((sc, s) => { slider = s; s.TargetPosition = 100; Line(s.gameObject).isLocal = true; });
-            Drag(slider, new Vector3(200, 80, 0));     // off the path: it stays on it
-            Assert.Equal(0f, slider.transform.localPosition.y);
-            Assert.InRange(Saved<int>("slider"), 45, 50);
+            var obs = LoadSlider<PuzzleSlider>((sc, s) =>
+            {
+                slider = s; s.AlignToGrid = true; s.GridPoints = 5; s.TargetPosition = 4; s.CanChangeWinPosition = false;
+                Line(s.gameObject).isLocal = true;
+            });
+            Drag(slider, new Vector3(180, 80, 0));     // off the path, near its middle: to point 3 of 5
+            Assert.Equal(new Vector3(0, 0, 0), slider.transform.localPosition);
+            Assert.Equal(50, Saved<int>("slider"));
             Assert.False(Won(obs));
-            Drag(slider, new Vector3(200, 0, 0));
+            Drag(slider, new Vector3(110, 0, 0));      // to point 4
             Assert.True(Won(obs));
+            Drag(slider, new Vector3(-150, 0, 0));     // locked at its right place
+            Assert.Equal(75, Saved<int>("slider"));
         }
 
         [Fact]

@@ -40,8 +40,7 @@ public class MinigameTests2
     static GameObject O(string name, Transform parent, float x = 0, float y = 0)
     {
         var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = new Vector3(x, y, 0);
+        go.transform.SetParent(parent, false); go.transform.localPosition = new Vector3(x, y, 0);
         return go;
     }
 
@@ -62,33 +61,23 @@ public class MinigameTests2
     static void Drag(Component c, params Vector2[] path)
     {
         Vector3 start = c.transform.position;
-        StandIn.MouseMove(cam.WorldToScreenPoint(start));
-        StandIn.MouseDown();
-        StandIn.Frame();
-        StandIn.MouseMove(cam.WorldToScreenPoint(start + new Vector3(0.3f, 0)));
-        StandIn.Frame();
+        StandIn.MouseMove(cam.WorldToScreenPoint(start)); StandIn.MouseDown(); StandIn.Frame();
+        StandIn.MouseMove(cam.WorldToScreenPoint(start + new Vector3(0.3f, 0))); StandIn.Frame();
         foreach (Vector2 p in path) { StandIn.MouseMove(cam.WorldToScreenPoint(p)); StandIn.Frame(); }
-        StandIn.MouseUp();
-        StandIn.Frame(2);
+        StandIn.MouseUp(); StandIn.Frame(2);
     }
 
     static string SceneOf(Component c) { return PRIRATIX.SceneManager.GetSceneName(c.transform); }
 
-    static T Saved<T>(string name, string location) // Profile is internal to the game
-    {
-        var load = typeof(GameManager).Assembly.GetType("PRIRATIX.Profile").GetMethod("LoadLocalVar").MakeGenericMethod(typeof(T));
-        return (T)load.Invoke(null, new object[] { name, location });
-    }
+    static T Saved<T>(string name, string location) => Profile.LoadLocalVar<T>(name, location);
 
     // An action the scene's code executes (ManualExecute).
     static Adv.advActionMB Act(Transform root, string name)
     {
         var action = ScriptableObject.CreateInstance<Adv.advAction>();
-        action.Name = name;
-        action.SceneName = root.name;
+        action.Name = name; action.SceneName = root.name;
         var mb = O(name, root).AddComponent<Adv.advActionMB>();
-        mb.ManualExecute = true;
-        mb.Action = action;
+        mb.ManualExecute = true; mb.Action = action;
         return mb;
     }
 
@@ -103,8 +92,7 @@ public class MinigameTests2
         Scene("CameraMG", root =>
         {
             game = A<mgCameraController>(root, "Controller");
-            game.ref_analisyng_message = O("analysing", root);
-            game.ref_matches_found_message = O("found", root);
+            game.ref_analisyng_message = O("analysing", root); game.ref_matches_found_message = O("found", root);
             game.ref_matches_not_found_message = O("not found", root);
             game.ref_progress_message = A<UILabel>(root, "progress").gameObject;
             game.zoom_animation_loop = (zoom = Zone("zoom loop", root, 0, 3)).gameObject;
@@ -134,19 +122,14 @@ public class MinigameTests2
     {
         T game = A<T>(root, "Hatching");
         GameObject cover = game.CoverObject = O("Cover", root);
-        cover.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-        cover.AddComponent<MeshRenderer>();
+        cover.AddComponent<MeshFilter>().sharedMesh = new Mesh(); cover.AddComponent<MeshRenderer>();
         cover.AddComponent<tk2dSprite>().spriteSize = new Vector3(8, 8, 0);
         cover.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-4, -4), new Vector2(4, -4), new Vector2(4, 4), new Vector2(-4, 4) };
-        game.CoverTexture = new Texture2D(8, 8);
-        game.HatchingToolTexture = new Texture2D(4, 4);
+        game.CoverTexture = new Texture2D(8, 8); game.HatchingToolTexture = new Texture2D(4, 4);
         GameObject tool = O("Tool", root, -6, 6);
-        tool.AddComponent<BoxCollider2D>().size = Vector2.one;
-        tool.AddComponent<DragableObject>();
-        game.HatchingToolDragableObject = tool;
-        game.HatchingToolTransform = tool.transform;
-        game.ProgressText = A<UILabel>(root, "Progress");
-        game.ProgressToWin = goal;
+        tool.AddComponent<BoxCollider2D>().size = Vector2.one; tool.AddComponent<DragableObject>();
+        game.HatchingToolDragableObject = tool; game.HatchingToolTransform = tool.transform;
+        game.ProgressText = A<UILabel>(root, "Progress"); game.ProgressToWin = goal;
         return game;
     }
 
@@ -176,8 +159,7 @@ public class MinigameTests2
         Scene("Flame", root =>
         {
             game = Hatching<mgHatchingTimedController>(root, 100);
-            game.HatchingToolTexture = new Texture2D(8, 8);
-            game.SpeedForTimedHatching = 0.001f;
+            game.HatchingToolTexture = new Texture2D(8, 8); game.SpeedForTimedHatching = 0.001f;
             game.FlametongueShakeRadius = 1;
         });
         game.StartMinigame();
@@ -275,8 +257,7 @@ public class MinigameTests2
         Scene("Atomic", root =>
         {
             game = A<Z.mgAttomicMemmoryController>(root, "Atomic");
-            game.SameItemsCount = 2;
-            game.Action = Act(root, "Atomic_done");
+            game.SameItemsCount = 2; game.Action = Act(root, "Atomic_done");
             Transform prefabs = Hidden(root);
             game.itemsPrefabsList = new List<Object>();
             foreach (string kind in new[] { "Atom0", "Atom1" })
@@ -304,13 +285,10 @@ public class MinigameTests2
     {
         var knight = A<Z.mgMusicBoxItem>(root, "Knight" + x, x, 0);
         Transform t = knight.transform;
-        knight.controller = game;
-        knight.begin_state = O("begin", t);
-        knight.close_state = O("close", t);
+        knight.controller = game; knight.begin_state = O("begin", t); knight.close_state = O("close", t);
         knight.active_state = Zone("active", t, 0, 0).gameObject;
         knight.begin_state_animation = A<gzEffect>(t, "rise").gameObject;
-        knight.close_state_animation = A<gzEffect>(t, "close anim").gameObject;
-        knight.active_state_animation = O("turn", t);
+        knight.close_state_animation = A<gzEffect>(t, "close anim").gameObject; knight.active_state_animation = O("turn", t);
         return knight;
     }
 
@@ -323,9 +301,7 @@ public class MinigameTests2
         Scene("MusicBox", root =>
         {
             game = A<Z.mgMusicBoxMinigameController>(root, "MusicBox");
-            game.cover_opened = O("opened", root);
-            game.cover_closed = O("closed", root);
-            game.m_notes_start = 1;
+            game.cover_opened = O("opened", root); game.cover_closed = O("closed", root); game.m_notes_start = 1;
             game.m_notes_end = 2;
             for (int i = 0; i < 2; i++) knights.Add(Knight(root, game, i * 3 - 1.5f));
             game.m_items = new List<mgRepeatSequenceItem>(knights);
@@ -364,11 +340,9 @@ public class MinigameTests2
     static mgRotationItem Piece(Transform parent, string name, float x, float angle)
     {
         GameObject go = O(name, parent, x, 0);
-        go.transform.localRotation = Quaternion.Euler(0, 0, angle);
-        go.AddComponent<BoxCollider2D>().size = Vector2.one;
+        go.transform.localRotation = Quaternion.Euler(0, 0, angle); go.AddComponent<BoxCollider2D>().size = Vector2.one;
         RotateObject rotate = go.AddComponent<RotateObject>();
-        rotate.RotationStep = new Vector3(0, 0, 90);
-        rotate.RotationSpeed = new Vector3(0, 0, 360);
+        rotate.RotationStep = new Vector3(0, 0, 90); rotate.RotationSpeed = new Vector3(0, 0, 360);
         rotate.RotationByClick = false;
         var item = go.AddComponent<mgRotationItem>();
         item.RandomRotation = false;
@@ -409,7 +383,7 @@ public class MinigameTests2
     }
 
     [Fact]
-    public void AGamepadTurnsTheHoveredPieceByItsRotateActions()
+    public void AGamepadTurnsOnlyThePieceUnderItsCursorByTheRotateActions()
     {
         GameHost.Boot();
         gzApplication.Params.IsGamepadEnabled = true;
@@ -417,24 +391,23 @@ public class MinigameTests2
         Scene("PadRotation", root =>
         {
             game = A<mgRotationController>(root, "Rotation");
-            mgRotationItem piece = Piece(root, "Piece", 0, 90);
-            var pad = piece.gameObject.AddComponent<mgRotationItemByButtons_Gamepad>();
-            pad.RotateClockwise_ActionName = "RotateRight";
-            pad.RotateCounterClockwise_ActionName = "RotateLeft";
-            game.Items = new List<mgRotationItem> { piece };
+            game.Items = new List<mgRotationItem> { Piece(root, "Centre", 0, 90), Piece(root, "Side", 4, 0) };
+            foreach (mgRotationItem piece in game.Items)
+            {
+                var pad = piece.gameObject.AddComponent<mgRotationItemByButtons_Gamepad>();
+                pad.RotateClockwise_ActionName = "RotateRight"; pad.RotateCounterClockwise_ActionName = "RotateLeft";
+            }
         });
         game.StartMinigame();
-        foreach (string action in new[] { "Menu", "RotateLeft", "RotateRight" })
+        foreach (string action in new[] { "Menu", "RotateLeft", "RotateRight", "RotateRight" })
         {
-            if (action == "RotateLeft") StandIn.MouseMove(cam.WorldToScreenPoint(new Vector3(4, 0)));
-            if (action == "RotateRight") StandIn.MouseMove(cam.WorldToScreenPoint(Vector3.zero));
-            StandIn.Frame(2);
             Rewired.ReInput.StandInPress(action);
             StandIn.Frame();
             Rewired.ReInput.StandInRelease(action);
             StandIn.Run(0.5f);
-            Assert.Equal(action == "RotateRight", game.IsInWinState());
         }
+        Assert.Equal(0f, game.Items[1].transform.localEulerAngles.z, 1);
+        Assert.True(game.IsInWinState());
     }
 
     static mgSwapItemPlace SwapPlace(Transform root, string name, float x, mgSwapItem item)
@@ -488,8 +461,7 @@ public class MinigameTests2
             b.Item.TargetPlace = b;
             game.Items = new List<mgSwapItem> { sun, b.Item };
             var placement = A<mgSwapItemsPlacement>(root, "Placement");
-            placement.Mode = mgSwapItemsPlacement.PlacementModes.Manual;
-            placement.Items = game.Items;
+            placement.Mode = mgSwapItemsPlacement.PlacementModes.Manual; placement.Items = game.Items;
         });
         game.StartMinigame();
         StandIn.Frame(2);
@@ -511,8 +483,7 @@ public class MinigameTests2
         Scene("RotateSwap", root =>
         {
             game = A<Z.mgRotateAndSwapController>(root, "RotateSwap");
-            game.AllowRotateAndSwapAlways = false;
-            game.RotationController = A<mgRotationController>(root, "Rotation");
+            game.AllowRotateAndSwapAlways = false; game.RotationController = A<mgRotationController>(root, "Rotation");
             game.SwapController = A<mgSwapController>(root, "Swap");
             mgRotationItem left = Piece(root, "Left", -2, 270), right = Piece(root, "Right", 2, 0);
             a = SwapPlace(root, "A", -2, left.gameObject.AddComponent<mgSwapItem>());
@@ -541,8 +512,7 @@ public class MinigameTests2
     static T Button<T>(Transform parent, string name, float x, float y) where T : Component
     {
         GameObject go = O(name, parent, x, y);
-        go.layer = 5;
-        go.AddComponent<BoxCollider>().size = Vector3.one;
+        go.layer = 5; go.AddComponent<BoxCollider>().size = Vector3.one;
         return go.AddComponent<T>();
     }
 
@@ -551,11 +521,10 @@ public class MinigameTests2
     static Letter Mail(string refName) { var l = ScriptableObject.CreateInstance<Letter>(); l.RefName = refName; return l; }
 
     [Fact]
-    public void EmailLogsInByNameOpensTheTargetLetterAndWins()
+    public void EmailLogsInByNameSendsDraftsAndWinsWhenTheTargetLetterIsOpened()
     {
         GameHost.Boot();
-        Z.Admissions_EmailMG game = null;
-        Z.Admissions_Email email = null;
+        Z.Admissions_EmailMG game = null; Z.Admissions_Email email = null;
         AuthenticationController login = null;
         AuthenticationButton enter = null;
         MailboxVisual inbox = null;
@@ -569,14 +538,13 @@ public class MinigameTests2
             c.AddComponent<UICamera>();
             Transform ui = O("UI", root, 100, 0).transform;
             var box = ScriptableObject.CreateInstance<Mailbox>();
-            box.Name = "John";
-            box.Surname = "Smith";
-            box.Letters = new List<Letter> { Mail("Spam"), target };
+            box.Name = "John"; box.Surname = "Smith";
+            box.Letters = new List<Letter> { Mail("Reply"), target };
+            box.Letters[0].IsDraftInitial = true;
             A<MailboxesContainer>(root, "Mailboxes").Mailboxes.Add(box);
             A<MailboxController>(root, "MailboxController");
             login = A<AuthenticationController>(ui, "Login");
-            login.NameInput = A<UILabel>(ui, "Name").gameObject;
-            login.SurnameInput = A<UILabel>(ui, "Surname").gameObject;
+            login.NameInput = A<UILabel>(ui, "Name").gameObject; login.SurnameInput = A<UILabel>(ui, "Surname").gameObject;
             login.ErrorWindow = O("Error", ui);
             (enter = Button<AuthenticationButton>(ui, "Enter", 0, -3)).ControllerAuthentication = login;
             inbox = A<MailboxVisual>(ui, "Inbox");
@@ -590,6 +558,7 @@ public class MinigameTests2
             }
             reader = A<LetterVisual>(ui, "Reader");
             reader.LetterPlace = A<LetterPlace>(reader.transform, "Page");
+            (reader.SendButton = Button<LetterSendButton>(reader.transform, "Send", 3, 0).gameObject).GetComponent<LetterSendButton>().letter = reader;
             email = A<Z.Admissions_Email>(root, "Email");
             email.Welcome = A<I2.Loc.Localize>(ui, "Welcome");
             game = A<Z.Admissions_EmailMG>(root, "EmailMG");
@@ -597,8 +566,7 @@ public class MinigameTests2
         });
         game.StartMinigame();
         Assert.False(inbox.gameObject.activeSelf);
-        login.NameInput.GetComponent<UILabel>().text = "John";
-        login.SurnameInput.GetComponent<UILabel>().text = "Smyth";
+        login.NameInput.GetComponent<UILabel>().text = "John"; login.SurnameInput.GetComponent<UILabel>().text = "Smyth";
         Press(enter);
         Assert.True(login.ErrorWindow.activeSelf);
         Assert.False(inbox.gameObject.activeSelf);
@@ -608,7 +576,9 @@ public class MinigameTests2
         Assert.Equal("EMail/ID_Email_Welcome_John_Smith", email.Welcome.Term);
         Assert.True(inbox.LettersPlaces[1].Unread.activeSelf);
         Press(inbox.LettersPlaces[0]);
-        Assert.True(reader.gameObject.activeSelf);
+        Assert.True(reader.SendButton.activeSelf);
+        Press(reader.SendButton.transform);
+        Assert.False(Saved<bool>("IsDraft_Reply", "Email") || reader.SendButton.activeSelf);
         Assert.False(game.IsInWinState());
         Press(inbox.LettersPlaces[1]);
         Assert.Same(target, reader.LetterPlace.CurrentLetter);
@@ -644,8 +614,7 @@ public class MinigameTests2
             game = A<mgHrestikNolikController>(root, "Board");
             game.computer_first_turn = game.EasyMode = true;
             Transform prefabs = Hidden(root);
-            game.hrestikPrefab = O("Cross", prefabs);
-            game.nolikkPrefab = O("Nought", prefabs);
+            game.hrestikPrefab = O("Cross", prefabs); game.nolikkPrefab = O("Nought", prefabs);
             game.zones = new List<GameObject>();
             for (int c = 0; c < 9; c++) game.zones.Add(Zone("Cell" + c, root, c % 3 * 2 - 2, c / 3 * 2 - 2).gameObject);
             game.zones.ForEach(z => z.AddComponent<MeshRenderer>());
@@ -674,13 +643,10 @@ public class MinigameTests2
         Scene("Cross", root =>
         {
             game = A<Z.mgCrossMinigameController>(root, "Cross");
-            game.CodeLength = 3;
-            game.ValidCode = 101;
-            game.CrossUp = O("Up", game.transform);
+            game.CodeLength = 3; game.ValidCode = 101; game.CrossUp = O("Up", game.transform);
             game.CrossDown = O("Down", game.transform);
             Transform prefabs = Hidden(root);
-            game.CrossUpAnimation = A<gzEffect>(prefabs, "Rise");
-            game.CrossDownAnimation = A<gzEffect>(prefabs, "Drop");
+            game.CrossUpAnimation = A<gzEffect>(prefabs, "Rise"); game.CrossDownAnimation = A<gzEffect>(prefabs, "Drop");
             game.CrossСlockwiseAnimation = A<gzEffect>(prefabs, "Clockwise");
             game.CrossCounterСlockwiseAnimation = A<gzEffect>(prefabs, "Counter");
             for (int bit = 0; bit < 2; bit++)
@@ -713,27 +679,20 @@ public class MinigameTests2
     {
         GameHost.Boot();
         GridController grid = null;
-        Z.RailGroup pile = null;
-        Z.Rail rail = null;
+        Z.RailGroup pile = null; Z.Rail rail = null;
         Scene("Rails", root =>
         {
             grid = A<GridController>(root, "Grid", -1.5f, -0.5f);
-            grid.CellCountX = 3; grid.CellCountY = 1; grid.CellSizeX = 1; grid.CellSizeY = 1;
-            grid.ReachPositionWin = true;
+            grid.CellCountX = 3; grid.CellCountY = 1; grid.CellSizeX = 1; grid.CellSizeY = 1; grid.ReachPositionWin = true;
             var area = grid.gameObject.AddComponent<BoxCollider2D>();
-            area.size = new Vector2(3, 1);
-            area.offset = new Vector2(1.5f, 0.5f);
+            area.size = new Vector2(3, 1); area.offset = new Vector2(1.5f, 0.5f);
             grid.gameObject.AddComponent<DropZone>();
             pile = A<Z.RailGroup>(root, "Pile", 4, 0);
             pile.Label = pile.gameObject.AddComponent<TextMesh>();
             GameObject go = O("Rail", grid.transform, 5.5f, 3.5f);
-            go.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.9f);
-            go.AddComponent<DragableObject>();
+            go.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.9f); go.AddComponent<DragableObject>();
             var item = go.AddComponent<GridItemComposite>();
-            item.controller = grid;
-            item.AutoPlaceToGrid = false;
-            item.TargetPositionX = 1;
-            item.TargetPositionY = 0;
+            item.controller = grid; item.AutoPlaceToGrid = false; item.TargetPositionX = 1; item.TargetPositionY = 0;
             (rail = go.AddComponent<Z.Rail>()).group = pile;
             grid.Items = new List<GridItem> { item };
         });
@@ -764,8 +723,7 @@ public class MinigameTests2
             {
                 Switch sw = Zone("Grave" + i, root, i * 3, 0).gameObject.AddComponent<Switch>();
                 sw.SwitchStates = new List<Transform> { O("Closed", sw.transform).transform, O("Opened", sw.transform).transform };
-                sw.CurrentState = 0;
-                sw.RightState = 1;
+                sw.CurrentState = 0; sw.RightState = 1;
                 sw.gameObject.AddComponent<Z.Mothers_Burial_Switch>().Action = Act(root, "Open" + i);
                 switches.Add(sw);
             }
@@ -798,19 +756,15 @@ public class MinigameTests2
     public void SpringsShowTheSpringThatFitsTheGapWhileTheSliderMoves()
     {
         GameHost.Boot();
-        Z.Springs springs = null;
-        Z.Spring small = null, big = null;
+        Z.Springs springs = null; Z.Spring small = null, big = null;
         Scene("Springs", root =>
         {
             GameObject lid = O("Lid", root, 0, 1);
             lid.AddComponent<BoxCollider2D>().size = Vector2.one;
             lid.AddComponent<DG.Tweening.DOTweenPath>().wps = new List<Vector3> { new Vector3(0, 0), new Vector3(0, 4) };
-            lid.AddComponent<DragableObject>();
-            lid.AddComponent<PuzzleSlider>();
-            lid.AddComponent<Z.SpringItem>();
+            lid.AddComponent<DragableObject>(); lid.AddComponent<PuzzleSlider>(); lid.AddComponent<Z.SpringItem>();
             springs = A<Z.Springs>(root, "Springs");
-            springs.Item = lid.transform;
-            springs.Edge = O("Edge", root).transform;
+            springs.Item = lid.transform; springs.Edge = O("Edge", root).transform;
             (small = A<Z.Spring>(springs.transform, "Small", 3, 0)).GetComponent<BoxCollider2D>().size = new Vector2(1, 1);
             (big = A<Z.Spring>(springs.transform, "Big", 3, 0)).GetComponent<BoxCollider2D>().size = new Vector2(1, 3);
             springs.SpringsList = new List<Z.Spring> { small, big };

@@ -202,14 +202,16 @@ namespace Minigames
 
             DOTween.To(() => position, x => SetCurrentPosition(x, Path), MoveTo_position, A_time).OnComplete(() =>
                 {
-                    OnMoveCompleted();
-
                     bAutoMoving = false;
 
+                    // Re-enabled before the win check, which locks a right slider when
+                    // CanChangeWinPosition is off.
                     if (drag)
                     {
                         drag.enabled = true;
                     }
+
+                    OnMoveCompleted();
                 });
         }
 

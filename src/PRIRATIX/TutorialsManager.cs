@@ -28,6 +28,8 @@ namespace PRIRATIX
 
 		public static TutorialsManager GetInstance()
 		{
+			if(!_instance)
+				_instance = AdvGame.GetReferences().tutorialManager;
 			// Logs but still returns null, so callers such as GetTutorial fail on a missing
 			// manager.
 			if(!_instance && _instance==null)
