@@ -28,6 +28,11 @@ static class Program
         {
             StandIn.Frame();
         }
+        if (!quit)
+        {
+            // The time is up: the player closes the window, which sends OnApplicationQuit.
+            Application.Quit();
+        }
         return 0;
     }
 

@@ -43,8 +43,10 @@ namespace Adv
 
 		protected override void InitializeItems()
 		{
+			// The base replays the saved shift through SelectNext, which also moves the saved index.
+			int selectedItemIndex = SelectedItemIndex;
 			base.InitializeItems();
-			SelectItem(SelectedItemIndex, false);
+			SelectItem(selectedItemIndex, false);
 		}
 
 

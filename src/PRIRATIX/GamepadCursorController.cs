@@ -129,6 +129,8 @@ namespace PRIRATIX
 
             if (IsPress)
             {
+                // The first move of a held button starts the drag from where it was pressed.
+                if (!IsDrag) SingletonMB<gzInputManager>.Instance.TouchMoveStart(cur, pos, 0);
                 IsDrag = true;
                 IsCanDragEnd = false;
                 // While the button is held, movement is reported as a touch drag at the new

@@ -116,12 +116,11 @@ namespace PRIRATIX {
 			}
 			
 			SoundInfo s = new SoundInfo ();
-			// Sound base volume is the source volume before scaling, so UpdateSounds resets it to
-			// that unscaled value.
-			s.base_volume = data.volume;
+			// Sound base volume already includes the per-call factor, so UpdateSounds keeps it.
+			s.base_volume = data.volume * volume;
 			s.audio_source = data;
 			s.game_object = obj;
-			data.volume = s.base_volume * volume;
+			data.volume = s.base_volume;
 			data.loop = loop;
 			
 			data.Play ();

@@ -156,7 +156,8 @@ namespace ZENNOTO
 
         public void SetTutorialOn(bool bOn)
         {
-            // Executed marks help as off, so the switch holds the inverse of bOn.
+            // OnExecuted flips the switch action, so presetting !bOn leaves it executed exactly when
+            // help is on.
             if (TutorialSwitchAction && TutorialSwitchAction.Action)
             {
                 TutorialSwitchAction.Action.SetExecuted(!bOn); 

@@ -59,11 +59,11 @@ namespace ZENNOTO {
 		void OnActionExecute (advAction action)
 		{
 			if(HourArrow) {
-				HourArrow.enabled = OpenClockAction.Action.IsExecuted();
+				HourArrow.enabled = OpenClockAction.Action.GetExecuted();
 			}
 			
 			if(MinuteArrow) {
-				MinuteArrow.enabled = OpenClockAction.Action.IsExecuted();
+				MinuteArrow.enabled = OpenClockAction.Action.GetExecuted();
 			}
 		}
 

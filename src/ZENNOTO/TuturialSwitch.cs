@@ -15,8 +15,8 @@ namespace ZENNOTO {
 		}
 		
 		/// <summary>
-		/// Clearing the executed flag and then firing OnExecuted makes listeners see the tutorial
-		/// action as not done, which turns the tutorial on.
+		/// The switch action flips its flag in OnExecuted, so clearing it first leaves the action
+		/// executed, which turns the tutorial on.
 		/// </summary>
 		public void TutorialOn()
 		{
@@ -27,8 +27,8 @@ namespace ZENNOTO {
 		}
 
 		/// <summary>
-		/// This mirrors TutorialOn: the flag is set to executed before OnExecuted fires, so
-		/// listeners see the tutorial as finished.
+		/// This mirrors TutorialOn: the flag is set before OnExecuted flips it, so the action ends
+		/// not executed and the tutorial is off.
 		/// </summary>
 		public void TutorialOff()
 		{

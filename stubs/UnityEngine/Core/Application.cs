@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application (Unity engine, not in the repo): data folders (the host may set
-// persistentDataPath), level loading through StandIn.Scenes, Quit raising OnApplicationQuit, the network state the host sets.
+// persistentDataPath), level loading through StandIn.Scenes, Quit raising OnApplicationQuit, the network state the host sets, the URLs the game opens.
 using System;
 using System.IO;
 
@@ -13,7 +13,7 @@ namespace UnityEngine
 
         static Application()
         {
-            Engine.ResetStatics += () => StandInReachability = NetworkReachability.NotReachable;
+            Engine.ResetStatics += () => { StandInReachability = NetworkReachability.NotReachable; StandInOpenedUrls.Clear(); };
         }
 
         public static string persistentDataPath
@@ -44,7 +44,9 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+        // Stand-in only: every URL the game asked the system to open, in order.
+        public static readonly System.Collections.Generic.List<string> StandInOpenedUrls = new System.Collections.Generic.List<string>();
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); StandInOpenedUrls.Add(url); }
 
         public static void Quit()
         {

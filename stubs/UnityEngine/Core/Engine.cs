@@ -458,7 +458,9 @@ namespace UnityEngine
                 destroyQueue.Remove(d);
                 DestroyNow(d.Key);
             }
+            float scale = Time.timeScale;
             ProcessLoads();
+            Time.LoadsWoken(scale);
         }
 
         static void RunStarts()

@@ -7,6 +7,8 @@ namespace UnityEngine
         public const float FrameLength = 1f / 60f;
         static double gameTime, unscaled;
         static float scale = 1f;
+        // Unity wakes a loaded scene after the frame's time step: a scale set while it wakes counts from the frame after.
+        static float? scaleBeforeLoad;
 
         public static float time => (float)gameTime;
         public static float deltaTime { get; private set; }
@@ -20,7 +22,7 @@ namespace UnityEngine
         public static float timeScale
         {
             get { return scale; }
-            set { scale = value < 0f ? 0f : value; }
+            set { scale = value < 0f ? 0f : value; scaleBeforeLoad = null; }
         }
         internal static double timeAsDouble => gameTime;
 
@@ -28,13 +30,17 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = FrameLength;
-            deltaTime = FrameLength * scale;
+            deltaTime = FrameLength * (scaleBeforeLoad ?? scale);
+            scaleBeforeLoad = null;
             gameTime += deltaTime;
             unscaled += FrameLength;
         }
 
+        internal static void LoadsWoken(float before) { if (scale != before) scaleBeforeLoad = before; }
+
         internal static void ResetTime()
         {
+            scaleBeforeLoad = null;
             gameTime = 0; unscaled = 0; scale = 1f; frameCount = 0; deltaTime = 0f; unscaledDeltaTime = 0f;
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener): plays no sound. A playing source
 // reports isPlaying until its clip's length (divided by pitch) has passed on the unscaled clock, or
-// until stopped; a looping one plays until stopped. Volume, mute, time and pause are kept. Disabling
-// the source stops it; enabling it plays its clip if playOnAwake.
+// until stopped; a looping one plays until stopped. Volume, mute, time and pause are kept (a time set
+// while stopped is where Play starts). Disabling the source stops it; enabling it plays its clip if
+// playOnAwake.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -47,6 +48,7 @@ namespace UnityEngine
         [System.NonSerialized] float m_Start;        // clock value at which playback position 0 was (or would have been)
         [System.NonSerialized] float m_PausedAt;     // position when paused
         [System.NonSerialized] float m_OneShotEnd = -1f;
+        [System.NonSerialized] float m_Seek;         // position set while stopped, where the next Play starts
 
         public float volume = 1f;
         public bool loop;
@@ -112,6 +114,7 @@ namespace UnityEngine
             set
             {
                 if (m_Paused) m_PausedAt = value;
+                else if (!isPlaying) m_Seek = value;
                 else m_Start = Now - value / (m_Pitch != 0f ? m_Pitch : 1f);
             }
         }
@@ -120,7 +123,8 @@ namespace UnityEngine
         public void Play()
         {
             if (m_Paused) { UnPause(); return; }
-            m_Start = Now;
+            m_Start = Now - m_Seek / (m_Pitch != 0f ? m_Pitch : 1f);
+            m_Seek = 0f;
             m_Playing = m_Clip != null;
         }
 
