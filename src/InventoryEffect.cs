@@ -15,8 +15,8 @@ public class InventoryEffect : MonoBehaviour
         disableEffect = !b;
         if (_class != null && _class.objToDisable != null)
         {
-            // Enabling the effect hides objToDisable; disabling the effect shows it.
-            _class.objToDisable.SetActive(!b);
+            // objToDisable shows with the effect, as Start leaves it hidden while the effect is off.
+            _class.objToDisable.SetActive(b);
         }
     }
 

@@ -283,6 +283,7 @@ namespace Game.Tests
             gzApplication.Params.GlobalPauseSceneName = "Pause";
             GameHost.AddScene("Pause", () => new[] { Late<gzPanel>("PausePanel", p => p.SetPause = true).gameObject });
             GameHost.AddScene("Options", () => new[] { Late<gzPanel>("OptionsPanel", p => p.SetPause = true).gameObject });
+            Assert.False(advAutoPlay.Instance.IsEnabled); // the game's singletons are up (autoplay off) from its start
             StandIn.Frame(2);
 
             gzApplication.Instance.gameObject.SendMessage("OnApplicationFocus", false);
@@ -383,9 +384,9 @@ namespace Game.Tests
             StandIn.Frame(2);
 
             advGameplayMenuManager.Instance.OpenDockingPane(5f);
-            Assert.Equal(180f, arrow.localEulerAngles.x, 3);
+            Assert.InRange(Quaternion.Angle(arrow.localRotation, Quaternion.Euler(180, 0, 0)), 0f, 0.1f);
             advGameplayMenuManager.Instance.CloseDockingPane();
-            Assert.Equal(0f, arrow.localEulerAngles.x, 3);
+            Assert.InRange(Quaternion.Angle(arrow.localRotation, Quaternion.identity), 0f, 0.1f);
         }
 
         [Fact]
@@ -465,6 +466,111 @@ namespace Game.Tests
             slider.value = 0.08f;
             buttons.PressUp();
             Assert.Equal(0f, slider.value);
+        }
+
+        [Fact]
+        public void TheAquariumTutorialStartsWithTheHOAdvancesOnTheHorseshoeAndAHintEndsItForGood()
+        {
+            GameHost.Boot();
+            Tut("HiddenObject", 10);
+            HOScene s = LoadHO(new HOScene
+            {
+                Extra = (sc, ho) =>
+                {
+                    var flower = Obj<advHOItemAction>("flower", ho, new Vector3(3, -1, 0), true);
+                    Late<SistersAquariumHO>("Tutorial", t =>
+                    {
+                        t.horseshoe = sc.Items[0]; t.flower = flower; t.wateringcan = Obj<DragableObject>("can", ho, new Vector3(-3, -2, 0), true);
+                        t.flowerAction = ActionMB("Water", Action("Water", Scene), ho); t.boxsendAction = ActionMB("Boxsend", Action("Boxsend", Scene), ho);
+                    }, ho.parent);
+                }
+            }, null, "horseshoe", "elefant");
+            Assert.True(TutorialsManager.GetInstance().IsTutorialStarted("HiddenObject"));
+            Assert.Equal(1, TutorialsManager.GetInstance().TutorialCurrentStage());
+
+            ClickOn(s.Items[0]);
+            Assert.Equal(2, Saved<int>("HOTutorialStage", "Sisters_AquariumHO"));
+            s.Controller.Hint();
+            Assert.True(Saved<bool>("HOTutorialEnded", "Sisters_AquariumHO"));
+        }
+
+        [Fact]
+        public void TheIntroLetterRunsItsActionWhenTapped()
+        {
+            GameHost.Boot();
+            advActionMB read = ActionMB("ReadLetter", Action("ReadLetter", "Intro_Letter"));
+            IntroLetter letter = null;
+            GameHost.LoadScene("Intro_Letter", () => new[] { UICam().gameObject, read.gameObject, (letter = Button<IntroLetter>("Letter")).gameObject });
+            letter.actionTap = read;
+
+            Press(letter);
+            Assert.True(read.Action.GetExecuted());
+        }
+
+        [Fact]
+        public void TheKitchenPuzzleBlocksItselfWhenOnlyOnePieceIsLeft()
+        {
+            GameHost.Boot();
+            advActionMB place = ActionMB("Place", Action("Place", "Sisters_Kitchen")), block = ActionMB("Block", Action("Block", "Sisters_Kitchen"));
+            var puzzle = Late<Minigames.PuzzleController>("Puzzle", p =>
+            {
+                p.MovingObjects = new List<Minigames.MovingObject>();
+                for (int i = 0; i < 3; i++)
+                {
+                    var piece = Obj<Minigames.PuzzlePiece>("Piece" + i, p.transform, new Vector3(i, 0, 0), true);
+                    piece.isPlaced = i > 0;
+                    p.MovingObjects.Add(piece);
+                }
+            });
+            LoadLevel("Sisters_Kitchen", () => Level(place.gameObject, block.gameObject, puzzle.gameObject,
+                Late<Sisters_KitchenPuzzle_HintTest>("Hint", h => { h.PlaceAction = place; h.BlockAction = block; h.controller = puzzle; }).gameObject));
+            Assert.True(block.Action.GetExecuted());
+            Assert.False(place.Action.GetExecuted());
+        }
+
+        [Fact]
+        public void AZoomStaysHiddenUntilItsMenuHasLoaded()
+        {
+            GameHost.Boot();
+            GameObject Menu(string name) { var m = Obj<advMenuSelector>("menu"); m.MenuName = name; return m.gameObject; }
+            GameHost.AddScene("AdventureMenu", () => new[] { Go("adventure menu") });
+            GameHost.AddScene("ZoomMenu", () => new[] { Go("zoom menu") });
+            GameObject zoom = null;
+            var seen = new List<string>();
+            GameHost.AddScene("Gate_Box", () => new[] { Menu("ZoomMenu"), (zoom = Late<boZoom>("Box", z => z.ZoomCamera = Camera.main).gameObject) });
+            LoadLevel("Gate_Start", () => Level(Menu("AdventureMenu")));
+            StandIn.Frame(2);
+            PRIRATIX.SceneManager.OnSceneLoad += r => seen.Add(r.name + ":" + zoom.activeSelf);
+
+            GameManager.Instance.StartLevel("Gate_Box", false, true, false);
+            StandIn.Frame(3);
+            Assert.Contains("ZoomMenu:False", seen);
+            Assert.True(zoom.activeSelf);
+            Assert.NotNull(zoom.transform.parent.GetComponent<boZoomAnimAfterMenu>());
+        }
+
+        [Fact]
+        public void AButtonShowsItsHoverAndPressedStatesUnderTheMouse()
+        {
+            GameHost.Boot();
+            Camera cam = UICam();
+            cam.transform.position = new Vector3(0, 0, -10);
+            boButton button = Late<boButton>("Button", b =>
+            {
+                b.gameObject.AddComponent<BoxCollider>();
+                b.NormalState = Go("Normal", b.transform); b.ActiveState = Go("Active", b.transform); b.PressedState = Go("Pressed", b.transform);
+            });
+            Assert.Equal("N", States());
+            string States() => (button.NormalState.activeSelf ? "N" : "") + (button.ActiveState.activeSelf ? "A" : "") + (button.PressedState.activeSelf ? "P" : "");
+
+            StandIn.MouseMove(cam.WorldToScreenPoint(Vector3.zero)); StandIn.Frame();
+            Assert.Equal("A", States());
+            StandIn.MouseDown(); StandIn.Frame();
+            Assert.Equal("AP", States());
+            StandIn.MouseUp(); StandIn.Run(0.1f);
+            Assert.Equal("A", States());
+            StandIn.MouseMove(new Vector2(5, 5)); StandIn.Frame();
+            Assert.Equal("N", States());
         }
     }
 }

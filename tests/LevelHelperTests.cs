@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Adv;
 using PRIRATIX;
 using UnityEngine;
@@ -97,9 +99,7 @@ namespace Game.Tests
                 prev = Button<boDiaryActSelector>("Prev", null, -3, -3);
                 next.ActsButtons = prev.ActsButtons = acts;
                 prev.IsPrevious = true;
-                var all = new List<GameObject> { UICam().gameObject, next.gameObject, prev.gameObject };
-                all.AddRange(acts.ConvertAll(a => a.gameObject));
-                return all.ToArray();
+                return acts.ConvertAll(a => a.gameObject).Concat(new[] { UICam().gameObject, next.gameObject, prev.gameObject }).ToArray();
             });
 
             Press(next);
@@ -245,7 +245,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AZoomsCloseButtonClosesItOrOnlyHidesItAndATapOnItWorksToo()
+        public void ATapOnAZoomsCloseButtonClosesItOrOnlyHidesIt()
         {
             GameHost.Boot();
             boButtonClose close = null;
@@ -307,16 +307,16 @@ namespace Game.Tests
         // The game's resources plus one more file, in a folder of this test's own.
         static void WithResource(string path, string text)
         {
-            string from = StandIn.ResourcesPath, to = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-            foreach (string f in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
+            string from = StandIn.ResourcesPath, to = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+            foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {
-                string dst = System.IO.Path.Combine(to, System.IO.Path.GetRelativePath(from, f));
-                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dst));
-                System.IO.File.Copy(f, dst);
+                string dst = Path.Combine(to, Path.GetRelativePath(from, f));
+                Directory.CreateDirectory(Path.GetDirectoryName(dst));
+                File.Copy(f, dst);
             }
-            string file = System.IO.Path.Combine(to, path);
-            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-            System.IO.File.WriteAllText(file, text);
+            string file = Path.Combine(to, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, text);
             StandIn.ResourcesPath = to;
         }
 
@@ -496,6 +496,30 @@ namespace Game.Tests
             ClickOn(minute);
             StandIn.Run(0.5f);
             Assert.True(final.Action.GetExecuted());
+        }
+
+        [Fact]
+        public void ADialTurnsWithADragAroundItAndSnapsToItsStep()
+        {
+            GameHost.Boot();
+            GameObject dial = Go("Dial", null, default, true);
+            dial.GetComponent<BoxCollider2D>().size = new Vector2(2, 2);
+            RotateObject rotate = dial.AddComponent<RotateObject>();
+            rotate.RotationStep = new Vector3(0, 0, 90); rotate.RotationByClick = false;
+            int ends = 0;
+            rotate.OnRotateEnd += o => ends++;
+            LoadLevel("Dial", () => Level(dial));
+
+            for (int a = 5; a <= 75; a += 10)
+            {
+                StandIn.MouseMove(Camera.main.WorldToScreenPoint(new Vector3(0.8f * Mathf.Cos(a * Mathf.Deg2Rad), 0.8f * Mathf.Sin(a * Mathf.Deg2Rad), 0)));
+                if (a == 5) StandIn.MouseDown();
+                StandIn.Frame();
+            }
+            StandIn.MouseUp();
+            StandIn.Run(1f);
+            Assert.Equal(90f, dial.transform.localEulerAngles.z, 1);
+            Assert.Equal(1, ends);
         }
     }
 }
