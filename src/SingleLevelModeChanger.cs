@@ -11,6 +11,6 @@ public class SingleLevelModeChanger : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        SingletonMB<GameManager>.Instance.IsSingleLevelMode = false;
+        SingletonMB<GameManager>.Instance.IsSingleLevelMode = IsSingleLevelMode;
     }
 }

@@ -39,16 +39,17 @@ namespace Adv
             {
                 bool needExecuteEffect = true;
                 // For switch actions, SwitchCheck picks which toggle direction plays the effect.
-                // IsExecuted has already been updated by OnExecuted here.
+                // The saved state has already been updated by OnExecuted here (IsExecuted would
+                // read false while this effect's own animation is registered).
                 if(action.IsSwitch)
                 {
                     switch (SwitchCheck)
                     {
                         case SwitchCheckStates.On:
-                            needExecuteEffect = action.IsExecuted();
+                            needExecuteEffect = action.GetExecuted();
                             break;
                         case SwitchCheckStates.Off:
-                            needExecuteEffect = !action.IsExecuted();
+                            needExecuteEffect = !action.GetExecuted();
                             break;
                         default:
                             break;
@@ -58,6 +59,10 @@ namespace Adv
                 if (needExecuteEffect)
                 {
                     effect.StartEffect();
+                }
+                else
+                {
+                    OnEffectComplete();
                 }
             }
         }

@@ -123,8 +123,10 @@ namespace Adv
                 {
                     PRIRATIX.SingletonMB<advGameplayMenuManager>.Instance.SetMenuVisible(false);
                 }
-                OnActionExecuted(action);
+                // Marked before the subclass runs, so an effect that completes at once is not
+                // left marked as started.
                 EffectStarted = true;
+                OnActionExecuted(action);
             }
         }
 

@@ -308,7 +308,7 @@ namespace PRIRATIX
                         uiAnim.RebuildSpriteList();
                         // Click length is frames / framesPerSecond; if all are zero, maxWait stays
                         // -1 and Disable follows at once.
-                        float animTime = (uiAnim.framesPerSecond == 0) ? 0 : (uiAnim.frames / uiAnim.framesPerSecond);
+                        float animTime = (uiAnim.framesPerSecond == 0) ? 0 : (uiAnim.frames / (float)uiAnim.framesPerSecond);
                         if (animTime > 0 && animTime > maxWait)
                         {
                             maxWait = animTime;
@@ -374,7 +374,7 @@ namespace PRIRATIX
                         {
                             // A non-looping idle animation replays after its own length plus a
                             // random 0–30 s pause.
-                            float waitTime = (uiAnim.framesPerSecond > 0) ? (uiAnim.frames / uiAnim.framesPerSecond) : 0;
+                            float waitTime = (uiAnim.framesPerSecond > 0) ? (uiAnim.frames / (float)uiAnim.framesPerSecond) : 0;
                             waitTime += UnityEngine.Random.Range(0.0f, 30.0f);
                             SingletonMB<CoroutineManager>.Instance.AddCoroutine(this, WaitAndRestartAnim(uiAnim, waitTime));
                         }
@@ -425,7 +425,7 @@ namespace PRIRATIX
             {
                 anim.RebuildSpriteList();
                 anim.ResetToBeginning();
-                float nextWaitTime = (anim.framesPerSecond > 0) ? (anim.frames / anim.framesPerSecond) : 0;
+                float nextWaitTime = (anim.framesPerSecond > 0) ? (anim.frames / (float)anim.framesPerSecond) : 0;
                 nextWaitTime += UnityEngine.Random.Range(0.0f, 30.0f);
                 SingletonMB<CoroutineManager>.Instance.AddCoroutine(this, WaitAndRestartAnim(anim, nextWaitTime));
             }

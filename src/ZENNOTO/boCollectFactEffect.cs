@@ -34,7 +34,7 @@ namespace ZENNOTO
         public gzEffect PencilEffectPrefab;      //pencil effect prefab
 
 
-        void Start()
+        void Awake()
         {
             CollectionVisual collectionVisual = GetComponent<CollectionVisual>();
             // Stays subscribed until StartEffect runs, so the effect plays at most once per

@@ -13,7 +13,8 @@ namespace UnityEngine
         internal bool started;
         internal bool enabledCalled;
 
-        public GameObject gameObject { get; internal set; }
+        internal GameObject owner;
+        public GameObject gameObject { get { return owner; } }  // no setter, as in Unity: reflection copies of public properties must not re-point it
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 

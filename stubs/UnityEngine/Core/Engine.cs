@@ -128,14 +128,17 @@ namespace UnityEngine
             else if (!b.enabled && b.enabledCalled) { b.enabledCalled = false; Call(b, "OnDisable"); }
         }
 
-        internal static void SuspendAwake() { suspendAwake++; }
+        // A suspension opened while an outer one is being woken (an Instantiate inside Awake) wakes only its own objects.
+        static readonly Stack<int> deferredFrom = new Stack<int>();
+        internal static void SuspendAwake() { if (suspendAwake++ == 0) deferredFrom.Push(deferred.Count); }
         internal static void ResumeAwake()
         {
             if (--suspendAwake > 0) return;
-            while (deferred.Count > 0)
+            int from = deferredFrom.Count > 0 ? deferredFrom.Pop() : 0;
+            while (deferred.Count > from)
             {
-                GameObject go = deferred[0];
-                deferred.RemoveAt(0);
+                GameObject go = deferred[from];
+                deferred.RemoveAt(from);
                 if (!go.destroyed && go.activeInHierarchy) foreach (Component c in go.components.ToArray()) Wake(c);
             }
         }
@@ -495,6 +498,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             pendingLoads.Clear();
             deferred.Clear();
+            deferredFrom.Clear();
             suspendAwake = 0;
             loadedLevelName = "";
             Time.ResetTime();

@@ -20,7 +20,7 @@ namespace UnityEngine
             this.name = name;
             isAsset = Engine.creatingAsset > 0;
             ownTransform = new Transform();
-            ownTransform.gameObject = this;
+            ownTransform.owner = this;
             this.components.Add(ownTransform);
             Engine.Register(this);
             foreach (Type t in components) AddComponent(t);
@@ -56,7 +56,7 @@ namespace UnityEngine
                     if (needed != null && GetComponent(needed) == null) AddComponent(needed);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
-            c.gameObject = this;
+            c.owner = this;
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;
