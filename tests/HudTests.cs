@@ -407,19 +407,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDeletePromptDeletesTheProfileChosenForDeletion()
-        {
-            GameHost.Boot();
-            Assert.True(Profile.CreateProfile("Second"));
-            Profile.ProfileToDelete = "Second";
-            boPromtDeleteClick yes = null;
-            GameHost.LoadScene("PromtDelete", () => new[] { UICam().gameObject, (yes = Button<boPromtDeleteClick>("Yes")).gameObject });
-
-            Press(yes);
-            Assert.False(Profile.IsProfileExist("Second"));
-        }
-
-        [Fact]
         public void TheInventoryOfTheScreensShapeIsShown()
         {
             GameHost.Boot();

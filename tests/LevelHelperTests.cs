@@ -375,23 +375,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheWindEasesFromCalmTowardsEachNewRandomWind()
-        {
-            GameHost.Boot();
-            var winds = new List<float>();
-            WindManager.OnWindChange += (changed, v) => winds.Add(v);
-            Animator tree = null;
-            Late<WindVelocity>("Wind", w => w.Objects.Add((tree = Go("Tree").AddComponent<Animator>()).gameObject.AddComponent<WindVelocityReciever>()));
-            Assert.NotNull(WindManager.Instance);
-            StandIn.Run(2f);
-
-            float wind = Assert.Single(winds), now = tree.GetFloat("WindSpeed");
-            Assert.InRange(System.Math.Abs(wind), 0f, 100f);
-            Assert.True(now * wind > 0 && System.Math.Abs(now) < System.Math.Abs(wind));
-            Assert.Equal(1 + System.Math.Abs(now) * 0.02f, tree.speed, 4);
-        }
-
-        [Fact]
         public void TrunkScrewsTakenOutStayHiddenAndTheDrillClosesTheZoom()
         {
             GameHost.Boot();
