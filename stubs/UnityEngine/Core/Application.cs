@@ -27,15 +27,9 @@ namespace UnityEngine
             set { dataFolder = value; }
         }
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static string version => "1.0";
-        public static string productName => "Game";
-        public static string companyName => "Company";
-        public static string unityVersion => "5.6.0f3";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         // Stand-in only: the network the host gives the game; offline unless a test sets it.
         public static NetworkReachability StandInReachability = NetworkReachability.NotReachable;
@@ -76,11 +70,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool isLoaded => name != null;
-    }
 
     public static class SceneManager
     {
@@ -91,6 +80,5 @@ namespace UnityEngine.SceneManagement
         {
             return Engine.RequestLoad(sceneName, mode == LoadSceneMode.Additive, true);
         }
-        public static Scene GetActiveScene() { return new Scene { name = Engine.loadedLevelName }; }
     }
 }

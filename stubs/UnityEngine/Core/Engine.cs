@@ -548,7 +548,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name) { layer = src.layer, tag = src.tag, isStatic = src.isStatic };
+            var go = new GameObject(src.name) { layer = src.layer, tag = src.tag };
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.localPosition = src.transform.localPosition;

@@ -15,8 +15,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static string inputString { get; private set; } = "";
         public static bool touchSupported => false;
-        public static bool mousePresent => true;
-        public static bool multiTouchEnabled { get; set; }
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
@@ -38,8 +36,6 @@ namespace UnityEngine
                 if (string.Equals(k.ToString(), name.Replace(" ", ""), System.StringComparison.OrdinalIgnoreCase)) return k;
             throw new System.ArgumentException("Input Key named: " + name + " is unknown");
         }
-        public static bool anyKey => keysHeld.Count > 0 || held[0] || held[1] || held[2];
-        public static bool anyKeyDown => keysDown.Count > 0 || down[0] || down[1] || down[2];
         public static float GetAxis(string axisName) { return 0f; }
 
         internal static void SetButton(int button, bool state) { pending[button] = state; }
@@ -81,6 +77,5 @@ namespace UnityEngine
         public static float dpi => 96f;
         public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; }
-        public static void SetResolution(int width, int height, bool fullscreen) { fullScreen = fullscreen; }
     }
 }

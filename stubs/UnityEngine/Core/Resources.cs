@@ -57,7 +57,6 @@ namespace UnityEngine
         static bool IsArt(Type type) { return Array.IndexOf(artTypes, type.Name) >= 0 && type.Namespace == "UnityEngine"; }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
-        public static void UnloadAsset(Object asset) { }
 
         internal static void ClearCache() { cache.Clear(); }
     }

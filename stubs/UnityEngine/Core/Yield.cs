@@ -66,9 +66,4 @@ namespace UnityEngine
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
     }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
 }
