@@ -1,6 +1,6 @@
 // Stand-in for AVPro Video's MediaPlayer (Unity plug-in, not in the repo): decodes and shows nothing.
 // An opened video reports itself ready on the next frame, plays for StandInDuration seconds of game
-// time, then reports itself finished, so cutscenes end. Events are raised from Update, as the plug-in does.
+// time (one when not set), then reports itself finished, so cutscenes end. Events are raised from Update, as the plug-in does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,21 +49,13 @@ namespace RenderHeads.Media.AVProVideo
             RelativeToStreamingAssetsFolder,
         }
 
-        // Stand-in only: seconds of game time a video plays when StandInDuration is not set (reset to 1).
-        public static float StandInDefaultDuration = 1f;
-
-        static MediaPlayer()
-        {
-            Engine.ResetStatics += () => StandInDefaultDuration = 1f;
-        }
-
         public bool m_AutoOpen = true;
         public bool m_AutoStart = true;
         public float m_Volume = 1f;
         public bool m_Muted;
         public string m_VideoPath;
 
-        // Stand-in only: this player's video length in seconds; negative uses StandInDefaultDuration.
+        // Stand-in only: this player's video length in seconds; negative plays one second.
         public float StandInDuration = -1f;
 
         private MediaPlayerEvent events;
@@ -81,8 +73,7 @@ namespace RenderHeads.Media.AVProVideo
 
         public IMediaControl Control { get { return control; } }
 
-        // Stand-in only: the path given to the last open, and whether the video is playing now.
-        public string StandInOpenedPath { get { return control != null ? control.path : null; } }
+        // Stand-in only: whether the video is playing now.
         public bool StandInIsPlaying { get { return control != null && control.playing; } }
 
         protected void Start()
@@ -95,7 +86,7 @@ namespace RenderHeads.Media.AVProVideo
         {
             if (string.IsNullOrEmpty(path))
                 return false;
-            control = new StandInControl { path = path, playRequested = autoPlay };
+            control = new StandInControl { playRequested = autoPlay };
             return true;
         }
 
@@ -147,7 +138,7 @@ namespace RenderHeads.Media.AVProVideo
                 return;
             }
             c.position += Time.deltaTime;
-            float duration = StandInDuration >= 0f ? StandInDuration : StandInDefaultDuration;
+            float duration = StandInDuration >= 0f ? StandInDuration : 1f;
             if (c.position >= duration)
             {
                 c.playing = false;
@@ -158,7 +149,6 @@ namespace RenderHeads.Media.AVProVideo
 
         private class StandInControl : IMediaControl
         {
-            public string path;
             public bool ready, playRequested, playing, started, finished;
             public float position;
 

@@ -1,5 +1,5 @@
 // Stand-in for DOTween's Tween/Tweener (Unity plug-in, not in the repo): a tween advances with the
-// engine's frames (game time, or unscaled time after SetUpdate(true)), reaches its end value exactly,
+// engine's frames (game time), reaches its end value exactly,
 // then calls OnComplete; killed tweens and tweens whose target was destroyed stop silently.
 using System;
 using UnityEngine;
@@ -11,7 +11,7 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
 
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast }
     public enum PathType { Linear, CatmullRom }
 
@@ -23,7 +23,6 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
         internal LoopType loopType;
-        internal bool unscaled;
         internal bool autoKill = true;
         internal TweenCallback onComplete;
 

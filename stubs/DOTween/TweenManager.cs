@@ -25,7 +25,7 @@ namespace DG.Tweening
             {
                 if (!t.active) continue;
                 if (t.TargetDestroyed) { t.active = false; continue; }
-                try { t.Advance(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime); }
+                try { t.Advance(Time.deltaTime); }
                 catch (Exception e) { t.active = false; Debug.LogException(e); }
             }
             tweens.RemoveAll(t => !t.active);

@@ -1,5 +1,5 @@
-// Stand-in for DOTween's tween settings (Unity plug-in, not in the repo): callbacks, ease, From and
-// independent (unscaled) update, chained on the tween.
+// Stand-in for DOTween's tween settings (Unity plug-in, not in the repo): callbacks, ease and From,
+// chained on the tween.
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -20,12 +20,6 @@ namespace DG.Tweening
         public static T From<T>(this T t) where T : Tweener
         {
             if (t != null && t.active) t.MakeFrom();
-            return t;
-        }
-
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            if (t != null) t.unscaled = isIndependentUpdate;
             return t;
         }
     }

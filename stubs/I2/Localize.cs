@@ -7,19 +7,16 @@ namespace I2.Loc
     public class Localize : MonoBehaviour
     {
         public string mTerm = string.Empty;
-        public string mTermSecondary = string.Empty;
         string localizedTerm, localizedLanguage;
 
         public string Term
         {
             get { return mTerm; }
-            set { SetTerm(value); }
         }
 
         public void SetTerm(string primary, string secondary = null)
         {
             if (primary != null) mTerm = primary;
-            if (secondary != null) mTermSecondary = secondary;
             OnLocalize();
         }
 

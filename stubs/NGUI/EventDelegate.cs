@@ -31,17 +31,6 @@ public class EventDelegate
         set { mTarget = value; mCallback = null; }
     }
 
-    public string methodName
-    {
-        get { return mMethodName; }
-        set { mMethodName = value; mCallback = null; }
-    }
-
-    public bool isValid
-    {
-        get { return mCallback != null || (!ReferenceEquals(mTarget, null) && !string.IsNullOrEmpty(mMethodName)); }
-    }
-
     void Set(Callback call)
     {
         mCallback = call;
@@ -104,13 +93,6 @@ public class EventDelegate
         return del;
     }
 
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        list.Add(del);
-    }
-
     public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
 
     public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
@@ -122,42 +104,5 @@ public class EventDelegate
         del.oneShot = oneShot;
         list.Add(del);
         return del;
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev.oneShot); }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-    {
-        if (list == null || ev == null) return;
-        EventDelegate copy = new EventDelegate(ev.mTarget, ev.mMethodName);
-        copy.mCallback = ev.mCallback;
-        copy.oneShot = oneShot;
-        list.Add(copy);
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; ++i)
-        {
-            EventDelegate d = list[i];
-            if (d != null && d.mCallback != null && d.mCallback.Equals(callback)) { list.RemoveAt(i); return true; }
-        }
-        return false;
-    }
-
-    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-    {
-        if (list == null || ev == null) return false;
-        for (int i = 0; i < list.Count; ++i)
-        {
-            EventDelegate d = list[i];
-            if (d == ev || (d != null && ReferenceEquals(d.mTarget, ev.mTarget) && d.mMethodName == ev.mMethodName))
-            {
-                list.RemoveAt(i);
-                return true;
-            }
-        }
-        return false;
     }
 }

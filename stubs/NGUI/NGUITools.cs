@@ -30,6 +30,5 @@ public static class NGUITools
 // Time that ignores Time.timeScale.
 public static class RealTime
 {
-    public static float time { get { return Time.realtimeSinceStartup; } }
     public static float deltaTime { get { return Time.unscaledDeltaTime; } }
 }

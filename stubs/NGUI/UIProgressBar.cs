@@ -1,13 +1,11 @@
 // Stand-in for NGUI's UIProgressBar and UISlider (Unity plug-in, not in the repo): a value clamped to 0..1 (snapped
-// to numberOfSteps), onChange runs with UIProgressBar.current set when it changes; a slider follows the pointer
+// to numberOfSteps), onChange runs when it changes; a slider follows the pointer
 // pressed and dragged on its collider, left to right. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
 {
-    public static UIProgressBar current;
-
     public int numberOfSteps;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -21,13 +19,7 @@ public class UIProgressBar : MonoBehaviour
             float v = Snap(Mathf.Clamp01(value));
             if (v == Snap(mValue)) return;
             mValue = v;
-            if (onChange.Count > 0)
-            {
-                UIProgressBar prev = current;
-                current = this;
-                try { EventDelegate.Execute(onChange); }
-                finally { current = prev; }
-            }
+            if (onChange.Count > 0) EventDelegate.Execute(onChange);
         }
     }
 

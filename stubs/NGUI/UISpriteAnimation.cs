@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UISpriteAnimation (Unity plug-in, not in the repo): steps the UISprite on the same object
-// through the atlas sprites whose names start with namePrefix, framesPerSecond frames a second (unscaled time).
+// through the atlas sprites whose names start with its prefix, framesPerSecond frames a second (unscaled time).
 // The atlas is not modelled: its sprite names are listed in atlasSpriteNames.
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,24 +28,11 @@ public class UISpriteAnimation : MonoBehaviour
         set { mFPS = value; }
     }
 
-    public string namePrefix
-    {
-        get { return mPrefix; }
-        set
-        {
-            if (mPrefix == value) return;
-            mPrefix = value;
-            RebuildSpriteList();
-        }
-    }
-
     public bool loop
     {
         get { return mLoop; }
         set { mLoop = value; }
     }
-
-    public bool isPlaying { get { return mActive; } }
 
     protected virtual void Start() { RebuildSpriteList(); }
 
@@ -76,9 +63,6 @@ public class UISpriteAnimation : MonoBehaviour
             if (!string.IsNullOrEmpty(n) && (string.IsNullOrEmpty(mPrefix) || n.StartsWith(mPrefix))) mSpriteNames.Add(n);
         mSpriteNames.Sort(System.StringComparer.Ordinal);
     }
-
-    public void Play() { mActive = true; }
-    public void Pause() { mActive = false; }
 
     public void ResetToBeginning()
     {

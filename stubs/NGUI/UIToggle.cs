@@ -1,12 +1,11 @@
 // Stand-in for NGUI's UIToggle (Unity plug-in, not in the repo): a checkbox / radio button. A click flips it,
-// toggles sharing a group keep only one on, and onChange runs with UIToggle.current set; nothing is drawn.
+// toggles sharing a group keep only one on, and onChange runs when it changes; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIToggle : MonoBehaviour
 {
     public static List<UIToggle> list = new List<UIToggle>();
-    public static UIToggle current;
 
     public int group;
     public bool startsActive;
@@ -18,7 +17,7 @@ public class UIToggle : MonoBehaviour
 
     static UIToggle()
     {
-        Engine.ResetStatics += () => { list.Clear(); current = null; };
+        Engine.ResetStatics += () => list.Clear();
     }
 
     public bool value
@@ -66,13 +65,7 @@ public class UIToggle : MonoBehaviour
         }
 
         mIsActive = state;
-        if (notify && onChange.Count > 0)
-        {
-            UIToggle prev = current;
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = prev; }
-        }
+        if (notify && onChange.Count > 0) EventDelegate.Execute(onChange);
     }
 
     bool AnotherActiveInGroup()

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UITweener and TweenPosition (Unity plug-in, not in the repo): the tweened value moves from
 // `from` to `to` over `duration` as frames pass (unscaled time when ignoreTimeScale), forward or in reverse, and
-// onFinished runs with UITweener.current set when a one-shot tween reaches its end.
+// onFinished runs when a one-shot tween reaches its end.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,8 +21,6 @@ public abstract class UITweener : MonoBehaviour
         PingPong,
     }
 
-    public static UITweener current;
-
     public Method method = Method.Linear;
     public Style style = Style.Once;
     public bool ignoreTimeScale = true;
@@ -34,12 +32,6 @@ public abstract class UITweener : MonoBehaviour
     [SerializeField] float mDirection = 1f;
     bool mStarted;
     float mDelayLeft;
-
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
 
     protected virtual void Start()
     {
@@ -83,13 +75,7 @@ public abstract class UITweener : MonoBehaviour
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
             enabled = false;
-            if (onFinished.Count > 0)
-            {
-                UITweener prev = current;
-                current = this;
-                try { EventDelegate.Execute(onFinished); }
-                finally { current = prev; }
-            }
+            if (onFinished.Count > 0) EventDelegate.Execute(onFinished);
         }
         else
         {
@@ -112,8 +98,6 @@ public abstract class UITweener : MonoBehaviour
     protected abstract void OnUpdate(float factor, bool isFinished);
 
     public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-    public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-    public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
 
     public void PlayForward() { Play(true); }
     public void PlayReverse() { Play(false); }

@@ -63,8 +63,6 @@ namespace OnePF
         public static bool StandInPurchasesSucceed;
         // Stand-in only: every SKU passed to purchaseProduct, in order.
         public static List<string> StandInPurchaseRequests = new List<string>();
-        // Stand-in only: the options given to the last init (null before).
-        public static Options StandInInitOptions;
 
         internal static readonly Queue<System.Action> pending = new Queue<System.Action>();
 
@@ -75,7 +73,6 @@ namespace OnePF
                 StandInOwnedSkus = new List<string>();
                 StandInPurchasesSucceed = false;
                 StandInPurchaseRequests = new List<string>();
-                StandInInitOptions = null;
                 pending.Clear();
             };
         }
@@ -87,7 +84,6 @@ namespace OnePF
 
         public static void init(Options options)
         {
-            StandInInitOptions = options;
             pending.Enqueue(OpenIABEventManager.RaiseBillingSupported);
         }
 

@@ -5,13 +5,11 @@ using UnityEngine;
 [System.Serializable]
 public class tk2dSpriteAnimationFrame
 {
-    public int spriteId;
 }
 
 [System.Serializable]
 public class tk2dSpriteAnimationClip
 {
-    public string name = "";
     public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
     public float fps = 30f;
 }

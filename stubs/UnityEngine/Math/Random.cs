@@ -29,12 +29,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { s_state = Seeded(seed); }
 
-        public static State state
-        {
-            get => s_state;
-            set => s_state = value;
-        }
-
         static uint NextUInt()
         {
             uint t = s_state.s0 ^ (s_state.s0 << 11);
@@ -68,28 +62,5 @@ namespace UnityEngine
                 return minInclusive - (int)(NextUInt() % span);
             }
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, Mathf.PI * 2f);
-                float r = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float angle = Range(0f, Mathf.PI * 2f);
-                float r = Mathf.Sqrt(1f - z * z);
-                return new Vector3(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r, z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Animator (and RuntimeAnimatorController, AnimatorControllerParameter,
-// AnimatorStateInfo): no state machine and nothing animated. Parameters are stored; Play, a trigger or
-// a changed bool/int enters a new state whose normalizedTime runs from 0 to 1 over its length (1 s of
-// game time, times speed) and on; enabling the animator restarts the default state, as Unity does.
+// AnimatorStateInfo): no state machine and nothing animated. Parameters are stored; a trigger or a
+// changed bool enters a new state whose normalizedTime runs from 0 to 1 over its length (1 s of game
+// time, times speed) and on; enabling the animator restarts the default state, as Unity does.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,20 +27,9 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_NameHash;
         internal float m_NormalizedTime;
-        internal float m_Length;
 
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return m_Length; } }
-        public int shortNameHash { get { return m_NameHash; } }
-        public int fullPathHash { get { return m_NameHash; } }
-        public bool loop { get { return false; } }
-
-        public bool IsName(string name)
-        {
-            return m_NameHash == Animator.StringToHash(name) || (m_NameHash != 0 && m_NameHash == Animator.StringToHash("Base Layer." + name));
-        }
     }
 
     public class Animator : Behaviour
@@ -74,8 +63,6 @@ namespace UnityEngine
             set { Advance(); m_Speed = value; }
         }
 
-        public bool applyRootMotion;
-
         public AnimatorControllerParameter[] parameters
         {
             get
@@ -85,8 +72,6 @@ namespace UnityEngine
                     : new AnimatorControllerParameter[0];
             }
         }
-
-        public int parameterCount { get { return parameters.Length; } }
 
         // Brings the state time up to the current game time (it stands still while disabled).
         void Advance()
@@ -107,25 +92,10 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Advance();
-            return new AnimatorStateInfo { m_NameHash = m_StateHash, m_NormalizedTime = m_StateTime / StateLength, m_Length = StateLength };
+            return new AnimatorStateInfo { m_NormalizedTime = m_StateTime / StateLength };
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Play(StringToHash(stateName), layer, normalizedTime);
-        }
-
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            EnterState(stateNameHash);
-            if (!float.IsNegativeInfinity(normalizedTime))
-                m_StateTime = normalizedTime * StateLength;
-        }
-
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_Values[id] = true; EnterState(m_StateHash); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { m_Values.Remove(id); }
 
         T Get<T>(int id)
         {
@@ -151,17 +121,9 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { SetDiscrete(StringToHash(name), value); }
-        public void SetBool(int id, bool value) { SetDiscrete(id, value); }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-        public bool GetBool(int id) { return Get<bool>(id); }
-        public void SetInteger(string name, int value) { SetDiscrete(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { SetDiscrete(id, value); }
-        public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
-        public int GetInteger(int id) { return Get<int>(id); }
-        public void SetFloat(string name, float value) { m_Values[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { m_Values[id] = value; }
         public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
-        public float GetFloat(int id) { return Get<float>(id); }
 
         static uint[] s_Crc;
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener): plays no sound. A playing source
-// reports isPlaying until its clip's length (divided by pitch) has passed on the unscaled clock, or
+// reports isPlaying until its clip's length has passed on the unscaled clock, or
 // until stopped; a looping one plays until stopped. Volume, mute, time and pause are kept (a time set
 // while stopped is where Play starts). Disabling the source stops it; enabling it plays its clip if
 // playOnAwake.
@@ -8,24 +8,17 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         float m_Length = 1f;
-        int m_Frequency = 44100;
-        int m_Channels = 1;
 
         // A blank clip of one second (placeholder for art that has no file).
         public AudioClip() { }
 
         public float length { get { return m_Length; } }
-        public int frequency { get { return m_Frequency; } }
-        public int channels { get { return m_Channels; } }
-        public int samples { get { return (int)(m_Length * m_Frequency); } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip
             {
                 name = name,
-                m_Channels = channels,
-                m_Frequency = frequency,
                 m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f
             };
         }
@@ -34,9 +27,8 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
 
-        static AudioListener() { Engine.ResetStatics += () => { volume = 1f; pause = false; }; }
+        static AudioListener() { Engine.ResetStatics += () => { volume = 1f; }; }
     }
 
     public class AudioSource : Behaviour
@@ -47,7 +39,6 @@ namespace UnityEngine
         [System.NonSerialized] bool m_Paused;
         [System.NonSerialized] float m_Start;        // clock value at which playback position 0 was (or would have been)
         [System.NonSerialized] float m_PausedAt;     // position when paused
-        [System.NonSerialized] float m_OneShotEnd = -1f;
         [System.NonSerialized] float m_Seek;         // position set while stopped, where the next Play starts
 
         public float volume = 1f;
@@ -79,23 +70,11 @@ namespace UnityEngine
             set { if (value != m_Clip) { m_Clip = value; m_Playing = false; m_Paused = false; } }
         }
 
-        public float pitch
-        {
-            get { return m_Pitch; }
-            set
-            {
-                float pos = Position;
-                m_Pitch = value;
-                if (m_Pitch != 0f) m_Start = Now - pos / m_Pitch;
-            }
-        }
-
         public bool isPlaying
         {
             get
             {
                 if (this == null || !isActiveAndEnabled) return false;
-                if (m_OneShotEnd > Now) return true;
                 if (!m_Playing || m_Paused || m_Clip == null) return false;
                 if (!loop && Position >= Length) { m_Playing = false; return false; }
                 return true;
@@ -132,7 +111,6 @@ namespace UnityEngine
         {
             m_Playing = false;
             m_Paused = false;
-            m_OneShotEnd = -1f;
         }
 
         public void Pause()
@@ -147,13 +125,6 @@ namespace UnityEngine
             if (!m_Paused) return;
             m_Paused = false;
             m_Start = Now - m_PausedAt / (m_Pitch != 0f ? m_Pitch : 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip == null) return;
-            float end = Now + clip.length / (m_Pitch != 0f ? Mathf.Abs(m_Pitch) : 1f);
-            m_OneShotEnd = Mathf.Max(m_OneShotEnd, end);
         }
     }
 }

@@ -16,13 +16,10 @@ namespace UnityEngine
         public RenderTexture targetTexture;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
-        float m_Aspect = -1f;
-
-        // Width / height of the view; follows the screen (or target texture) unless set.
+        // Width / height of the view; follows the screen (or target texture).
         public float aspect
         {
-            get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
-            set { m_Aspect = value; }
+            get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
         }
 
         float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }

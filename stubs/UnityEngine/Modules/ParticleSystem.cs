@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public struct Particle
         {
-            public Vector3 position;
             public Vector3 velocity;
         }
 
@@ -45,9 +44,6 @@ namespace UnityEngine
         }
 
         public int particleCount { get { return m_Particles.Length; } }
-
-        public bool isPlaying { get { return m_Playing && AliveSelf; } }
-        public bool isStopped { get { return !AliveSelf; } }
 
         bool AliveSelf { get { return m_Played && gameObject.activeInHierarchy && Now < AliveUntil; } }
 
@@ -81,15 +77,6 @@ namespace UnityEngine
             {
                 ps.m_Playing = false;
                 ps.m_EmitEnd = Mathf.Min(ps.m_EmitEnd, Now);
-            }
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.m_Particles = new Particle[0];
-                if (!ps.m_Playing) ps.m_Played = false;
             }
         }
 

@@ -10,16 +10,12 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public abstract class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         static Collider() { MouseEvents.Hook(); }
 
@@ -79,7 +75,7 @@ namespace UnityEngine
                     return false;
             }
             // the ray's direction is unit length, so the parameter is the world distance
-            hitInfo = new RaycastHit { collider = this, point = ray.origin + ray.direction * tMin, normal = -ray.direction, distance = tMin };
+            hitInfo = new RaycastHit { collider = this, distance = tMin };
             return true;
         }
     }
@@ -113,7 +109,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         // Every hit of the ray, nearest first.
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -135,12 +130,6 @@ namespace UnityEngine
             RaycastHit[] all = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = all.Length > 0 ? all[0] : default(RaycastHit);
             return all.Length > 0;
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, layerMask);
         }
     }
 

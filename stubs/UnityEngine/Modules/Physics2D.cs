@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics (Collider2D, Box/Circle/PolygonCollider2D, Physics2D, RaycastHit2D):
+// Stand-in for Unity's 2D physics (Collider2D, Box/PolygonCollider2D, Physics2D, RaycastHit2D):
 // no simulation; real point and ray hit-tests of the collider shapes in world space, using the
 // object's transform (position, rotation, scale).
 using System.Collections.Generic;
@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset;
 
         static Collider2D() { MouseEvents.Hook(); }
@@ -78,48 +77,6 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-
-        // Unity scales the circle by the larger of the x/y scales.
-        float WorldRadius
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
-            }
-        }
-
-        Vector2 WorldCenter
-        {
-            get
-            {
-                Vector3 c = transform.TransformPoint(new Vector3(offset.x, offset.y, 0f));
-                return new Vector2(c.x, c.y);
-            }
-        }
-
-        internal override bool ContainsLocal(Vector2 local)
-        {
-            Vector3 w = transform.TransformPoint(new Vector3(local.x, local.y, 0f));
-            return (new Vector2(w.x, w.y) - WorldCenter).magnitude <= WorldRadius;
-        }
-
-        internal override Vector2[] LocalOutline()
-        {
-            return new[] { offset };
-        }
-
-        internal override Bounds ComputeBounds()
-        {
-            Vector2 c = WorldCenter;
-            float r = WorldRadius;
-            return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(r * 2f, r * 2f, 0f));
-        }
-    }
-
     public class PolygonCollider2D : Collider2D
     {
         // Local-space outline.
@@ -155,23 +112,13 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public Vector2 normal;
         public float distance;
-        public float fraction;
-
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
-
-        public static bool queriesHitTriggers = true;
 
         static List<Collider2D> Candidates(int layerMask)
         {
@@ -180,16 +127,9 @@ namespace UnityEngine
             {
                 if (!c.InPhysics) continue;
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (c.isTrigger && !queriesHitTriggers) continue;
                 res.Add(c);
             }
             return res;
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            Collider2D[] all = OverlapPointAll(point, layerMask);
-            return all.Length > 0 ? all[0] : null;
         }
 
         // Hits ordered front to back (smallest z first).
@@ -223,14 +163,7 @@ namespace UnityEngine
                 if (t < 0f || t > distance) continue;
                 Vector3 p = ray.origin + dir * t;
                 if (!c.OverlapPoint(new Vector2(p.x, p.y))) continue;
-                res.Add(new RaycastHit2D
-                {
-                    collider = c,
-                    point = new Vector2(p.x, p.y),
-                    normal = new Vector2(-dir.x, -dir.y),
-                    distance = t,
-                    fraction = float.IsInfinity(distance) || distance == 0f ? t : t / distance
-                });
+                res.Add(new RaycastHit2D { collider = c, distance = t });
             }
             res.Sort((a, b) => a.distance.CompareTo(b.distance));
             return res.ToArray();

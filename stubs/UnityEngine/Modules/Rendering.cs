@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-
     public class Renderer : Component
     {
         public bool enabled = true;
@@ -68,12 +66,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-
-        public Mesh mesh
-        {
-            get { return sharedMesh ?? (sharedMesh = new Mesh()); }
-            set { sharedMesh = value; }
-        }
     }
 
     public class Mesh : Object
@@ -82,12 +74,6 @@ namespace UnityEngine
         Vector2[] m_Uv = new Vector2[0];
 
         public Bounds bounds;
-
-        public Vector3[] vertices
-        {
-            get { return (Vector3[])m_Vertices.Clone(); }
-            set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); }
-        }
 
         public Vector2[] uv
         {
@@ -142,8 +128,6 @@ namespace UnityEngine
             return m_Props.TryGetValue(prop, out v) && v is T ? (T)v : fallback;
         }
 
-        public bool HasProperty(string prop) { return m_Props.ContainsKey(prop); }
-
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
@@ -151,8 +135,6 @@ namespace UnityEngine
         public Color GetColor(string prop) { return Get(prop, Color.white); }
         public void SetVector(string prop, Vector4 value) { m_Props[prop] = value; }
         public Vector4 GetVector(string prop) { return Get(prop, Vector4.zero); }
-        public void SetFloat(string prop, float value) { m_Props[prop] = value; }
-        public float GetFloat(string prop) { return Get(prop, 0f); }
         public void SetTexture(string prop, Texture value) { m_Props[prop] = value; }
         public Texture GetTexture(string prop) { return Get<Texture>(prop, null); }
     }
@@ -163,7 +145,6 @@ namespace UnityEngine
         protected int m_Height;
 
         public TextureWrapMode wrapMode;
-        public FilterMode filterMode = FilterMode.Bilinear;
 
         public int width { get { return m_Width; } }
         public int height { get { return m_Height; } }
@@ -173,8 +154,6 @@ namespace UnityEngine
     {
         Color[] m_Pixels;
 
-        public TextureFormat format { get; private set; }
-
         // A blank placeholder (art that has no file): 32x32 opaque white.
         Texture2D() : this(32, 32) { }
 
@@ -183,7 +162,6 @@ namespace UnityEngine
         // A new texture is opaque white.
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            this.format = format;
             Resize(width, height);
         }
 
@@ -237,8 +215,6 @@ namespace UnityEngine
 
         public void Apply() { }
 
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-
         // Reads the size from a PNG or JPEG header; the pixels stay white (no decoding).
         public bool LoadImage(byte[] data)
         {
@@ -281,20 +257,11 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth;
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            m_Width = width;
-            m_Height = height;
-            this.depth = depth;
-        }
     }
 
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     // Old per-camera layers; nothing to draw.

@@ -7,22 +7,13 @@ namespace UnityEngine
 {
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
-
     public static class Cursor
     {
         public static bool visible = true;
-        public static CursorLockMode lockState;
-        internal static Texture2D texture;
-        internal static Vector2 hotspot;
 
-        static Cursor() { Engine.ResetStatics += () => { visible = true; lockState = CursorLockMode.None; texture = null; }; }
+        static Cursor() { Engine.ResetStatics += () => { visible = true; }; }
 
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-        {
-            Cursor.texture = texture;
-            Cursor.hotspot = hotspot;
-        }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public static class QualitySettings
@@ -70,7 +61,6 @@ namespace UnityEngine
 
         public int value;
 
-        public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
 
         public static string LayerToName(int layer)
@@ -86,17 +76,6 @@ namespace UnityEngine
             for (int i = 8; i < 32; i++)
                 if (s_Names[i] == null) { s_Names[i] = layerName; return i; }
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
         }
     }
 }

@@ -16,9 +16,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public byte[] bytes { get { return m_Bytes ?? new byte[0]; } }
-        public string text { get { return m_Bytes != null ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
 
         public Texture2D texture
         {
