@@ -13,8 +13,7 @@ namespace Game.Tests
         internal const string Scene = "Sisters_HO";
 
         // PRIRATIX.Profile is internal to the game: a saved local variable is read through reflection.
-        internal static T Saved<T>(string name, string location) =>
-            (T)typeof(GameManager).Assembly.GetType("PRIRATIX.Profile").GetMethod("LoadLocalVar").MakeGenericMethod(typeof(T)).Invoke(null, new object[] { name, location });
+        internal static T Saved<T>(string name, string location) => Profile.LoadLocalVar<T>(name, location);
 
         internal static advAction Action(string name, string scene, string moveTo = "NULL", bool zoom = false, params advAction[] after)
         {

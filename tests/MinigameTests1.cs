@@ -53,11 +53,7 @@ namespace Game.Tests
         }
 
         // A profile value as the game saved it (Profile is internal to the game).
-        static T Saved<T>(string key)
-        {
-            var m = typeof(GameManager).Assembly.GetType("PRIRATIX.Profile").GetMethod("LoadLocalVar").MakeGenericMethod(typeof(T));
-            return (T)m.Invoke(null, new object[] { key, "mg" });
-        }
+        static T Saved<T>(string key) => Profile.LoadLocalVar<T>(key, "mg");
 
         static bool Won(MinigameObserver obs) { return obs.MinigameAction.Action.GetExecuted(); }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using PRIRATIX;
 using UnityEngine;
 using Xunit;
@@ -11,18 +10,12 @@ namespace Game.Tests
 {
     public class ProfileTests
     {
-        // PRIRATIX.Profile is internal to the game: read and write it through reflection.
-        static readonly Type ProfileT = typeof(GameManager).Assembly.GetType("PRIRATIX.Profile");
-        internal static object P(string method, params object[] args) =>
-            ProfileT.GetMethod(method, BindingFlags.Public | BindingFlags.Static).Invoke(null, args);
-        internal static T Global<T>(string name, bool common = false) =>
-            (T)ProfileT.GetMethod("LoadGlobalVar").MakeGenericMethod(typeof(T)).Invoke(null, new object[] { name, common });
-        internal static void SetGlobal<T>(string name, T value, bool common = false) =>
-            ProfileT.GetMethod("SaveGlobalVar").MakeGenericMethod(typeof(T)).Invoke(null, new object[] { name, value, common });
-        static string Selected => (string)P("GetSelectedProfile");
-        static List<string> Profiles() { var l = new List<string>(); P("GetProfiles", l); return l; }
-        static bool Has(string name) => (bool)P("IsGlobalVarExist", name, false);
-        static void Use(string name) { P("CreateProfile", name); P("SelectProfile", name); }
+        internal static T Global<T>(string name, bool common = false) => Profile.LoadGlobalVar<T>(name, common);
+        internal static void SetGlobal<T>(string name, T value, bool common = false) => Profile.SaveGlobalVar(name, value, common);
+        static string Selected => Profile.GetSelectedProfile();
+        static List<string> Profiles() { var l = new List<string>(); Profile.GetProfiles(l); return l; }
+        static bool Has(string name) => Profile.IsGlobalVarExist(name, false);
+        static void Use(string name) { Profile.CreateProfile(name); Profile.SelectProfile(name); }
 
         static Camera cam;
         internal static GameObject UICam()
@@ -120,7 +113,7 @@ namespace Game.Tests
             PRIRATIX.SceneManager.OnSceneLoad += scene => opened.Add(scene.name);
             GameHost.AddScene("PromptEnterName", () => new GameObject[0]);
             GameHost.AddScene("ProfileExist", () => new GameObject[0]);
-            P("CreateProfile", "PLAYER");
+            Profile.CreateProfile("PLAYER");
             var form = NameForm<boNewProfile>("NewProfile");
             Assert.Equal("Player1", Name(form).text);
 
@@ -139,7 +132,7 @@ namespace Game.Tests
         public void RenameButtonRenamesTheSelectedProfileInPlaceAndSavesTheNewDifficulty()
         {
             GameHost.Boot();
-            P("CreateProfile", "ANNA");
+            Profile.CreateProfile("ANNA");
             GameManager.Instance.SetDifficulty(GameDifficulty.Expert);
             var form = NameForm<boRenameProfile>("RenameProfile");
             Assert.True(form.ExpertToggle.value);
@@ -312,14 +305,14 @@ namespace Game.Tests
             GameHost.LoadScene("Empty", () => new[] { new GameObject("empty") });
             Use("ANNA");
             SetGlobal("Coins", 5);
-            ProfileT.GetMethod("SaveLocalVar").MakeGenericMethod(typeof(bool)).Invoke(null, new object[] { "Opened", true, "Hall" });
+            Profile.SaveLocalVar("Opened", true, "Hall");
 
             Restart();
 
             Assert.Equal(new[] { "player", "ANNA" }, Profiles());
             Assert.Equal("ANNA", Selected);
             Assert.Equal(5, Global<int>("Coins"));
-            Assert.True((bool)ProfileT.GetMethod("LoadLocalVar").MakeGenericMethod(typeof(bool)).Invoke(null, new object[] { "Opened", "Hall" }));
+            Assert.True(Profile.LoadLocalVar<bool>("Opened", "Hall"));
         }
 
         [Fact]

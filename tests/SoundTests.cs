@@ -99,8 +99,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Second" }, Music());
         }
 
-        static T Local<T>(string name, string location) => (T)typeof(GameManager).Assembly.GetType("PRIRATIX.Profile")
-            .GetMethod("LoadLocalVar").MakeGenericMethod(typeof(T)).Invoke(null, new object[] { name, location });
+        static T Local<T>(string name, string location) => Profile.LoadLocalVar<T>(name, location);
 
         static SoundComponent Loop(string name, float seconds)
         {
