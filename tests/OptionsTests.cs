@@ -107,6 +107,7 @@ namespace Game.Tests
             Assert.False(Screen.fullScreen);
 
             Restart();
+            Assert.False(Screen.fullScreen);
             Assert.False(Gfx.Instance.IsFullScreen);
             Panel("Options", build);
             Assert.False(On(cursor));

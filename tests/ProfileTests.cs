@@ -134,6 +134,8 @@ namespace Game.Tests
             GameHost.Boot();
             Profile.CreateProfile("ANNA");
             GameManager.Instance.SetDifficulty(GameDifficulty.Expert);
+            SetGlobal("Coins", 5);
+            Profile.Save();
             var form = NameForm<boRenameProfile>("RenameProfile");
             Assert.True(form.ExpertToggle.value);
             Name(form).text = "Bob";
@@ -143,6 +145,8 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "BOB", "ANNA" }, Profiles());
             Assert.Equal("BOB", Selected);
+            Assert.Equal(5, Global<int>("Coins"));
+            Assert.Single(System.IO.Directory.GetFiles(gzApplication.GetAppSaveDataPath() + "/Profiles", "*.prf"));
             Assert.True(Global<bool>("ProfileNamed"));
             Assert.Equal(GameDifficulty.Hard, GameManager.Instance.GetDifficulty());
         }
@@ -367,6 +371,25 @@ namespace Game.Tests
             Panel("Options", build);
             Assert.True(sel.toggles[0].value);
             Assert.False(sel.toggles[1].value);
+        }
+
+        [Fact]
+        public void DifficultyNextButtonReportsTheNewDifficultyWhenThePanelCloses()
+        {
+            GameHost.Boot();
+            ButtonDifficultyNext next = null;
+            Panel("Options", () =>
+            {
+                next = Widget("Next", 0).AddComponent<ButtonDifficultyNext>();
+                next.Difficulty = next.gameObject.AddComponent<DifficultySelector>();
+                return new[] { UICam(), next.gameObject };
+            });
+
+            Click(next);
+            PRIRATIX.SceneManager.Instance.UnloadScene("Options");
+            StandIn.Frame(2);
+
+            Assert.Equal("Expert", UnityEngine.Analytics.Analytics.StandInEvents.Find(e => e.name == "Difficulty Set")?.values["New Difficulty"]);
         }
 
         [Fact]

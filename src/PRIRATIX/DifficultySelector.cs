@@ -23,8 +23,7 @@ namespace PRIRATIX
     /// </summary>
     public UIToggle[]       toggles;
     /// <summary>
-    /// Together these report the change only once, when the selector is destroyed. Only the Select
-    /// methods update diffAtSelect; Next and Prev don't.
+    /// Together these report the change only once, when the selector is destroyed.
     /// </summary>
     GameManager.GameDifficulty diffAtStart;
     GameManager.GameDifficulty diffAtSelect;
@@ -150,6 +149,7 @@ namespace PRIRATIX
       {
         diffHelper             = 0;
       }
+      diffAtSelect      = (GameManager.GameDifficulty)diffHelper;
       GameManager.Instance.SetDifficulty((GameManager.GameDifficulty)diffHelper);
       RefreshLabel();
     }
@@ -165,6 +165,7 @@ namespace PRIRATIX
       {
         diffHelper             = GameManager.Instance.NumDifficultyLevels - 1;
       }
+      diffAtSelect      = (GameManager.GameDifficulty)diffHelper;
       GameManager.Instance.SetDifficulty((GameManager.GameDifficulty)diffHelper);
       RefreshLabel();
     }

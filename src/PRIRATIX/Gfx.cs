@@ -30,6 +30,7 @@ namespace PRIRATIX
 
         void OnEnable()
         {
+            Screen.fullScreen = IsFullScreen;
         }
 
         void OnDisable()

@@ -413,6 +413,8 @@ namespace PRIRATIX
                             {
                                 profiles[selectedIndex] = renameTo;
                                 CommitProfiles(profiles);
+                                Saver.DeleteFile(gzApplication.GetAppSaveDataPath() + "/Profiles/" + UniqueProfile);
+                                UniqueProfile = Hash(renameTo) + ".prf";
                                 SelectProfile(renameTo);
                             }
                         }
