@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Recording entry points; both methods return without doing anything and the delegate is never
-/// invoked.
+/// Recording entry points. No screen recorder is built in, so nothing is recorded; stopping calls
+/// the delegate it is handed at once, as a finished conversion would.
 /// </summary>
 public class RecordingTool : SingletonMB<RecordingTool>
 {
@@ -14,6 +14,8 @@ public class RecordingTool : SingletonMB<RecordingTool>
 
 	public void StopRecording(OnVideoConverted OnConverted)
 	{
+		ConvertedDelegate = OnConverted;
+		ConvertedDelegate();
 	}
 
 	public void StartRecording(string fileName, string folderName)

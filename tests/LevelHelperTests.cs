@@ -504,5 +504,54 @@ namespace Game.Tests
             Assert.Equal(90f, dial.transform.localEulerAngles.z, 1);
             Assert.Equal(1, ends);
         }
+
+        [Fact]
+        public void ZoneHighlightsComeBackWhenTheGameResumesAfterAPause()
+        {
+            GameHost.Boot();
+            advAction stick = Action("PickStick", "Gate_Start");
+            Graph["Gate_Start"] = new List<advAction> { stick };
+            Assert.NotNull(advMap.Instance);
+            advActionMB stickMB = null;
+            LoadLevel("Gate_Start", () =>
+            {
+                var highlights = Obj<advHighlightsController>("Highlights");
+                highlights.HighlightEffectSmall = Prefab<gzEffect>("Glow", highlights.transform);
+                stickMB = ActionMB("PickStick", stick, null, false);
+                return Level(highlights.gameObject, stickMB.gameObject);
+            });
+            StandIn.Run(3f);
+            Assert.Equal(1, stickMB.transform.childCount);
+
+            GameManager.Instance.LockGameAll(true);
+            StandIn.Frame();
+            GameManager.Instance.LockGameAll(false);
+            StandIn.Run(3f);
+            Assert.Equal(2, stickMB.transform.childCount);
+        }
+
+        [Fact]
+        public void TheLongPressZoneIconsGoWhenAZoomOpensOverTheirLevel()
+        {
+            GameHost.Boot();
+            var cursor = ScriptableObject.CreateInstance<PRIRATIX.Cursor>();
+            cursor.Name = "DefaultAction";
+            CursorsManager.GetAllCursors().Add(cursor);
+            GameObject hint = Go("Hint", null, default, true);
+            hint.AddComponent<LongTouchObject>();
+            hint.AddComponent<TF1.boHintDisplayActiveZones>().IconsPrefabs.Add(Prefab("Icon_DefaultAction"));
+            GameHost.AddScene("Gate_Box", () => new[] { Go("box") });
+            LoadLevel("Gate_Start", () => Level(Manual("PickStick", "Gate_Start").gameObject, hint));
+            StandIn.MouseMove(Camera.main.WorldToScreenPoint(hint.transform.position));
+            StandIn.MouseDown();
+            StandIn.Run(1.2f);
+            StandIn.MouseUp();
+            StandIn.Frame();
+            Assert.NotNull(GameObject.Find("Icon_DefaultAction(Clone)"));
+
+            GameManager.Instance.StartLevel("Gate_Box", false, true, false);
+            StandIn.Run(1f);
+            Assert.Null(GameObject.Find("Icon_DefaultAction(Clone)"));
+        }
     }
 }

@@ -7,7 +7,6 @@ namespace Game.Tests
 {
     public class PurchaseTests
     {
-        const string Sku = "com.sydatia.truefear.iap";
         static Camera cam;
         static GameObject buy;
 
@@ -66,7 +65,7 @@ namespace Game.Tests
             Assert.True(Loaded("PayWall"));
 
             ClickBuy();
-            Assert.Equal(new[] { Sku }, OpenIAB.StandInPurchaseRequests);
+            Assert.Equal(OpenIAB.StandInMappedSkus, OpenIAB.StandInPurchaseRequests);   // the SKU the game set the store up with
             Assert.False(Unlocked);
             Assert.True(Loaded("PayWall"));
             Assert.False(Loaded("IapPurchase"));

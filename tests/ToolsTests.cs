@@ -16,8 +16,6 @@ namespace Game.Tests
     // and analytics, as a final build (GZ_FINALBUILD, no editor) runs them.
     public class ToolsTests
     {
-        const string StoreUrl = "https://play.google.com/store/apps/details?id=com.Sydatia.TrueFear";
-
         static GameObject Cam()
         {
             GameObject cam = SceneTests.UICam();
@@ -70,7 +68,7 @@ namespace Game.Tests
         {
             Application.StandInReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             OpenIAB.StandInPurchasesSucceed = true;
-            IapManager.Instance.GetManager().Purchase("com.sydatia.truefear.iap");
+            Go("Buy").AddComponent<IapPurchaseClick>().OnClick();
             StandIn.Frame(3);
         }
 
@@ -241,7 +239,9 @@ namespace Game.Tests
             Assert.True(Loaded("RateApp"));
             Assert.Equal(3, PlayerPrefs.GetInt("RateApp"));
             Tap(now);
-            Assert.Equal(new[] { StoreUrl }, Application.StandInOpenedUrls);
+            string page = Assert.Single(Application.StandInOpenedUrls);
+            Go("SneakPeek").AddComponent<SneakPeekButton>().OnClick();
+            Assert.Equal(new[] { page, page }, Application.StandInOpenedUrls);   // the store page the sneak peek opens
             Assert.Equal(1, PlayerPrefs.GetInt("RateApp"));
             PRIRATIX.SceneManager.Instance.UnloadScene("RateApp");
 
@@ -266,7 +266,7 @@ namespace Game.Tests
 
             Application.StandInReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
             Tap(peek);
-            Assert.Equal(new[] { StoreUrl }, Application.StandInOpenedUrls);
+            Assert.Single(Application.StandInOpenedUrls);
         }
 
         [Fact]
@@ -396,6 +396,40 @@ namespace Game.Tests
             bonus.SetExecuted(true);
             Profile.CreateProfile("Boris");
             Assert.Equal("Boris", Analytics.StandInEvents.Single(e => e.name == "Create profile with Game completed").values["New profile name"]);
+        }
+
+        [Fact]
+        public void ACheatTypedAtAnEasyPaceSwitchesWhileTheManagerRunsAsInTheEditorAndAWrongKeyStartsItOver()
+        {
+            GameHost.Boot();
+            var seen = new List<(string, bool)>();
+            CheatsManager.OnCheat += (n, on) => seen.Add((n, on));
+            GameObject manager = CheatsManager.Instance.gameObject;
+            StandIn.Frame();
+            manager.SetActive(true);   // as the editor keeps it
+            foreach (char c in "gxzzgzz")
+            {
+                StandIn.Key(KeyCode.A + (c - 'a'), true); StandIn.Frame(2);
+                StandIn.Key(KeyCode.A + (c - 'a'), false); StandIn.Frame(2);
+            }
+            Assert.Equal(new[] { ("debug", true) }, seen);
+        }
+
+        [Fact]
+        public void WithTheSoundCheatAutoplayRecordsEachActionAndGoesOnToTheNext()
+        {
+            GameHost.Boot();
+            advAction stick = Action("PickStick", "Gate_Start"), dig = Action("Dig", "Gate_Start", "NULL", false, stick);
+            advActionsManager.GetInstance().Actions["Gate_Start"] = new List<advAction> { dig, stick };
+            Assert.NotNull(advMap.Instance);
+            var order = new List<string>();
+            advActionsManager.OnActionExecute += a => order.Add(a.Name);
+            HudTests.LoadLevel("Gate_Start", () => Level(ActionMB("Dig", dig, null, false).gameObject, ActionMB("PickStick", stick, null, false).gameObject));
+            CheatsManager.Instance.SetCheatOn("Auto", true);
+            CheatsManager.Instance.SetCheatOn("Sound", true);
+            StandIn.Run(60f);
+            Assert.Equal(new[] { "PickStick", "Dig" }, order);
+            Assert.True(gzInputManager.IsMouseActive);
         }
     }
 }

@@ -216,12 +216,17 @@ namespace Game.Tests
                 go.AddComponent<ClickableObject>().OnClick += o => { clicked.Add(o.name); return true; };
                 go.AddComponent<AutoScaleCollider>();
             }
-            Room("Hall", true, key, chest);
+            GameObject lamp = Go("Lamp", null, new Vector3(-300, 0, 0));   // a 3D box
+            lamp.SetActive(false);
+            lamp.AddComponent<BoxCollider>().size = new Vector3(40, 40, 40);
+            lamp.AddComponent<AutoScaleCollider>();
+            Room("Hall", true, key, chest, lamp);
 
             Tap(85, 0);
             Tap(405, 0);
             Assert.Equal(new[] { "Key" }, clicked);
             Assert.Equal(new Vector2(180, 180), key.GetComponent<BoxCollider2D>().size);
+            Assert.Equal(new Vector3(60, 60, 60), lamp.GetComponent<BoxCollider>().size);
         }
 
         [Fact]

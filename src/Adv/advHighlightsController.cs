@@ -54,25 +54,25 @@ namespace Adv
 		void OnEnable()
 		{
 			advActionsManager.OnActionExecuteFinish += OnActionExecuteFinish;
-			PRIRATIX.gzApplication.OnGamePaused += OnPaused;
-			PRIRATIX.GameManager.OnLevelPaused += OnLevelPaused;
 		}
 
 		void OnDisable()
 		{
 			advActionsManager.OnActionExecuteFinish -= OnActionExecuteFinish;
-			PRIRATIX.gzApplication.OnGamePaused -= OnPaused;
-			PRIRATIX.GameManager.OnLevelPaused -= OnLevelPaused;
 		}
 
 		void Start()
 		{
+			PRIRATIX.gzApplication.OnGamePaused += OnPaused;
+			PRIRATIX.GameManager.OnLevelPaused += OnLevelPaused;
 			RefreshActionHighlights();
 			StartCoroutine(WaitAndUpdateHighlight(2.0f));
 		}
 
 		void OnDestroy()
 		{
+			PRIRATIX.gzApplication.OnGamePaused -= OnPaused;
+			PRIRATIX.GameManager.OnLevelPaused -= OnLevelPaused;
 		}
 
 		void OnActionExecuteFinish(advAction action)

@@ -75,13 +75,12 @@ namespace PRIRATIX
 		
 		public void CheckKeyDown()
 		{
-			// Any other frame, including one with no key pressed, resets the progress, so the
-			// whole sequence must be pressed on consecutive frames.
+			// Only another key going down resets the progress; frames without keys keep it.
 			if (Input.GetKeyDown(cheat.Substring(stage, 1)))
 			{
 				stage++;
 			}
-			else
+			else if (Input.anyKeyDown)
 			{
 				stage = 0;
 			}
@@ -223,6 +222,15 @@ namespace PRIRATIX
 		// Update is called once per frame
 		void Update()
 		{
+			foreach (CheatWatcher cheat in cheats)
+			{
+				bool bOn = cheat.CheatOn;
+				cheat.CheckKeyDown();
+				if (bOn != cheat.CheatOn)
+				{
+					OnCheatOn(cheat.Name, cheat.CheatOn);
+				}
+			}
 		}
 	}
 }

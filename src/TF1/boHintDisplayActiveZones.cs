@@ -95,7 +95,7 @@ namespace TF1
         {
             // Other levels may pause while this one keeps running. Only a pause of the level that
             // owns this object hides its icons.
-            if (level == transform.root)
+            if (level.transform == transform.root)
             {
                 HideActiveZones();
             }

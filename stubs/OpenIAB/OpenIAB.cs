@@ -63,6 +63,8 @@ namespace OnePF
         public static bool StandInPurchasesSucceed;
         // Stand-in only: every SKU passed to purchaseProduct, in order.
         public static List<string> StandInPurchaseRequests = new List<string>();
+        // Stand-in only: every SKU the app mapped for a store (mapSku), in order.
+        public static List<string> StandInMappedSkus = new List<string>();
 
         internal static readonly Queue<System.Action> pending = new Queue<System.Action>();
 
@@ -73,13 +75,15 @@ namespace OnePF
                 StandInOwnedSkus = new List<string>();
                 StandInPurchasesSucceed = false;
                 StandInPurchaseRequests = new List<string>();
+                StandInMappedSkus = new List<string>();
                 pending.Clear();
             };
         }
 
-        // The stand-in store knows the app's SKUs as they are, so there is nothing to map.
+        // The stand-in store knows the app's SKUs as they are, so it only keeps the SKU it was given.
         public static void mapSku(string sku, string storeName, string storeSku)
         {
+            StandInMappedSkus.Add(sku);
         }
 
         public static void init(Options options)

@@ -22,6 +22,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && held[button]; }
         public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && down[button]; }
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && up[button]; }
+        public static bool anyKeyDown => keysDown.Count > 0 || down[0] || down[1] || down[2];
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
