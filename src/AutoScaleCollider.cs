@@ -115,7 +115,7 @@ public class AutoScaleCollider : MonoBehaviour
 					BoxCollider boxC = go.GetComponent<BoxCollider>();
 					if(boxC)
 					{
-						boxC.size = new Vector3( boxC.size.x * maxScale, boxC.size.y * maxScale, boxC.size.z * maxScale);
+						boxC.size = new Vector3( boxC.size.x * maxScale, boxC.size.y * maxScale, boxC.size.z);
 					}
 				}
 #pragma warning restore

@@ -226,7 +226,7 @@ namespace Game.Tests
             Tap(405, 0);
             Assert.Equal(new[] { "Key" }, clicked);
             Assert.Equal(new Vector2(180, 180), key.GetComponent<BoxCollider2D>().size);
-            Assert.Equal(new Vector3(60, 60, 60), lamp.GetComponent<BoxCollider>().size);
+            Assert.Equal(new Vector3(60, 60, 40), lamp.GetComponent<BoxCollider>().size);
         }
 
         [Fact]
