@@ -215,8 +215,6 @@ public class mgHrestikNolikStrategyThree : IHrestikNolikSrategy {
 			// and list[0] throws.
 			int rnd = (int)(UnityEngine.Random.value*count);
 
-			// Shuffles after rnd is chosen, so a random pair is taken from a shuffled list.
-			list.RandomShuffle();
 			if (dlg != null) {
 				dlg(list[rnd*2], list[rnd*2+1]);
 			}

@@ -433,6 +433,35 @@ namespace Game.Tests
             Assert.True(Won(obs));
         }
 
+        [Fact]
+        public void AFreePieceDroppedOntoAMoveRestrictionGoesBack()
+        {
+            GameHost.Boot();
+            MovingObject plate = null;
+            Load(root =>
+            {
+                var mc = Obj("table", root).AddComponent<MovingObjectsController>();
+                Board(mc.transform);
+                mc.MovingObjects = new List<MovingObject>();
+                foreach (var name in new[] { "cup", "plate" })
+                {
+                    var go = Obj(name, mc.transform, name == "cup" ? -100 : 100, -100);
+                    go.AddComponent<MeshRenderer>();
+                    Box<DragableObject>(go, 60).SetReturnBack(false);
+                    mc.MovingObjects.Add(plate = go.AddComponent<MovingObject>());
+                }
+                var shelf = Obj("shelf", mc.transform, 0, 200).AddComponent<BoxCollider2D>();
+                shelf.size = new Vector2(80, 80);
+                mc.MoveRestriction = new List<Collider2D> { shelf };
+                return mc;
+            });
+            Drag(plate, new Vector3(-100, 300, 0), 60);
+            Assert.Equal(new Vector3(100, -100, 0), plate.transform.localPosition);
+            Assert.False(Profile.IsLocalVarExist("plate_X", "mg"));
+            Drag(plate, new Vector3(-100, 100, 0));
+            Assert.True(Profile.IsLocalVarExist("plate_X", "mg"));
+        }
+
         static T Zone<T>(string name, Transform root, float x, float y) where T : Component
         {
             return Box<DropZone>(Obj(name, root, x, y), 80).gameObject.AddComponent<T>();

@@ -169,6 +169,23 @@ public class MinigameTests2
         Assert.True(game.IsInWinState());
     }
 
+    [Fact]
+    public void HatchingTurnsTheToolPointIntoTheCoverPixelOfAScaledCover()
+    {
+        GameHost.Boot();
+        mgHatchingMovedController game = null;
+        Scene("Hatching", root =>
+        {
+            game = Hatching<mgHatchingMovedController>(root, 50);
+            game.CoverObject.GetComponent<tk2dSprite>().spriteSize = new Vector3(16, 16, 0);
+            game.CoverObject.GetComponent<PolygonCollider2D>().points = new[] { Vector2.zero, new Vector2(8, 0), new Vector2(8, 8), new Vector2(0, 8) };
+            game.HatchingToolTexture = new Texture2D(1, 1);
+        });
+        game.StartMinigame();
+        Drag(game.HatchingToolTransform, new Vector2(6.5f, 2.5f));
+        Assert.Equal(0f, ((Texture2D)game.CoverObject.GetComponent<Renderer>().material.mainTexture).GetPixel(3, 1).a);
+    }
+
     static T Card<T>(Transform parent, string name, float x) where T : mgPair
     {
         ClickableObject zone = Zone(name, parent, x, 0);
@@ -207,7 +224,7 @@ public class MinigameTests2
             game = A<mgPairsController>(root, "Pairs");
             Transform prefabs = Hidden(root);
             game.itemsPrefabsList = new List<Object>();
-            foreach (string kind in new[] { "Cup", "Key", "Ring" }) game.itemsPrefabsList.Add(Card<mgPair>(prefabs, kind, 0).gameObject);
+            foreach (string kind in new[] { "Cup", "Key" }) game.itemsPrefabsList.Add(Card<mgPair>(prefabs, kind, 0).gameObject);
             Places(root, game);
         });
         game.StartMinigame();
@@ -430,6 +447,7 @@ public class MinigameTests2
             b = SwapPlace(root, "B", 2, A<mgSwapItem>(root, "Moon", 2));
             a.Item.TargetPlace = b;
             b.Item.TargetPlace = a;
+            a.Item.AllowSwapAlways = b.Item.AllowSwapAlways = false;
             game.Items = new List<mgSwapItem> { a.Item, b.Item };
         });
         game.StartMinigame();
@@ -440,6 +458,7 @@ public class MinigameTests2
         TapPair(a, b);
         Assert.Equal("Sun", b.Item.name);
         Assert.Equal(2f, b.Item.transform.position.x, 3);
+        Assert.False(b.Item.IsActive);
         Assert.True(game.IsInWinState());
     }
 
@@ -456,7 +475,9 @@ public class MinigameTests2
             (sun = A<mgSwapItem>(root, "Sun", 0, 3)).gameObject.AddComponent<BoxCollider2D>().size = Vector2.one;
             sun.gameObject.AddComponent<DragableObject>();
             (a = SwapPlace(root, "A", -2, null)).gameObject.AddComponent<DropZone>();
+            a.AlignPoint = a.transform; sun.AlignPoint = sun.transform;
             mgSwapItemPlace b = SwapPlace(root, "B", 2, A<mgSwapItem>(root, "Moon", 2));
+            b.gameObject.AddComponent<DropZone>();
             sun.TargetPlace = a;
             b.Item.TargetPlace = b;
             game.Items = new List<mgSwapItem> { sun, b.Item };
@@ -468,8 +489,11 @@ public class MinigameTests2
         Drag(sun, new Vector2(0, 2), new Vector2(-1, -3));
         Assert.Null(a.Item);
         Assert.False(game.IsInWinState());
+        Drag(sun, new Vector2(2, 0));              // B holds the Moon
+        Assert.Null(sun.Place);
         Drag(sun, new Vector2(-2, 0), new Vector2(-2, 0));
         Assert.Same(a, sun.Place);
+        Assert.True((sun.transform.position - a.transform.position).magnitude < 0.01f);
         Assert.True(game.IsInWinState());
     }
 
@@ -506,6 +530,7 @@ public class MinigameTests2
         StandIn.Run(0.5f);
         Assert.True(game.RotationController.IsInWinState());
         Assert.False(b.Item.IsActive);
+        Assert.True(game.IsInWinState());
     }
 
     // A UI button on the UI layer, which only the UI camera (NGUI's UICamera) sees.
@@ -604,10 +629,9 @@ public class MinigameTests2
         return -1;
     }
 
-    [Fact]
-    public void NoughtsAndCrossesIsWonByThePlayersLineAgainstTheEasyComputer()
+    // A board where the easy computer plays first; returns once it has made its first move.
+    static mgHrestikNolikController Hrestik()
     {
-        GameHost.Boot();
         mgHrestikNolikController game = null;
         Scene("Hrestik", root =>
         {
@@ -621,6 +645,14 @@ public class MinigameTests2
         });
         game.StartMinigame();
         StandIn.Run(1.1f);
+        return game;
+    }
+
+    [Fact]
+    public void NoughtsAndCrossesIsWonByThePlayersLineAgainstTheEasyComputer()
+    {
+        GameHost.Boot();
+        mgHrestikNolikController game = Hrestik();
         Tap(game.zones[0].transform);
         Assert.Equal(HrestikNolikFigure.Nolik, game.GetFigureByIndices(0, 0));
         Tap(game.zones[4].transform);
@@ -633,6 +665,20 @@ public class MinigameTests2
             if (cell >= 0) Tap(game.zones[cell].transform);
         }
         Assert.True(game.IsInWinState());
+    }
+
+    [Fact]
+    public void TheComputerAnswersTheOppositeCornerWithAFreeCornerEveryGame()
+    {
+        for (int seed = 0; seed < 12; seed++)
+        {
+            GameHost.Boot();
+            Random.InitState(seed);
+            mgHrestikNolikController game = Hrestik();
+            Tap(game.zones[8].transform);
+            StandIn.Run(1.1f);
+            Assert.True(game.GetFigureByIndices(2, 0) == HrestikNolikFigure.Nolik || game.GetFigureByIndices(0, 2) == HrestikNolikFigure.Nolik);
+        }
     }
 
     [Fact]
@@ -775,5 +821,40 @@ public class MinigameTests2
         Assert.True(big.gameObject.activeSelf);
         Assert.False(small.gameObject.activeSelf);
         Assert.Equal(1.5f, big.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void SpringsStretchTheSpringToTheGap()
+    {
+        GameHost.Boot();
+        Z.Spring spring = null;
+        Scene("Springs", root =>
+        {
+            var springs = A<Z.Springs>(root, "Springs");
+            springs.Item = O("Lid", root, 0, 337.5f).transform; springs.Edge = O("Edge", root).transform;
+            springs.SpringsList.Add(spring = A<Z.Spring>(springs.transform, "Spring"));
+            spring.GetComponent<BoxCollider2D>().size = new Vector2(100, 300);
+        });
+        Assert.Equal(1.125f, spring.transform.localScale.y, 3);
+    }
+
+    [Fact]
+    public void PaintingDebugStartsTheGameAndResetColorsForgetsTheSavedColours()
+    {
+        GameHost.Boot();
+        MothersPaintingMinigameController game = null;
+        Scene("Painting", root =>
+        {
+            game = A<MothersPaintingMinigameController>(root, "Painting");
+            game.MyParts.Add(A<tk2dSprite>(root, "Wall").gameObject.AddComponent<PaintingPart>());
+            A<PaintingDebug>(root, "Debug").Controller = game;
+        });
+        Assert.False(game.IsActivated);
+        StandIn.Run(1f);
+        Assert.True(game.IsActivated);
+        game.MyParts[0].SetColor(Color.green);
+        game.SaveGame();
+        game.ResetColors();
+        Assert.False(Profile.IsLocalVarExist("Wall_Color_a", SceneOf(game)));
     }
 }

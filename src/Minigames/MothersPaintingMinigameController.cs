@@ -191,9 +191,8 @@ namespace Minigames
             MyParts.ForEach(_part =>
             {
 				string sceneName = PRIRATIX.SceneManager.GetSceneName(this.transform);
-				// Deletes the key named after the bare part name, not the per-channel keys that
-				// Save writes.
-				PRIRATIX.Profile.DeleteLocalVar(_part.name, sceneName);
+				foreach (string channel in new[] { "r", "g", "b", "a" })
+					PRIRATIX.Profile.DeleteLocalVar(_part.name + "_Color_" + channel, sceneName);
             });
         }
 

@@ -87,12 +87,11 @@ namespace Minigames
         }
         
         /// <summary>
-        /// The return value of OnObjectBeforeMove is ignored here, so a listener cannot veto the
-        /// drop. Only ReturnBackOnce rejects it.
+        /// A refusal from OnObjectBeforeMove sends the piece back, as ReturnBackOnce does.
         /// </summary>
         protected virtual bool OnDragDrop(DragableObject obj, DropZone zone) {
-            if (OnObjectBeforeMove != null) {
-                OnObjectBeforeMove(this);
+            if (OnObjectBeforeMove != null && !OnObjectBeforeMove(this)) {
+                obj.ReturnBackOnce = true;
             }
             if (obj.ReturnBackOnce) {
                 return false;

@@ -18,12 +18,9 @@ namespace Minigames
 
         void Start()
         {
+            StartCoroutine(DelayedAutoStart());
         }
 
-        /// <summary>
-        /// Not started by the empty Start, so the autostart only runs if something else starts this
-        /// coroutine.
-        /// </summary>
         IEnumerator DelayedAutoStart()
         {
             yield return new WaitForSeconds(0.5f);

@@ -196,8 +196,6 @@ namespace Minigames
 			hatchingPos.y -= CoverObject.transform.position.y;
 			hatchingPos.x /= (bounds.size.x / mUsingTexture.width);
 			hatchingPos.y /= (bounds.size.y / mUsingTexture.height);
-			Vector3 hatchingXY = HatchingToolTransform.TransformVector(HatchingToolTransform.position);
-			hatchingPos = new Vector2(hatchingXY.x, hatchingXY.y);
 
 			DoHatchingWork((int)hatchingPos.x, (int)hatchingPos.y, mIsEnter);
 			CheckProgress();

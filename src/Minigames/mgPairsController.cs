@@ -100,8 +100,6 @@ namespace Minigames
             IList<GameObject> shuffled_places = loaded_places.RandomShuffle(true);
             IList<Object> shuffled_items = itemsPrefabsList.RandomShuffle(true);
 
-            // Types start at 1, so shuffled_items[0] is never used and itemsPrefabsList needs at
-            // least one entry more than the pair types placed.
             int type_cnt = 1;
             int place_cnt = 0;
             do
@@ -112,7 +110,7 @@ namespace Minigames
                     // unpaired card.
                     if (items.Count < loaded_places.Count)
                     {
-                        CreateItem(type_cnt, shuffled_items[type_cnt], shuffled_places[place_cnt]);
+                        CreateItem(type_cnt, shuffled_items[type_cnt - 1], shuffled_places[place_cnt]);
                         ++place_cnt;
                     }
                     else

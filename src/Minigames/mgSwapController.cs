@@ -130,7 +130,7 @@ namespace Minigames
             // SwapOnEmpty to allow a move.
             if (swapItem && swapItem.IsActive && swapItem.gameObject.activeSelf)
             {
-                if (!item.IsLocked && !swapItem.IsLocked)
+                if (!item.IsLocked && !swapItem.IsLocked && item.Place)
                 {
                     // The dragged item is put back at its drag start so that the tween from there
                     // moves it onto the other place.

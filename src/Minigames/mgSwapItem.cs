@@ -173,7 +173,7 @@ namespace Minigames
             // An item that reaches its target with AllowSwapAlways off becomes inactive and can no
             // longer be selected or dragged.
             _IsCompleted = TargetPlace == Place;
-            if ( _IsCompleted && !AllowSwapAlways )
+            if ( _IsCompleted && !AllowSwapAlways && _IsActive )
             {
                 IsActive = false;
             }

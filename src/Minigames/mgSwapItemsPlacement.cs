@@ -84,6 +84,7 @@ namespace Minigames
                     }
                     item.Place = place;
                     item.IsActive = true;
+                    obj.ReturnBackOnce = false;
                     bResult = true;
                 }
             }

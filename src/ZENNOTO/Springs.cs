@@ -79,7 +79,7 @@ namespace ZENNOTO
 				Vector3 pos = nearSpring.transform.position;
 				pos.y = Item.position.y - diff / 2.0f;
 				nearSpring.transform.position = pos;
-				nearSpring.transform.localScale.Set(1.0f, scale, 1.0f);
+				nearSpring.transform.localScale = new Vector3(1.0f, scale, 1.0f);
 			}
 		}
 		#endregion

@@ -177,6 +177,7 @@ namespace ZENNOTO
         public override void SetMinigameActive(bool bActive)
         {
             StartCoroutine(SetMinigameEnable(bActive));
+            base.SetMinigameActive(bActive);
         }
     }
 }
