@@ -249,5 +249,21 @@ namespace Game.Tests
             Assert.False(anim.activeSelf);
             Assert.True(light.GetExecuted());
         }
+
+        [Fact]
+        public void AnActionAnimationThatLeavesGameplayRunningStillEnds()
+        {
+            GameHost.Boot();
+            advActionMB wave = Level.Spot(Level.Action("Wave"), 0f);
+            GameObject poster = Level.Obj("Poster", 5f), anim = Level.Obj("Waving", 0f);
+            var animation = anim.AddComponent<advActionAnimation>();
+            animation.ActionMB = wave; animation.TriggerName = ""; animation.PauseGameplay = false; animation.HideObjects.Add(poster);
+            Level.Load("Hall", wave, poster, anim);
+
+            wave.Execute();
+            Assert.False(poster.activeSelf);
+            StandIn.Run(1.5f);
+            Assert.True(poster.activeSelf);
+        }
     }
 }

@@ -63,5 +63,24 @@ namespace Game.Tests
             Assert.True(skip.activeSelf);
             Assert.False(screen.activeSelf);
         }
+
+        [Fact]
+        public void AVideoWaitsOutItsStartDelayBeforeItPlays()
+        {
+            GameHost.Boot();
+            MoviePlayer player = null;
+            GameHost.LoadScene("Cutscene", () =>
+            {
+                var go = new GameObject("B");
+                (player = go.AddComponent<MoviePlayer>()).StandInDuration = 1f;
+                var video = go.AddComponent<Video>();
+                video.VideoPath = "B"; video.PlayOnStart = true; video.StartDelayInSeconds = 1f;
+                return new[] { go };
+            });
+            StandIn.Run(0.5f);
+            Assert.False(player.StandInIsPlaying);
+            StandIn.Run(1f);
+            Assert.True(player.StandInIsPlaying);
+        }
     }
 }

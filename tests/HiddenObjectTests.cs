@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Adv;
 using HedgehogTeam.EasyTouch;
@@ -68,18 +69,25 @@ namespace Game.Tests
             return more.Concat(new[] { cam.gameObject, Obj<EasyTouch>("EasyTouch").gameObject }).ToArray();
         }
 
-        // The gameplay menu arrives through a MenuComparer (the mobile build's menu path); its root scene
-        // holds the anchor the menus go under, and the HUD.
+        // The gameplay menu arrives through a MenuComparer (the mobile build's menu path): the host supplies
+        // the MenuComparerMobile prefab the gameplay menu manager loads; its root scene holds the anchor the
+        // menus go under, and the HUD.
         internal static MenuComparer MenuComparerWithRoot(System.Func<GameObject[]> hud = null)
         {
             GameHost.AddScene("MenuRoot", () => new[] { Obj<UIAnchor>("anchor").gameObject }.Concat(hud == null ? new GameObject[0] : hud()));
-            var cmp = Obj<MenuComparer>("MenuComparer");
-            cmp.menuList = new List<GameObject> { new GameObject("HOMenu") };
-            cmp.menuList[0].SetActive(false);
-            cmp.rootSceneName = "MenuRoot";
-            Object.DontDestroyOnLoad(cmp.gameObject);
+            string from = StandIn.ResourcesPath, to = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+            foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(to, Path.GetRelativePath(from, f))));
+                File.Copy(f, Path.Combine(to, Path.GetRelativePath(from, f)));
+            }
+            File.WriteAllText(Path.Combine(to, "HOMenu.json"), "{\"name\": \"HOMenu\"}");
+            File.WriteAllText(Path.Combine(to, "MenuComparerMobile.json"),
+                "{\"name\": \"MenuComparerMobile\", \"components\": [{\"$type\": \"MenuComparer\", \"rootSceneName\": \"MenuRoot\", \"menuList\": [\"@HOMenu\"]}]}");
+            StandIn.ResourcesPath = to;
+            advGameplayMenuManager.Instance.ShowGameplayMenu("HOMenu");
             StandIn.Frame(2);
-            return cmp;
+            return advGameplayMenuManager.Instance.GetMenuComparer();
         }
 
         internal class HOScene
@@ -167,6 +175,31 @@ namespace Game.Tests
             Assert.True(s.StageAction.Action.GetExecuted());
             Assert.True(s.FinishAction.Action.GetExecuted());
             Assert.Equal(1, Saved<int>("_HO_Stage_", Scene));
+        }
+
+        [Fact]
+        public void HOBeginsOnTheSceneMenuPathWhereNoComparerLoadsTheMenu()
+        {
+            GameHost.Boot();
+            GameHost.AddScene("HOMenu", () => new GameObject[0]);
+            var s = new HOScene { Extra = (sc, ho) => Obj<advMenuSelector>("Menu", ho).MenuName = "HOMenu" };
+            GameHost.AddScene(Scene, () => BuildHO(s, new[] { "Key", "Cup" }));
+            PRIRATIX.SceneManager.Instance.LoadLevel(Scene);
+            StandIn.Run(2f);
+            Assert.Equal(2, s.Controller.AllLabels.Count);
+            ClickOn(s.Items[0]);
+            Assert.True(s.Items[0].IsFinded());
+        }
+
+        [Fact]
+        public void TheDebugCheatsKeyFindsItemsWhileTheCheatIsOn()
+        {
+            GameHost.Boot();
+            HOScene s = LoadHO(null, "Key", "Cup");
+            CheatsManager.Instance.SetCheatOn("Debug", true);
+            StandIn.Key(KeyCode.F, true);
+            StandIn.Frame(2);
+            Assert.All(s.Items, i => Assert.True(i.IsFinded()));
         }
 
         [Fact]

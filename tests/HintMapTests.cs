@@ -141,15 +141,31 @@ namespace Game.Tests
         {
             GameHost.Boot();
             int opened = 0;
-            PRIRATIX.SceneManager.OnSceneLoad += scene => opened += scene.name == "Diary_Gate" ? 1 : 0;
+            PRIRATIX.SceneManager.OnSceneLoad += scene => opened += scene.name.StartsWith("Diary_") ? 1 : 0;
             GameHost.AddScene("Diary_Gate", () => { GameObject d = Go("diary"); d.tag = "Diary"; return new[] { d }; });
-            LoadLevel("Gate_Gate", () => new[] { Go("gate") });
+            GameHost.AddScene("Diary_", () => new[] { Go("no diary") });
             GameHost.LoadScene("Hud", () => new[] { UICam(), Button<advDiaryButton>("DiaryButton").gameObject });
+            ClickButton(Object.FindObjectOfType<advDiaryButton>()); // no level: no diary
+            LoadLevel("Gate_Gate", () => new[] { Go("gate") });
 
             ClickButton(Object.FindObjectOfType<advDiaryButton>());
             Assert.Equal(RootObject.SceneType.Interface, PRIRATIX.SceneManager.GetLoadedScene("Diary_Gate").sceneType);
             ClickButton(Object.FindObjectOfType<advDiaryButton>());
             Assert.Equal(1, opened);
+        }
+
+        [Fact]
+        public void TutorialPanelWithoutLoopStaysOnItsLastVariant()
+        {
+            GameHost.Boot();
+            LoadLevel("Gate_Yard", () => new[] { Go("yard") });
+            var shown = new List<string>();
+            for (int i = 0; i < 4; i++)
+            {
+                GameManager.Instance.ShowTutorialPanel("Tip_Yard", 3, false);
+                shown.Add(Object.FindObjectOfType<advTutorialPanel>().text);
+            }
+            Assert.Equal(new[] { "Tip_Yard_0", "Tip_Yard_1", "Tip_Yard_2", "Tip_Yard_2" }, shown);
         }
 
         static boDiaryButton DiaryIcon(Collection facts)

@@ -77,8 +77,7 @@ namespace Adv
         }
 
         /// <summary>
-        /// Waits at least one frame and then until layer 0 reaches the end of its state. The effect
-        /// is completed only when it paused gameplay.
+        /// Waits at least one frame and then until layer 0 reaches the end of its state.
         /// </summary>
         IEnumerator WaitForAnimation()
         {
@@ -88,10 +87,7 @@ namespace Adv
             }
             while (anim.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.99999f);
 
-            if (PauseGameplay)
-            {
-                OnEffectComplete();
-            }
+            OnEffectComplete();
         }
     }
 }

@@ -15,9 +15,9 @@ namespace Adv
 			}
 
 			string currentChapterName = PRIRATIX.GameManager.Instance.GetCurrentChapterName();
-			// "NULL" is the chapter name meaning no diary panel is loaded; the cursor is still
+			// An empty chapter name (no current level) loads no diary panel; the cursor is still
 			// reset.
-			if (currentChapterName != "NULL")
+			if (currentChapterName != string.Empty)
 			{
 				PRIRATIX.SceneManager.Instance.LoadPanel("Diary_" + currentChapterName);
 			}

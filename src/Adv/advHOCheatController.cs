@@ -11,8 +11,12 @@ namespace Adv
 		public event CheatUseHandler OnCheatUse;
 		public delegate void CheatUseHandler();
 
-		void Start()
+		void Update()
 		{
+			if (Input.GetKeyDown(KeyCode.F) && OnCheatUse != null)
+			{
+				OnCheatUse();
+			}
 		}
 	}
 }

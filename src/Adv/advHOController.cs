@@ -102,9 +102,9 @@ namespace Adv
 				bZoomsLoaded = true;
 			}
 
-			// Scene setup must wait for both the zoom levels started in LoadZooms and the menu;
-			// with no zooms found, only the menu is awaited.
-			while (!bZoomsLoaded || !bMenuLoaded)
+			// Scene setup must wait for both the zoom levels started in LoadZooms and, when a menu
+			// comparer loads it, the menu; with no zooms found, only the menu is awaited.
+			while (!bZoomsLoaded || (!bMenuLoaded && SingletonMB<advGameplayMenuManager>.Instance.GetMenuComparer() != null))
 			{
 				yield return null;
 			}

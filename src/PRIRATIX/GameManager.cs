@@ -638,7 +638,7 @@ namespace PRIRATIX
 
         /// <summary>
         /// Cycles hint variants: with count 3 the shown suffixes go _0, _1, _2, then back to _0 on
-        /// the next call.
+        /// the next call, or stay on _2 without loop.
         /// </summary>
         public void ShowTutorialPanel(string textID, int count, bool loop)
         {
@@ -648,7 +648,7 @@ namespace PRIRATIX
                 index = Profile.LoadLocalVar<int>("_Tutorial_Index", "Tutorial") + 1;
                 if (index > count - 1)
                 {
-                    index = 0;
+                    index = loop ? 0 : count - 1;
                 }
             }
 

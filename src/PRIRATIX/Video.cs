@@ -86,7 +86,7 @@ namespace PRIRATIX
 
 				// When the open fails, the event listener is not added and PlayOnStart is skipped.
 				if(!mPlayer.m_AutoOpen)
-					initialized = mPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.RelativeToStreamingAssetsFolder, mPlayer.m_VideoPath, true);
+					initialized = mPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.RelativeToStreamingAssetsFolder, mPlayer.m_VideoPath, false);
 				else
 					initialized = true;
 				

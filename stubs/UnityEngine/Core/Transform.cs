@@ -119,7 +119,7 @@ namespace UnityEngine
         }
 
         List<Transform> Siblings() { return parentTransform != null ? parentTransform.children : Engine.RootTransforms(); }
-        public int GetSiblingIndex() { return Siblings().IndexOf(this); }
+        public int GetSiblingIndex() { return parentTransform == null && gameObject.isAsset ? 0 : Siblings().IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null) return;
