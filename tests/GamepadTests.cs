@@ -1,7 +1,7 @@
 // Tests of the gamepad (Rewired stand-in) on the game's parts that follow it: the on-screen keyboard, the
 // draggable slider, the gamepad inventory bar, its prompt and its drop, minigame pieces (swap, jigsaw, paint),
-// zone icons, the objects shown only with or without a gamepad, and the joystick sample. The gamepad is
-// enabled in the settings and activated by a first button press.
+// zone and button icons, the objects shown only with or without a gamepad, the joystick sample and the gate's
+// inventory scroll. The gamepad is enabled in the settings and activated by a first button press.
 using System.Collections.Generic;
 using Adv;
 using HedgehogTeam.EasyTouch;
@@ -477,6 +477,45 @@ namespace Game.Tests
             Assert.Equal(Color.white, Object.FindObjectOfType<tk2dSprite>().color);
         }
     
+        [Fact]
+        public void AGamepadButtonShowsTheSceneListsIconForItsJoystickButtonAtTheCloseZoneCorner()
+        {
+            GameHost.Boot();
+            gzApplication.Params.IsGamepadEnabled = true;
+            ReInput.StandInConnectJoystick("Pad", ("CloseZoom", "B"));
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var icon = new GameObject("CloseIcon").AddComponent<ZENNOTO.boRewiredIcon_CloseZoom>();
+            icon.transform.SetParent(prefabs.transform, false);
+            var icons = new GameObject("Icons");
+            icons.AddComponent<GamepadIconsList>().DefaultIconTK2D = icon;
+            GameObject close = Obj("Close", 300, 200);
+            close.tag = "ButtonCloseZoom";
+            Pad(close, "CloseZoom");
+            Room(icons, close);
+            Activate();
+
+            Assert.Equal(new Vector3(350, 150, 0), GameObject.Find("CloseIcon(Clone)").transform.position);
+        }
+
+        [Fact]
+        public void TheInventoryScrollButtonClosesTheScrollTutorialInTheGateScene()
+        {
+            GameHost.Boot();
+            gzApplication.Params.IsGamepadEnabled = true;
+            HudTests.Tut("InventoryList");
+            Profile.SaveLocalVar("bInventoryScrollTutorialShown", true, "Gate_Gate");
+            GameObject scroll = Obj("Scroll", 0, 300);
+            scroll.AddComponent<ZENNOTO.boGamepadInventoryScrollBtn>();
+            Pad(scroll, "InventoryScroll");
+            Room(scroll, Obj("Gate", 0, 0).AddComponent<ZENNOTO.boGateGate>().gameObject);
+            Activate();
+            TutorialsManager.GetInstance().TutorialStart("InventoryList");
+            Press("InventoryScroll");
+
+            Assert.False(TutorialsManager.GetInstance().IsTutorialStarted());
+        }
+
         [Fact]
         public void ARotationPieceHeldByTheGamepadClickTurnsAsTheCursorCirclesAndAlignsOnRelease()
         {

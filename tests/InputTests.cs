@@ -234,15 +234,15 @@ namespace Game.Tests
             Assert.Equal(0.7f, slider.value, 1);
         }
 
-        [Fact]
-        public void AButtonsMenuStepsItsSelectionWithTheStickAndClicksTheSelectedButton()
+        // A gamepad buttons menu of "prev" (its NGUI button off if asked) and "next", stepped twice with the stick.
+        static PageChange SteppedMenu(out GameObject prev, out GameObject next, bool prevOff = false)
         {
-            GameHost.Boot();
             gzApplication.Params.IsGamepadEnabled = true;
-            GameObject book, next;
+            GameObject book;
             PageChange pages = Pages(out book, out next);
-            var prev = Obj("prev", 0, -300, 100);
+            prev = Obj("prev", 0, -300, 100);
             prev.AddComponent<PageChange_ButtonPrev>().PageChanger = pages;
+            if (prevOff) prev.AddComponent<UIButton>().isEnabled = false;
             var menu = new GameObject("menu");
             menu.SetActive(false);
             var m = menu.AddComponent<GamepadButtonsMenu>();
@@ -257,12 +257,38 @@ namespace Game.Tests
             StandIn.Frame(20);
             ReInput.StandInSetAxis("MenuSelect", 0f);
             StandIn.Frame();
-            Assert.True(next.GetComponent<ButtonBase>().GetButtonActive());
-            Assert.False(prev.GetComponent<ButtonBase>().GetButtonActive());
+            return pages;
+        }
+
+        static void MenuClick()
+        {
             ReInput.StandInPress("MenuClick");
             StandIn.Frame();
             ReInput.StandInRelease("MenuClick");
             StandIn.Frame(2);
+        }
+
+        [Fact]
+        public void AButtonsMenuStepsItsSelectionWithTheStickAndClicksTheSelectedButton()
+        {
+            GameHost.Boot();
+            GameObject prev, next;
+            PageChange pages = SteppedMenu(out prev, out next);
+            Assert.True(next.GetComponent<ButtonBase>().GetButtonActive());
+            Assert.False(prev.GetComponent<ButtonBase>().GetButtonActive());
+            MenuClick();
+
+            Assert.Equal(1, pages.CurrentPage);
+        }
+
+        [Fact]
+        public void AButtonsMenuWithOneEnabledButtonKeepsItSelectedOverEveryStep()
+        {
+            GameHost.Boot();
+            GameObject prev, next;
+            PageChange pages = SteppedMenu(out prev, out next, true);
+            Assert.True(next.GetComponent<ButtonBase>().GetButtonActive());
+            MenuClick();
 
             Assert.Equal(1, pages.CurrentPage);
         }
@@ -391,6 +417,50 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALevelChangeDuringADragPutsTheTokenBackInsteadOfDestroyingItWithTheDragCursor()
+        {
+            GameHost.Boot();
+            var token = Obj("token", -200, 0, 40);
+            token.AddComponent<DragableObject>().AttachToCursor = true;
+            Scene(token);
+            StandIn.MouseMove(Scr(token));
+            StandIn.MouseDown();
+            StandIn.Frame();
+            StandIn.MouseMove(Scr(token) + new Vector2(100, 0));
+            StandIn.Frame();
+            GameManager.Instance.StartLevel("Hall");
+            StandIn.Frame();
+
+            Assert.True(token != null);
+            Assert.Equal(-200f, token.transform.position.x, 1);
+        }
+
+        [Fact]
+        public void ABoundedDialAlignedAfterADragStaysAtItsBoundOnATap()
+        {
+            GameHost.Boot();
+            var dial = Obj("dial", 0, 0, 200);
+            var rotate = dial.AddComponent<RotateObject>();
+            rotate.RotationStep = rotate.MaxRotation = new Vector3(0, 0, 90);
+            rotate.IsRotationBounds = true;
+            Scene(dial);
+            StandIn.MouseMove(Scr(dial) + new Vector2(80, 0));
+            StandIn.MouseDown();
+            for (float a = 0; a <= 60; a += 10)
+            {
+                StandIn.MouseMove(Scr(dial) + 80 * new Vector2(Mathf.Cos(a * Mathf.Deg2Rad), Mathf.Sin(a * Mathf.Deg2Rad)));
+                StandIn.Frame();
+            }
+            StandIn.MouseUp();
+            StandIn.Run(1.5f);
+            Assert.Equal(90f, dial.transform.localEulerAngles.z, 1);
+            StandIn.Click(Scr(dial));
+            StandIn.Run(1.5f);
+
+            Assert.Equal(90f, dial.transform.localEulerAngles.z, 1);
+        }
+
+        [Fact]
         public void ATapGoesToTheHighestPriorityObjectOnly()
         {
             GameHost.Boot();
@@ -492,6 +562,46 @@ namespace Game.Tests
             StandIn.Frame();
 
             Assert.False(PlayerCursor.IsHided);
+        }
+
+        [Fact]
+        public void HidingTheRestingGamepadCursorRemovesTheIconOfTheZoneUnderIt()
+        {
+            GameHost.Boot();
+            gzApplication.Params.IsGamepadEnabled = true;
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var icon = new GameObject("Icon").AddComponent<GamepadZoneIcon>();
+            icon.transform.SetParent(prefabs.transform, false);
+            var look = ScriptableObject.CreateInstance<PRIRATIX.Cursor>();
+            look.GamepadIcon = icon;
+            var zone = Obj("zone", 0, 0);
+            zone.AddComponent<GestureObjectBase>().OverCursor = look;
+            Scene(zone);
+            ActivateGamepad();
+            Assert.NotNull(Object.FindObjectOfType<GamepadZoneIcon>());
+            PlayerCursor.Instance.SetHideTimer(1f);
+            StandIn.Run(1.1f);
+
+            Assert.True(PlayerCursor.IsHided);
+            Assert.Null(Object.FindObjectOfType<GamepadZoneIcon>());
+        }
+
+        [Fact]
+        public void TheSoftwareCursorIsDrawnAtThePointerShiftedByItsOffset()
+        {
+            GameHost.Boot();
+            var arrow = ScriptableObject.CreateInstance<PRIRATIX.Cursor>();
+            arrow.Texture = new Texture2D(1, 1);
+            arrow.Size = new Vector2(0.05f, 0.05f);
+            arrow.Offset = new Vector2(0.25f, 0f);
+            Scene();
+            PlayerCursor.Instance.SetCursor(arrow);
+            StandIn.MouseMove(new Vector2(640, 360));
+            StandIn.Frame();
+
+            Assert.Same(arrow.Texture, GUI.StandInLastTexture);
+            Assert.Equal(new Rect(928, 328, 64, 64), GUI.StandInLastRect);
         }
 
         static void Swipe(Vector2 from, Vector2 to)

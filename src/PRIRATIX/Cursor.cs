@@ -87,14 +87,14 @@ namespace PRIRATIX
                 // proportions at any resolution.
                 pos.x = pos.x + _offset.x * Screen.width;
                 pos.y = pos.y + _offset.y * Screen.width;
-                GUI.DrawTexture(GUIBox(pos + _offset, _size.x), _texture, ScaleMode.ScaleToFit);
+                GUI.DrawTexture(GUIBox(pos, _size.x), _texture, ScaleMode.ScaleToFit);
             }
 
             // Animation draws over any static texture and advances one frame every AnimSpeed
             // seconds, wrapping to the first frame.
             if (_animated)
             {
-                GUI.DrawTexture(GUIBox(pos + _offset, _size.x), _animTextures[_currAnimTexture], ScaleMode.ScaleToFit);
+                GUI.DrawTexture(GUIBox(pos, _size.x), _animTextures[_currAnimTexture], ScaleMode.ScaleToFit);
                 _timerDown -= Time.deltaTime;
                 if (_timerDown <= 0)
                 {

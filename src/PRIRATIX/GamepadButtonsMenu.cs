@@ -109,7 +109,7 @@ namespace PRIRATIX
                         }
                         if (newSelected == null)
                         {
-                            for (int j = 0; j < i; j++)
+                            for (int j = 0; j <= i && j < RewiredButtons.Count; j++)
                             {
                                 if (RewiredButtons[j].IsActive()) { newSelected = RewiredButtons[j]; break; }
                             }
@@ -123,9 +123,7 @@ namespace PRIRATIX
                         }
                         if (newSelected == null)
                         {
-                            // The wrap stops before i, so if no other button is active the
-                            // selection becomes null.
-                            for (int j = RewiredButtons.Count - 1; j > i; j--)
+                            for (int j = RewiredButtons.Count - 1; j >= i; j--)
                             {
                                 if (RewiredButtons[j].IsActive()) { newSelected = RewiredButtons[j]; break; }
                             }
@@ -135,9 +133,9 @@ namespace PRIRATIX
                     SelectedButton = newSelected;
                 }
 
-                // OnActivate(true) is called only on a real change, so a single active button is
-                // not re-activated.
-                if (SelectedButton && SelectedButton != prevSelectedButton)
+                // The selection, deactivated above when it stepped, is activated again even when
+                // it stays on a single active button.
+                if (SelectedButton && SelectedButton.IsActive())
                 {
                     SelectedButton.OnActivate(true);
                 }

@@ -18,8 +18,9 @@ namespace PRIRATIX
 		private Player _currentPlayer = null;
 		public Player CurrentPlayer { get { return _currentPlayer; } }
 
+		// The icon list and its prefabs are scene content: the one the loaded scenes hold is taken when asked.
 		private GamepadIconsList _iconsList = null;
-		public GamepadIconsList IconsList{get { return _iconsList; }}
+		public GamepadIconsList IconsList{get { if (_iconsList == null) _iconsList = FindObjectOfType<GamepadIconsList>(); return _iconsList; }}
 		
 		// Use this for initialization
 		void Awake ()

@@ -1257,6 +1257,7 @@ namespace PRIRATIX
 
             foreach (int key in tempCapturedObjects.Keys)
             {
+                tempCapturedObjects[key].RestoreParent();
                 tempCapturedObjects[key].DragEnd();
                 RemoveCapturedObject(key);
 

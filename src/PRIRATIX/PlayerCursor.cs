@@ -179,6 +179,13 @@ namespace PRIRATIX
 	        CheckHideTimer();
 	    }
 
+	    // In software mode the current cursor is drawn at the pointer while it is not hidden.
+	    void OnGUI()
+	    {
+	        if (!HardwareCursor && !IsHided && !CheckHide() && _cursor != null)
+	            _cursor.Draw(gzInputManager.GetMousePosition());
+	    }
+
 	    /// <summary>
 	    /// Any mouse movement restarts the countdown and shows the cursor. With t = 3, the cursor
 	    /// hides after 3 seconds without movement.
@@ -195,6 +202,7 @@ namespace PRIRATIX
 	                if (IsHided)
 	                {
 	                    IsHided = false;
+	                    if (OnCursorHide != null) OnCursorHide(false);
 	                }
 	            }
 	            else
@@ -203,6 +211,7 @@ namespace PRIRATIX
 	                if ( (SettedHideTimer.timer <= 0) && !IsHided)
 	                {
 	                    IsHided = true;
+	                    if (OnCursorHide != null) OnCursorHide(true);
 	                }
 	            }
 	        }

@@ -392,6 +392,8 @@ namespace PRIRATIX {
             if (RotationStep.z != 0f) {
                 targetRotation.z = ((int)(targetRotation.z / RotationStep.z + 0.5f)) * RotationStep.z;
             }
+            // The bounds check reads _currentRotation, so it takes the snap too.
+            _currentRotation.z += targetRotation.z - transform.localRotation.eulerAngles.z;
 
             // The duration is one full step's time, whatever the distance still left to snap.
             float mult = Mathf.Max(new float[]

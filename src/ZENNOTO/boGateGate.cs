@@ -14,12 +14,16 @@ namespace ZENNOTO
         {
             SceneManager.OnSceneLoad += OnSceneLoad;
             TutorialsManager.OnTutorialClose += HandleOnTutorialClose;
+            boGamepadInventoryScrollBtn.OnInventoryScroll += HandleOnGamepadInventoryScroll;
+            GameManager.OnZoomClose += HandleOnZoomClose;
         }
 
         void OnDisable()
         {
             SceneManager.OnSceneLoad -= OnSceneLoad;
             TutorialsManager.OnTutorialClose -= HandleOnTutorialClose;
+            boGamepadInventoryScrollBtn.OnInventoryScroll -= HandleOnGamepadInventoryScroll;
+            GameManager.OnZoomClose -= HandleOnZoomClose;
         }
 
         void Start()

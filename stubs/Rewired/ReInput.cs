@@ -1,4 +1,4 @@
-// Stand-in for Rewired's ReInput (Unity plug-in, not in the repo): the players, the connected joysticks (none) and
+// Stand-in for Rewired's ReInput (Unity plug-in, not in the repo): the players, the joysticks the host connects and
 // the actions. Action states come from the host through the StandIn* calls below; they take effect at the start
 // of the next frame (Engine.FrameStart), where every Player reads them and raises its input event delegates.
 using System.Collections.Generic;
@@ -64,7 +64,7 @@ namespace Rewired
             Engine.ResetStatics += Clear;
         }
 
-        // One player (id 0, "Player0"); no joystick connected; no actions until the host names one.
+        // One player (id 0, "Player0"); no joystick until the host connects one; no actions until the host names one.
         private static void Clear()
         {
             _players = new PlayerHelper();
@@ -136,6 +136,21 @@ namespace Rewired
         public static void StandInSetAxis(string action, float value)
         {
             HostState(action).hostAxis = value;
+        }
+
+        // Connects a joystick (ids from 0) whose map in category 0 binds each action to the named button; a player
+        // selected after this (GamepadManager.SelectPlayer) takes it.
+        public static void StandInConnectJoystick(string name, params (string action, string button)[] map)
+        {
+            var joystickMap = new ControllerMap();
+            foreach (var m in map)
+            {
+                HostState(m.action);
+                joystickMap.maps.Add(new ActionElementMap { actionId = actions[m.action].id, elementIdentifierName = m.button });
+            }
+            var joystick = new Joystick { id = _controllers.joysticks.Count, name = name, hardwareName = name };
+            joystick.maps.Add(joystickMap);
+            _controllers.joysticks.Add(joystick);
         }
     }
 }

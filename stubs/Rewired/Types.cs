@@ -34,7 +34,7 @@ namespace Rewired
         public IList<ActionElementMap> AllMaps { get { return maps.AsReadOnly(); } }
     }
 
-    // No joystick is ever connected in this stand-in, so none is created.
+    // Created only by the host (ReInput.StandInConnectJoystick).
     public class Joystick
     {
         public int id { get; internal set; }

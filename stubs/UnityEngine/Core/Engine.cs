@@ -1,6 +1,6 @@
 // Stand-in engine loop (Unity engine, not in the repo): the frame loop of the Unity player as the game's
-// scripts see it. Life-cycle messages found by reflection, activation, destroy at the end of the
-// frame, coroutines, Invoke, scene loading through StandIn.Scenes and Instantiate's cloning.
+// scripts see it. Life-cycle messages found by reflection (OnGUI once a frame, after LateUpdate), activation,
+// destroy at the end of the frame, coroutines, Invoke, scene loading through StandIn.Scenes and Instantiate's cloning.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -454,6 +454,10 @@ namespace UnityEngine
                 if (c.started && c is Behaviour b && b.isActiveAndEnabled) Call(c, "LateUpdate");
             }
             LateFrame?.Invoke();
+            foreach (Component c in behaviours.ToArray())
+            {
+                if (c.started && c is Behaviour b && b.isActiveAndEnabled) Call(c, "OnGUI");
+            }
             ResumeCoroutines(true);
             foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
             {
