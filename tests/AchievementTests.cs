@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine.Analytics;
 using PRIRATIX;
 using UnityEngine;
@@ -14,27 +15,14 @@ namespace Game.Tests
         // Play Games ids of GPManager's table.
         const string FinishId = "CgkIutb_upgMEAIQJA", HalfId = "CgkIutb_upgMEAIQHg", AllId = "CgkIutb_upgMEAIQKA";
 
-        // The achievements asset (Resources "References") with the content the editor gives it.
+        // The achievements asset (Resources "References") with a notification panel.
         static Achievements Setup()
         {
             Achievements achs = Achievements.GetInstance();
-            achs.Name = "Achievements";
             achs.NotificationSceneName = Note;
             achs.NotificationEnabledSerialized = true;
-            Ach(achs, "OneCollectible", 1);
-            Ach(achs, "HalfTheCollectibles", 2, true);
-            Ach(achs, "FinishMainGame", 1);
-            Ach(achs, "AllAchievements", 40, true).NotificationEnabled = false;
             GameHost.AddScene(Note, () => new[] { new GameObject("note").AddComponent<AchievementNotification>().gameObject });
             return achs;
-        }
-
-        static Achievement Ach(Collection c, string name, int condition, bool progress = false)
-        {
-            var a = ScriptableObject.CreateInstance<Achievement>();
-            a.Name = name; a.ConditionValue = condition; a.IsProgress = progress; a.Collection = c;
-            c.GetAllItems().Add(a);
-            return a;
         }
 
         static Collection Figurines(params string[] names)
@@ -194,7 +182,6 @@ namespace Game.Tests
             foreach (string id in new[] { FinishId, HalfId })
                 Social.StandInAchievements.Add(new StandInAchievement { id = id });
             Achievements achs = Setup();
-            achs.SetItemCollected("FinishMainGame", true, true);
             achs.AddItemProgressValue("HalfTheCollectibles", 1);
             var gp = GPManager.Instance;
             GameObject login = null, list = null;
@@ -210,9 +197,14 @@ namespace Game.Tests
             });
             StandIn.Frame(2);
             Assert.False(Social.localUser.authenticated);
+            achs.SetItemCollected("FinishMainGame", true, true);   // earned while signed out
+            System.IO.TextWriter console = System.Console.Out, log = new System.IO.StringWriter();
+            System.Console.SetOut(log);   // the game's log, which names each achievement it sends
 
             Click(login);
             StandIn.Frame(3);
+            System.Console.SetOut(console);
+            Assert.Single(Regex.Matches(log.ToString(), "steam FinishMainGame real"));   // sent once
             Assert.True(Social.localUser.authenticated);
             Assert.Equal(0, PlayerPrefs.GetInt("GPManager"));
             Assert.True(login.GetComponent<GPButtonLogin>().mLabelLogout.gameObject.activeSelf);
@@ -239,8 +231,8 @@ namespace Game.Tests
             }
             achs.GetAllItems().Insert(0, group);
             var checker = boAchievementsChecker.Instance;
-            foreach (string n in new[] { "OneCollectible", "FinishMainGame" })
-                achs.SetItemCollected(n, true, true);
+            foreach (CollectionItem i in achs.GetAllItems().Concat(group.ItemsInGroup))   // as a saved profile holds them
+                i.Collected = i != group && i.Name != "AllAchievements" && i.Name != "HalfTheCollectibles";
             GameHost.LoadScene("MainMenu", () => new[] { new GameObject("menu") });
             StandIn.Frame(2);
             Assert.False(achs.IsItemCollected("AllAchievements"));
@@ -274,11 +266,11 @@ namespace Game.Tests
         {
             GameHost.Boot();
             Achievements achs = Setup();
-            Achievement secret = Ach(achs, "Secret", 1);
-            secret.IsHidden = true;
-            achs.GetAllItems().Remove(secret); achs.GetAllItems().Insert(0, secret);
-            achs.GetItem("OneCollectible").CaptionID = "Achievements/ID_OneCollectible";
-            achs.AddItemProgressValue("HalfTheCollectibles", 1);
+            var secret = ScriptableObject.CreateInstance<Achievement>();
+            secret.Name = "Secret"; secret.IsHidden = true;
+            achs.GetAllItems().Insert(0, secret);
+            achs.GetItem("HO_FinishTime").CaptionID = "Achievements/ID_HO_FinishTime";
+            achs.AddItemProgressValue("HO_FinishTime_Several", 1);
             AchievementPlace[] places = null;
             GameHost.LoadScene("Achievements", () =>
             {
@@ -302,12 +294,12 @@ namespace Game.Tests
             });
             StandIn.Frame(2);
 
-            Assert.Equal("OneCollectible", places[0].CurrentCollectionItem.Name);
-            Assert.Equal("Achievements/ID_OneCollectible", places[0].ItemCaption.GetComponent<UILabel>().text);
+            Assert.Equal("HO_FinishTime", places[0].CurrentCollectionItem.Name);
+            Assert.Equal("Achievements/ID_HO_FinishTime", places[0].ItemCaption.GetComponent<UILabel>().text);
             Assert.False(places[0].GetComponent<UIButton>().isEnabled);
             Assert.Equal(0.5f, places[0].GetComponent<UISprite>().color.a);
             Assert.False(places[0].ItemProgress.activeSelf);
-            Assert.Equal("HalfTheCollectibles", places[1].CurrentCollectionItem.Name);
+            Assert.Equal("HO_FinishTime_Several", places[1].CurrentCollectionItem.Name);
             Assert.True(places[1].ItemProgress.activeSelf);
             Assert.Equal(0.5f, places[1].ItemProgress.GetComponent<UIProgressBar>().value);
         }
@@ -350,6 +342,80 @@ namespace Game.Tests
             StandIn.Frame(2);
             Assert.True(figurines.IsItemCollected("Bird"));
             Assert.False(PRIRATIX.SceneManager.IsSceneLoaded("FigurineNotification"));
+        }
+
+        [Fact]
+        public void FindingTheLastMothersFactsGrantsTheFactAndTheActsFactsAwards()
+        {
+            GameHost.Boot();
+            var checker = boAchievementsChecker.Instance;
+            Collection facts = Resources.Load<Collection>("Collections/MothersFacts");   // the asset a scene's fact refers to
+            for (int i = 17; i <= 20; i++) Collect(facts, "Diary_Mothers_1_" + i);
+
+            Assert.True(Achievements.GetInstance().IsItemCollected("Fact"));
+            Assert.True(Achievements.GetInstance().IsItemCollected("AllFactsAct"));
+        }
+
+        [Fact]
+        public void TheMainGameFinishedWithoutHintsCountsOnceHoweverOftenTheMenuOpens()
+        {
+            GameHost.Boot();
+            var checker = boAchievementsChecker.Instance;
+            Adv.advAction finish = Level.Action("FinishMainGame"); finish.SceneName = "Mothers_Table";
+            Level.Catalogue(Adv.advActionsManager.GetInstance(), "SerializedActions", new[] { finish });
+            finish.SetExecuted(true);
+            for (int i = 0; i < 3; i++)
+            {
+                GameHost.LoadScene("MainMenu", () => new[] { new GameObject("menu") });
+                PRIRATIX.SceneManager.Instance.UnloadScene("MainMenu");
+                StandIn.Frame(2);
+            }
+            Assert.Equal(1, ((Achievement)Achievements.GetInstance().GetItem("Act_WithoutHint_Several")).ProgressValue);
+        }
+
+        [Fact]
+        public void TheWalkthroughOfTheStartLanguageShowsItsPages()
+        {
+            GameHost.Boot();
+            lorvozaWalkthroughItemPlace slot = null;
+            PageChange pages = null;
+            GameHost.LoadScene("Walkthrough", () =>
+            {
+                var book = new GameObject("Walkthrough");
+                book.SetActive(false);
+                slot = new GameObject("Slot").AddComponent<lorvozaWalkthroughItemPlace>();
+                slot.transform.parent = book.transform;
+                slot.DescriptionPlace = new GameObject("Text").AddComponent<UILabel>().gameObject;
+                pages = book.AddComponent<PageChange>();
+                book.AddComponent<lorvozaWalkthrough>();
+                book.SetActive(true);
+                return new[] { book };
+            });
+            Assert.Equal(3, pages.NumPages);
+            Assert.Equal("Page 1", slot.DescriptionPlace.GetComponent<UILabel>().text);
+        }
+
+        [Fact]
+        public void HoveringAnActionZoneShowsItsCursorAndLeavingItTheDefaultOne()
+        {
+            GameHost.Boot();
+            Adv.advActionMB spot = Level.Spot(Level.Action("Look"), 0f);
+            Level.Load("Hall", spot);
+            StandIn.MouseMove(Level.Screen(spot));
+            StandIn.Frame();
+            Assert.Equal("DefaultAction", PlayerCursor.Instance.Cursor.Name);
+            StandIn.MouseMove(Vector2.zero);
+            StandIn.Frame();
+            Assert.Equal("Default", PlayerCursor.Instance.Cursor.Name);
+        }
+
+        [Fact]
+        public void TheCameraEffectsObjectHoldsTheEffectsPrefab()
+        {
+            GameHost.Boot();
+            var fx = CameraFXTop.Instance;
+            StandIn.Frame();
+            Assert.Equal("CameraFXTop(Clone)", fx.transform.GetChild(0).name);
         }
     }
 }

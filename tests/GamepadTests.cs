@@ -341,9 +341,7 @@ namespace Game.Tests
             prompt.transform.SetParent(prefabs.transform, false);
             (prompt.InventoryItemPlace = new GameObject("ItemPlace").transform).SetParent(prompt.transform, false);
             (prompt.UseItemIcon = new GameObject("Use")).transform.SetParent(prompt.transform, false);
-            var cursor = ScriptableObject.CreateInstance<PRIRATIX.Cursor>();
-            cursor.Name = "ItemAction"; cursor.GamepadIcon = prompt;
-            CursorsManager.GetAllCursors().Add(cursor);
+            CursorsManager.GetCursor("ItemAction").GamepadIcon = prompt;
             advAction open = Level.Action("OpenChest");
             open.UseItem = items[1];
             Level.Catalogue(advActionsManager.GetInstance(), "SerializedActions", new[] { open });

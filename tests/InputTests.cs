@@ -292,12 +292,7 @@ namespace Game.Tests
         public void TheCursorChangesOverAnInteractiveZoneAndResetsWhenLeavingIt()
         {
             GameHost.Boot();
-            var normal = ScriptableObject.CreateInstance<PRIRATIX.Cursor>();
-            normal.Name = "Default";
-            var take = ScriptableObject.CreateInstance<PRIRATIX.Cursor>();
-            take.Name = "Take";
-            CursorsManager.GetAllCursors().AddRange(new[] { normal, take });
-            CursorsManager.GetInstance().DefaultCursor = "Default";
+            PRIRATIX.Cursor normal = CursorsManager.GetDefaultCursor(), take = CursorsManager.GetCursor("Take");
             var cup = Obj("cup", 100, 100);
             cup.AddComponent<ClickableObject>().Cursor = take;
             Scene(cup);

@@ -151,14 +151,20 @@ namespace Game.Tests
         public void TheStartTestsButtonStartsAnExpertAutoplayRunAndTheResultsButtonReportsEachTest()
         {
             GameHost.Boot();
-            Collection figurines = Items("Figurines", "Owl", "Cat");
             Profile.SaveLocalVar("Visited", true, "Gate");
             GameHost.AddScene("MainMenu", () => new[]
             {
                 Placed<MainMenu>("MainMenu", m => m.ShowDevDemoPanel = false).gameObject,
                 Go("menu").AddComponent<boMainMenu>().gameObject, Go("Start").AddComponent<boStartBtn>().gameObject,
             });
-            GameHost.AddScene("RenameProfile", () => new[] { Go("rename") });
+            GameHost.AddScene("RenameProfile", () =>
+            {
+                var create = Go("Create").AddComponent<boRenameProfile>();
+                create.gameObject.AddComponent<boCreateProfilePanel>();
+                (create.ProfileNameObject = Go("Name")).AddComponent<UILabel>().text = "Player";
+                create.ExpertToggle = Go("Expert").AddComponent<UIToggle>();
+                return new[] { create.gameObject, create.ProfileNameObject, create.ExpertToggle.gameObject };
+            });
             UILabel log = null;
             GameHost.AddScene("LogScene", () =>
             {
@@ -174,15 +180,14 @@ namespace Game.Tests
                 start.AddComponent<boStartTestBtn>();
                 return new[] { Cam(), start };
             });
-            Placed<TestFigurines>("Figurines test", t => { t.TestName = "Figurines"; t.FigurinesCollection = figurines; })
-                .transform.parent = TestsManager.Instance.transform;   // as the Tests prefab holds it
+            _ = TestsManager.Instance;   // made when the menu first asked for it
             StandIn.Frame(2);
 
             Tap(start);
             StandIn.Frame(3);
             Assert.True(TestsManager.Instance.IsTestsStarted);
             Assert.False(Loaded("Debug"));
-            Assert.True(Loaded("MainMenu") && Loaded("RenameProfile"));   // the menu pressed Start for the run
+            Assert.True(Profile.LoadGlobalVar<bool>("ProfileNamed", false) && !Loaded("RenameProfile"));   // Start pressed, then Create
             Assert.True(advAutoPlay.Instance.IsEnabled);
             Assert.Equal(GameManager.GameDifficulty.Expert, GameManager.Instance.GetDifficulty());
             Assert.False(Profile.IsLocalVarExist("Visited", "Gate"));
@@ -190,7 +195,7 @@ namespace Game.Tests
             StandIn.Key(KeyCode.Escape, true); StandIn.Frame(); StandIn.Key(KeyCode.Escape, false);
             Assert.False(TestsManager.Instance.IsTestsStarted);
             Assert.False(Loaded("LogScene"));
-            figurines.SetItemCollected(figurines.GetItem("Cat"), true);
+            Resources.Load<Collection>("Collections/MothersFacts").SetItemCollected("Diary_Mothers_1_1", true);
             GameHost.LoadScene("Debug2", () =>
             {
                 results = Clickable("Results", 2);
@@ -199,7 +204,9 @@ namespace Game.Tests
             });
             Tap(results);
             StandIn.Frame(2);
-            Assert.Equal("Test: Autoplay is success.\nTest: Figurines is fail!\nFigurine Owl is not collected!\n", log.text);
+            Assert.StartsWith("Test: Autoplay is success.\nTest: Achievements is fail!\nAchievement HO_FinishTime is not collected!\n", log.text);
+            Assert.Contains("Test: Facts is fail!\nMothers fact Diary_Mothers_1_2 is not collected!\n", log.text);
+            Assert.EndsWith("Admissions fact Diary_Admissions_1_11 is not collected!\nTest: Figurines is success.\n", log.text);
         }
 
         [Fact]

@@ -220,7 +220,7 @@ namespace PRIRATIX
 					if(achievements.Length>0){
 						isAchievChecked = true;
 					}
-					foreach (var a in m_Achievements)
+					foreach (var a in new List<KeyValuePair<string, SteamManager.Achievement>>(m_Achievements))
 					{
 						IAchievement ach = null;
 						if (mLinkedAchievements.ContainsKey(a.Key))
@@ -241,7 +241,9 @@ namespace PRIRATIX
 						PRIRATIX.Achievement aLinkedAchiev = a.Value.GetLinkedAchiev();
 
 						if(ach.completed){
-							a.Value.SetSteamUnlocked(true);
+							SteamManager.Achievement unlocked = a.Value;
+							unlocked.SetSteamUnlocked(true);
+							m_Achievements[a.Key] = unlocked;
 						}else
 							if (aLinkedAchiev != null && aLinkedAchiev.Collected)
 							{
@@ -274,7 +276,9 @@ namespace PRIRATIX
 				if (success)
 				{
 					Debug.LogError("Unlock achievement steam "+id+string.Empty + achievementInProcess);
-					m_Achievements[achievementInProcess].SetSteamUnlocked(true);					
+					SteamManager.Achievement unlocked = m_Achievements[achievementInProcess];
+					unlocked.SetSteamUnlocked(true);
+					m_Achievements[achievementInProcess] = unlocked;
 					mAchievementsToUnlockStack.Remove(achievementInProcess);
 				}
 				achievementInProcess = string.Empty;

@@ -302,12 +302,12 @@ namespace ZENNOTO
         void CheckMainGameFinish()
         {
             // The end of the game is detected from this action having executed. The check runs
-            // each time the main menu loads.
+            // each time the main menu loads; act 3 is counted only until FinishMainGame is awarded.
             advAction action = advActionsManager.GetInstance().GetAction("Mothers_Table", "FinishMainGame");
 
             if (action && action.GetExecuted())
             {
-                if (GetHintUsed(3) == false)
+                if (GetHintUsed(3) == false && !Achievements.GetInstance().IsItemCollected("FinishMainGame"))
                 {
                     Achievements.GetInstance().SetItemCollected("Act_WithoutHint", true, false);
                     Achievements.GetInstance().AddItemProgressValue("Act_WithoutHint_Several", 1);

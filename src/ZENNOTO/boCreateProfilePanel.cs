@@ -6,10 +6,11 @@ namespace ZENNOTO
 	{
 		private void Start()
 		{
-			// During tests the create-profile button is looked up but never used.
+			// During tests the create-profile button is pressed, as the main menu presses Start.
 			if(PRIRATIX.SingletonMB<PRIRATIX.TestsManager>.Instance.IsTestsStarted)
 			{
 				boCreateProfile btn = FindObjectOfType<boCreateProfile>();
+				btn.Click();
 			}
 		}
 	}

@@ -32,7 +32,7 @@ namespace UnityEngine
             Object asset = null;
             if (File.Exists(basePath + ".json"))
             {
-                asset = Serialization.LoadJson(File.ReadAllText(basePath + ".json"), Path.GetFileName(path));
+                asset = Serialization.LoadJson(File.ReadAllText(basePath + ".json"), Path.GetFileName(path), o => cache[path] = o);
             }
             else
             {

@@ -88,12 +88,12 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- JSON
-        internal static Object LoadJson(string json, string name)
+        internal static Object LoadJson(string json, string name, Action<Object> created = null)
         {
             using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
             {
                 JsonElement root = doc.RootElement;
-                if (root.TryGetProperty("$type", out JsonElement typeName)) return LoadScriptable(root, typeName.GetString(), name);
+                if (root.TryGetProperty("$type", out JsonElement typeName)) return LoadScriptable(root, typeName.GetString(), name, created);
                 Engine.creatingAsset++;
                 var outer = pending;
                 pending = new List<KeyValuePair<Action<object>, KeyValuePair<Type, string>>>();
@@ -113,12 +113,13 @@ namespace UnityEngine
             }
         }
 
-        static Object LoadScriptable(JsonElement e, string typeName, string name)
+        static Object LoadScriptable(JsonElement e, string typeName, string name, Action<Object> created = null)
         {
             Type t = FindType(typeName);
             if (t == null) { Debug.LogError("Resources: unknown type " + typeName); return null; }
             var so = (Object)Activator.CreateInstance(t, true);
             so.name = name;
+            created?.Invoke(so);   // known before its fields are read, so a field may refer back to it, as Unity assets do
             Populate(so, e);
             if (so is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
             if (so is ScriptableObject s) Engine.RegisterScriptable(s);
