@@ -70,21 +70,27 @@ namespace Game.Tests
         }
 
         // The gameplay menu arrives through a MenuComparer (the mobile build's menu path): the host supplies
-        // the MenuComparerMobile prefab the gameplay menu manager loads; its root scene holds the anchor the
-        // menus go under, and the HUD.
+        // the MenuComparerMobile prefab the gameplay menu manager loads (written once, into a copy of the
+        // resources folder); its root scene holds the anchor the menus go under, and the HUD.
+        static string resourcesWithComparer;
+
         internal static MenuComparer MenuComparerWithRoot(System.Func<GameObject[]> hud = null)
         {
             GameHost.AddScene("MenuRoot", () => new[] { Obj<UIAnchor>("anchor").gameObject }.Concat(hud == null ? new GameObject[0] : hud()));
-            string from = StandIn.ResourcesPath, to = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-            foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            if (resourcesWithComparer == null)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(to, Path.GetRelativePath(from, f))));
-                File.Copy(f, Path.Combine(to, Path.GetRelativePath(from, f)));
+                string from = StandIn.ResourcesPath, to = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+                foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(to, Path.GetRelativePath(from, f))));
+                    File.Copy(f, Path.Combine(to, Path.GetRelativePath(from, f)));
+                }
+                File.WriteAllText(Path.Combine(to, "HOMenu.json"), "{\"name\": \"HOMenu\"}");
+                File.WriteAllText(Path.Combine(to, "MenuComparerMobile.json"),
+                    "{\"name\": \"MenuComparerMobile\", \"components\": [{\"$type\": \"MenuComparer\", \"rootSceneName\": \"MenuRoot\", \"menuList\": [\"@HOMenu\"]}]}");
+                resourcesWithComparer = to;
             }
-            File.WriteAllText(Path.Combine(to, "HOMenu.json"), "{\"name\": \"HOMenu\"}");
-            File.WriteAllText(Path.Combine(to, "MenuComparerMobile.json"),
-                "{\"name\": \"MenuComparerMobile\", \"components\": [{\"$type\": \"MenuComparer\", \"rootSceneName\": \"MenuRoot\", \"menuList\": [\"@HOMenu\"]}]}");
-            StandIn.ResourcesPath = to;
+            StandIn.ResourcesPath = resourcesWithComparer;
             advGameplayMenuManager.Instance.ShowGameplayMenu("HOMenu");
             StandIn.Frame(2);
             return advGameplayMenuManager.Instance.GetMenuComparer();

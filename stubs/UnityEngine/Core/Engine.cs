@@ -437,6 +437,15 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- frame
+        // Sends a per-frame message to every started, active and enabled behaviour.
+        static void CallStarted(string message)
+        {
+            foreach (Component c in behaviours.ToArray())
+            {
+                if (c.started && c is Behaviour b && b.isActiveAndEnabled) Call(c, message);
+            }
+        }
+
         internal static void Frame()
         {
             Time.Advance();
@@ -444,20 +453,11 @@ namespace UnityEngine
             FrameStart?.Invoke();
             RunStarts();
             RunInvokes();
-            foreach (Component c in behaviours.ToArray())
-            {
-                if (c.started && c is Behaviour b && b.isActiveAndEnabled) Call(c, "Update");
-            }
+            CallStarted("Update");
             ResumeCoroutines(false);
-            foreach (Component c in behaviours.ToArray())
-            {
-                if (c.started && c is Behaviour b && b.isActiveAndEnabled) Call(c, "LateUpdate");
-            }
+            CallStarted("LateUpdate");
             LateFrame?.Invoke();
-            foreach (Component c in behaviours.ToArray())
-            {
-                if (c.started && c is Behaviour b && b.isActiveAndEnabled) Call(c, "OnGUI");
-            }
+            CallStarted("OnGUI");
             ResumeCoroutines(true);
             foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
             {
