@@ -109,7 +109,7 @@ namespace Game.Tests
 
         // An HO level: one stage with a controller, its items, a labels prefab with two labels, the
         // stage's action and the action run after it.
-        static GameObject[] BuildHO(HOScene s, string[] items)
+        internal static GameObject[] BuildHO(HOScene s, string[] items)
         {
             s.Items.Clear();
             Transform labelsParent = Go("Labels").transform;

@@ -821,6 +821,8 @@ public class MinigameTests2
         Assert.True(big.gameObject.activeSelf);
         Assert.False(small.gameObject.activeSelf);
         Assert.Equal(1.5f, big.transform.position.y, 2);
+        Drag(springs.Item, new Vector2(0, 4));
+        Assert.Equal(4f / 3f, big.transform.localScale.y, 2);   // the gap over the unstretched height
     }
 
     [Fact]

@@ -159,7 +159,7 @@ namespace Game.Tests
             {
                 var create = Go("Create").AddComponent<boRenameProfile>();
                 create.gameObject.AddComponent<boCreateProfilePanel>();
-                (create.ProfileNameObject = Go("Name")).AddComponent<UILabel>().text = "Player";
+                (create.ProfileNameObject = Go("Name")).AddComponent<UILabel>();   // the button writes the default name
                 create.ExpertToggle = Go("Expert").AddComponent<UIToggle>();
                 return new[] { create.gameObject, create.ProfileNameObject, create.ExpertToggle.gameObject };
             });
@@ -186,6 +186,7 @@ namespace Game.Tests
             Assert.True(TestsManager.Instance.IsTestsStarted);
             Assert.False(Loaded("Debug"));
             Assert.True(Profile.LoadGlobalVar<bool>("ProfileNamed", false) && !Loaded("RenameProfile"));   // Start pressed, then Create
+            Assert.Equal("PLAYER", Profile.GetSelectedProfile());
             Assert.True(advAutoPlay.Instance.IsEnabled);
             Assert.Equal(GameManager.GameDifficulty.Expert, GameManager.Instance.GetDifficulty());
             Assert.False(Profile.IsLocalVarExist("Visited", "Gate"));

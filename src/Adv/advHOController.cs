@@ -103,7 +103,9 @@ namespace Adv
 			}
 
 			// Scene setup must wait for both the zoom levels started in LoadZooms and, when a menu
-			// comparer loads it, the menu; with no zooms found, only the menu is awaited.
+			// comparer loads it, the menu; with no zooms found, only the menu is awaited. One frame
+			// passes first, so every Start of the scene has run and the comparer exists.
+			yield return null;
 			while (!bZoomsLoaded || (!bMenuLoaded && SingletonMB<advGameplayMenuManager>.Instance.GetMenuComparer() != null))
 			{
 				yield return null;

@@ -58,8 +58,10 @@ namespace ZENNOTO
 			float nearDiff = 0.0f;
 			foreach (var item in SpringsList)
 			{
-				// Each spring is turned on before its bounds are read, then off again.
+				// Each spring is turned on and unstretched before its bounds are read, then off again,
+				// so the pick and the scale below follow the gap alone.
 				item.gameObject.SetActive(true);
+				item.transform.localScale = Vector3.one;
 				// Springs taller than the gap clamp to 0 and all tie, so the first one wins.
 				float sizeDiff = currenDiff - item.Collider.bounds.size.y;
 				if (sizeDiff < 0.0f)
