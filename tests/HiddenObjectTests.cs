@@ -109,7 +109,7 @@ namespace Game.Tests
 
         // An HO level: one stage with a controller, its items, a labels prefab with two labels, the
         // stage's action and the action run after it.
-        internal static GameObject[] BuildHO(HOScene s, string[] items)
+        static GameObject[] BuildHO(HOScene s, string[] items)
         {
             s.Items.Clear();
             Transform labelsParent = Go("Labels").transform;
@@ -139,6 +139,18 @@ namespace Game.Tests
             s.Menu = MenuComparerWithRoot(hud);
             GameHost.AddScene(Scene, () => BuildHO(s, items));
             Reload(s, false);
+            return s;
+        }
+
+        // The HO level with the scene's own menu: an advMenuSelector shows it, and no comparer loads it.
+        internal static HOScene LoadHOWithSceneMenu(HOScene s, params string[] items)
+        {
+            GameHost.AddScene("HOMenu", () => new GameObject[0]);
+            var extra = s.Extra;
+            s.Extra = (sc, ho) => { Obj<advMenuSelector>("Menu", ho).MenuName = "HOMenu"; extra?.Invoke(sc, ho); };
+            GameHost.AddScene(Scene, () => BuildHO(s, items));
+            PRIRATIX.SceneManager.Instance.LoadLevel(Scene);
+            StandIn.Run(2f);
             return s;
         }
 
@@ -187,11 +199,7 @@ namespace Game.Tests
         public void HOBeginsOnTheSceneMenuPathWhereNoComparerLoadsTheMenu()
         {
             GameHost.Boot();
-            GameHost.AddScene("HOMenu", () => new GameObject[0]);
-            var s = new HOScene { Extra = (sc, ho) => Obj<advMenuSelector>("Menu", ho).MenuName = "HOMenu" };
-            GameHost.AddScene(Scene, () => BuildHO(s, new[] { "Key", "Cup" }));
-            PRIRATIX.SceneManager.Instance.LoadLevel(Scene);
-            StandIn.Run(2f);
+            HOScene s = LoadHOWithSceneMenu(new HOScene(), "Key", "Cup");
             Assert.Equal(2, s.Controller.AllLabels.Count);
             ClickOn(s.Items[0]);
             Assert.True(s.Items[0].IsFinded());

@@ -460,12 +460,10 @@ namespace Game.Tests
         {
             GameHost.Boot();
             Tut("HiddenObject", 10);
-            GameHost.AddScene("HOMenu", () => new GameObject[0]);
-            var s = new HOScene
+            HOScene s = LoadHOWithSceneMenu(new HOScene
             {
                 Extra = (sc, ho) =>
                 {
-                    Obj<advMenuSelector>("Menu", ho).MenuName = "HOMenu";   // the scene's own menu, no comparer
                     var flower = Obj<advHOItemAction>("flower", ho, new Vector3(3, -1, 0), true);
                     Late<SistersAquariumHO>("Tutorial", t =>
                     {
@@ -473,10 +471,7 @@ namespace Game.Tests
                         t.flowerAction = ActionMB("Water", Action("Water", Scene), ho); t.boxsendAction = ActionMB("Boxsend", Action("Boxsend", Scene), ho);
                     }, ho.parent);
                 }
-            };
-            GameHost.AddScene(Scene, () => BuildHO(s, new[] { "horseshoe", "elefant" }));
-            PRIRATIX.SceneManager.Instance.LoadLevel(Scene);
-            StandIn.Run(2f);
+            }, "horseshoe", "elefant");
             Assert.True(TutorialsManager.GetInstance().IsTutorialStarted("HiddenObject"));
             Assert.Equal(1, TutorialsManager.GetInstance().TutorialCurrentStage());
 
