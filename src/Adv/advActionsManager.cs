@@ -222,7 +222,7 @@ namespace Adv
 			// still count.
 			foreach (advAction action in SerializedActions)
 			{
-				if (action.UseItem == item && !action.GetExecuted() && action.IsImportant)
+				if (action != null && action.UseItem == item && !action.GetExecuted() && action.IsImportant)
 				{
 					return true;
 				}
