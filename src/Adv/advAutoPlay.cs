@@ -145,7 +145,7 @@ namespace Adv
 				List<advActionMB> actionsToRemove = new List<advActionMB>();
 				foreach (var action in AutoExecuteActions)
 				{
-					if (action && action.transform.root == level)
+					if (action && level && action.transform.root == level.transform)
 					{
 						actionsToRemove.Add(action);
 					}
@@ -157,7 +157,7 @@ namespace Adv
 				actionsToRemove.Clear();
 				foreach (var action in AddExecuteActions)
 				{
-					if (action && action.transform.root == level)
+					if (action && level && action.transform.root == level.transform)
 					{
 						actionsToRemove.Add(action);
 					}
