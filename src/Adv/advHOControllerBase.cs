@@ -107,11 +107,11 @@ namespace Adv
 			{
 				Debug.Log("advHOControllerBase::Hint: " + item.name);
 
-				// Listeners are raised with bMove false whatever the caller passed.
+				// Listeners are raised with the bMove value the caller passed.
 				if(OnHint != null)
-					OnHint(item, inventoryItem, false);
+					OnHint(item, inventoryItem, bMove);
 				if(OnHintBroadcast != null)
-					OnHintBroadcast(item, inventoryItem, false);
+					OnHintBroadcast(item, inventoryItem, bMove);
 			}
 		}
 
