@@ -270,7 +270,7 @@ namespace Adv
 							ResetScroll();
 							if (i > 0)
 							{
-								i = 0;
+								i = -1;
 								continue;
 							}
 						}
@@ -685,6 +685,8 @@ namespace Adv
 				// its slot in order, without creating a new visual.
 				if (temp != null && item == temp.InventoryItemVisual.InventoryItem)
 				{
+					VisualItems.Add(temp.InventoryItemVisual);
+					mItemsList.Add(temp);
 					temp.transform.localPosition = CurrPosition;
 					CurrPosition.x += ItemSize.x + DistanceBetweenItems;
 					continue;
@@ -1000,6 +1002,7 @@ namespace Adv
 			advInventoryItemVisual visualItem = GetVisualItem(item);
 			if (visualItem == null)
 			{
+				gzInputManager.LockChangeState = false;
 				return;
 			}
 			
@@ -1076,6 +1079,10 @@ namespace Adv
 					effect.WaitForAnimationContinues(dlg);
 
 				}
+			}
+			else
+			{
+				gzInputManager.LockChangeState = false;
 			}
 		}
 
