@@ -67,10 +67,9 @@ namespace Minigames
             bool bInBounds = true;
             if (Parent != null)
             {
-                // A child reports every cell as the root's origin X0,Y0 instead of the cell
-                // itself.
+                // A child reports each of its own cells to the action.
                 bInBounds = bInBounds && base.DoActionWithItemInGrid(X0, Y0, (x, y, item) => {
-                    action(X0, Y0, item);
+                    action(x, y, item);
                 });
             }
             else
