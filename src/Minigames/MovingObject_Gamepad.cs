@@ -43,9 +43,12 @@ namespace Minigames
                 MyDragable.OnDragStart -= OnPieceMoveStart;
                 MyDragable.OnDragEnd -= OnPieceMoveEnd;
             }
-            // Disabling mid-drag would otherwise leave the put icon on screen.
+            // Disabling mid-drag would otherwise leave the put icon on screen and the cursor hidden.
             if (PutIcon)
                 DestroyObject(PutIcon.gameObject);
+            if (IsMoving && PutIconPrefab)
+                PlayerCursor.SetVisible(true, gameObject);
+            IsMoving = false;
         }
 
         void Start()
