@@ -194,6 +194,7 @@ namespace Minigames
 
             if (bActive)
             {
+                m_max_notes = 1;
                 RandomizeNotes();
                 BeginListen();
             }
