@@ -148,7 +148,7 @@ namespace Minigames
 			if (!gameObject.activeSelf)
 				_IsCompleted = false;
 			else
-				_IsCompleted = (Mathf.Abs(TargetRotation.x - transform.localRotation.eulerAngles.x) < Precision && Mathf.Abs(TargetRotation.y - transform.localRotation.eulerAngles.y) < Precision && Mathf.Abs(TargetRotation.z - transform.localRotation.eulerAngles.z) < Precision);
+				_IsCompleted = (Mathf.Abs(Mathf.DeltaAngle(TargetRotation.x, transform.localRotation.eulerAngles.x)) < Precision && Mathf.Abs(Mathf.DeltaAngle(TargetRotation.y, transform.localRotation.eulerAngles.y)) < Precision && Mathf.Abs(Mathf.DeltaAngle(TargetRotation.z, transform.localRotation.eulerAngles.z)) < Precision);
 
 			// Without AllowRotateAlways, a correctly placed item locks itself.
 			if (_IsCompleted && !AllowRotateAlways)
