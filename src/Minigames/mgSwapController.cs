@@ -104,8 +104,9 @@ namespace Minigames
                 }
                 // SetSelected(false) raises unselect events that come back to ItemUnselect;
                 // _selectedItem is cleared last either way.
+                mgSwapItem held = _selectedItem;
                 item.SetSelected(false);
-                _selectedItem.SetSelected(false);
+                held.SetSelected(false);
                 _selectedItem = null;
             }
         }
