@@ -57,7 +57,7 @@ namespace Minigames
                 transform.SetParent(_place.transform, false);
                 if (AlignPoint && _place.AlignPoint)
                 {
-                    transform.Translate(_place.AlignPoint.position - AlignPoint.position);
+                    transform.Translate(_place.AlignPoint.position - AlignPoint.position, Space.World);
                 }
                 OnPlaceChanged();
             }
