@@ -38,14 +38,17 @@ namespace PRIRATIX
 			// because of the short-circuit the handlers are then not called at all.
 			bool bRes = bAutomaticClick;
 			
-			if(OnClickBroadcast != null)
+			if(OnClickBroadcast != null && !bRes)
 			{
-				// Once a handler returns true, later handlers are skipped by the short-circuit.
-				bRes = bRes || OnClickBroadcast(this);
+				// Every handler of an event runs; once a broadcast handler returns true, the
+				// OnClick handlers are skipped.
+				foreach (ClicktHandler handler in OnClickBroadcast.GetInvocationList())
+					bRes = handler(this) || bRes;
 			}
-			if (OnClick != null)
+			if (OnClick != null && !bRes)
 			{
-				bRes = bRes || OnClick(this);
+				foreach (ClicktHandler2 handler in OnClick.GetInvocationList())
+					bRes = handler(this) || bRes;
 			}
 			if(_gamepadIcon != null )
 				_gamepadIcon.OnButtonClick();
