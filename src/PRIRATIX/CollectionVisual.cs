@@ -130,6 +130,7 @@ namespace PRIRATIX {
 			InitializeItems();
 			InitializePageChanger();
 			if (pageChanger == null) {
+				DestroyVisibleItems();
 				ShowItems(0);
 			}
 		}
@@ -144,6 +145,7 @@ namespace PRIRATIX {
 			InitializeItems();
 			InitializePageChanger();
 			if (pageChanger == null) {
+				DestroyVisibleItems();
 				ShowItems(0);
 			}
 		}
