@@ -472,9 +472,12 @@ namespace PRIRATIX
 			bool bRes = false;
 			if(OnDropBroadcast != null)
 			{
-				// Static handlers run first; the per-object one is asked only when they all
-				// decline.
-				bRes = OnDropBroadcast(this, zone);
+				// Static handlers run first, every one of them; the per-object one is asked only
+				// when they all decline.
+				foreach(DropHandler handler in OnDropBroadcast.GetInvocationList())
+				{
+					bRes = handler(this, zone) || bRes;
+				}
 			}
 			if(!bRes && OnDrop != null)
 			{

@@ -31,8 +31,12 @@ namespace PRIRATIX
 			bool bRes = false;
 			if(OnDropBroadcast != null)
 			{
-				// Static handlers first; the per-zone handler runs only when they decline.
-				bRes = OnDropBroadcast(item, this);
+				// Static handlers first, every one of them; the per-zone handler runs only when
+				// they all decline.
+				foreach(DropHandler handler in OnDropBroadcast.GetInvocationList())
+				{
+					bRes = handler(item, this) || bRes;
+				}
 			}
 			if (!bRes && OnDrop != null)
 			{
