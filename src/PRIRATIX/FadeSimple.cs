@@ -271,6 +271,9 @@ namespace PRIRATIX {
 			bool fadeInCondition = (fadeDir < 0) && (alpha <= (float)0);
 			if (fadeOutCondition || fadeInCondition)
 			{
+				if (fadeOutCondition) {
+					fadeDir = 0;
+				}
 				if (OnFadeEnd != null) {
 					OnFadeEnd(this);
 				}
