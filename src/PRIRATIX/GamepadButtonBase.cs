@@ -83,6 +83,7 @@ namespace PRIRATIX
 
     protected void OnEnable()
     {
+      IsClickStarted = false;
       if (IsStarted && ShowIcon)
       {
         StartCoroutine(DelayedShowIcon());
