@@ -106,6 +106,12 @@ namespace PRIRATIX
 
             // A drag can end only after at least one Update has passed since the last drag
             // movement.
+            if (IsDrag && IsCanDragEnd && !IsPress)
+            {
+                Vector3 pos = gzInputManager.GetMousePosition();
+                SingletonMB<gzInputManager>.Instance.TouchMoveEnd(pos, pos, 0);
+                IsDrag = false;
+            }
             if (IsDrag) IsCanDragEnd = true;
         }
 
@@ -250,7 +256,7 @@ namespace PRIRATIX
             }
 
             // A drag is closed with TouchMoveEnd only if an Update has run since the last drag
-            // movement; otherwise IsDrag remains set.
+            // movement; otherwise Update closes it on a later frame.
             if (IsDrag && IsCanDragEnd)
             {
                 Vector3 pos = gzInputManager.GetMousePosition();
