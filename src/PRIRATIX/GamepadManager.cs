@@ -282,10 +282,10 @@ namespace PRIRATIX
 			ActionsDelegates dlgGroup = null;
 			if (PressDelegates.TryGetValue(obj.actionName, out dlgGroup))
 			{
-				foreach (ActionDelegate dlg in dlgGroup.Delegates)
+				foreach (ActionDelegate dlg in dlgGroup.Delegates.ToArray())
 				{
-					// Iterates the live list, so a handler that adds or removes a press delegate
-					// during dispatch makes the enumerator throw.
+					// Iterates a copy, so a handler may add or remove a press delegate during
+					// dispatch.
 					dlg(obj);
 				}
 			}
@@ -302,7 +302,7 @@ namespace PRIRATIX
 			ActionsDelegates dlgGroup = null;
 			if (ReleaseDelegates.TryGetValue(obj.actionName, out dlgGroup))
 			{
-				foreach (ActionDelegate dlg in dlgGroup.Delegates)
+				foreach (ActionDelegate dlg in dlgGroup.Delegates.ToArray())
 				{
 					dlg(obj);
 				}
@@ -317,7 +317,7 @@ namespace PRIRATIX
 			ActionsDelegates dlgGroup = null;
 			if (AxisDelegates.TryGetValue(obj.actionName, out dlgGroup))
 			{
-				foreach (ActionDelegate dlg in dlgGroup.Delegates)
+				foreach (ActionDelegate dlg in dlgGroup.Delegates.ToArray())
 				{
 					dlg(obj);
 				}
