@@ -46,6 +46,7 @@ namespace PRIRATIX
         GamepadManager.RemoveInputEventDelegate_ButtonRelease(ActionName, OnButtonRelease);
       }
       base.OnDisable();
+      bHold             = false;
     }
 
     void Update()
