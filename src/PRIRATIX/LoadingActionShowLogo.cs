@@ -62,8 +62,8 @@ namespace PRIRATIX
             string output = path;
 
             int last_slash = path.LastIndexOf("/");
-            if (last_slash < 0 && last_slash > path.Length)
-                last_slash = path.LastIndexOf("/");
+            if (last_slash < 0)
+                last_slash = path.LastIndexOf("\\");
 
             if (last_slash >= 0 && last_slash < path.Length)
                 output = path.Substring(last_slash + 1);
@@ -94,11 +94,11 @@ namespace PRIRATIX
                         folder_name = element.GetAttribute("folder");
                     }
 
-                    // Each child is cast to XmlElement, so a comment or text child in this node
-                    // raises an invalid cast.
-                    foreach (XmlElement logo_element in element.ChildNodes)
+                    // Only element children are considered; comment or text children are skipped.
+                    foreach (XmlNode logo_node in element.ChildNodes)
                     {
-                        if (logo_element.Name == "logo")
+                        XmlElement logo_element = logo_node as XmlElement;
+                        if (logo_element != null && logo_element.Name == "logo")
                         {
                             if (logo_element.HasAttribute("name"))
                             {
