@@ -51,10 +51,10 @@ namespace PRIRATIX
 			List<string> profiles = new List<string>();
 			Profile.GetProfiles(profiles);
 			
-			// The delete button is hidden when only one profile is left, since DeleteProfile
-			// refuses to delete the last one.
+			// The delete button is hidden on an unused button and when only one profile is left,
+			// since DeleteProfile refuses to delete the last one.
 			if (DeleteButton)
-				DeleteButton.SetActive(isActiveAndEnabled == true && profiles.Count > 1);
+				DeleteButton.SetActive(profile != string.Empty && profiles.Count > 1);
 		}
 		
 		protected override void OnClick ()
