@@ -110,10 +110,9 @@ namespace PRIRATIX {
                         RotationSpeed.z > 0f ? Mathf.Abs(RotationStep.z / RotationSpeed.z) : 0f
                     });
                     RotateBeginEvent();
-                    // The custom angles are reached in world space through DORotate, although
-                    // Awake applied them as localRotation; the two match only when the parent has
-                    // no rotation.
-                    transform.DORotate(CustomAngles[CurrentCustomAngleIndex], mult, RotateMode.Fast).OnComplete(delegate {
+                    // The custom angles are reached in local space through DOLocalRotate, the same
+                    // space in which Awake applied them as localRotation.
+                    transform.DOLocalRotate(CustomAngles[CurrentCustomAngleIndex], mult, RotateMode.Fast).OnComplete(delegate {
                         IsRotation = false;
                         RotateEndEvent();
                     });
