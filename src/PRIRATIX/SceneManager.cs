@@ -87,7 +87,7 @@ namespace PRIRATIX
 				}
 				else
 				{
-					bool isGameLevel = (refObj.root.sceneType == RootObject.SceneType.GameLevel);
+					bool isGameLevel = (refObj.root != null && refObj.root.sceneType == RootObject.SceneType.GameLevel);
 					
 					// A reference is counted unless it sits in a game level that the application
 					// reports as paused.
