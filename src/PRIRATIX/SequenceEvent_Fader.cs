@@ -51,8 +51,8 @@ namespace PRIRATIX
 		//-----------------------------------------
 		public override bool Run(SequenceMB _sequence)
 		{
-			// Returning false keeps the step open until OnFaderEnd; with no fader, nothing ever
-			// ends this step.
+			// Returning false keeps the step open until OnFaderEnd; with no fader, the step
+			// completes at once.
 			if (fader != null)
 			{
 				fader.BeginFade(isFadeIn ? 1 : -1);
@@ -60,7 +60,7 @@ namespace PRIRATIX
 			}
 			sequence = _sequence ;
 			
-			return false ;
+			return fader == null ;
 		}
 
 		//-----------------------------------------
