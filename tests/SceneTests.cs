@@ -255,6 +255,16 @@ namespace Game.Tests
             Assert.True(complete);
             Assert.True(runner == null);
             Assert.False(GM.LockGameplay);
+
+            var steps = ScriptableObject.CreateInstance<PRIRATIX.Sequence>();   // a pause without a time, a fade without a fader
+            steps.AddSequenceEvent(ScriptableObject.CreateInstance<SequenceEvent_Pause>());
+            steps.AddSequenceEvent(ScriptableObject.CreateInstance<SequenceEvent_Fader>());
+            complete = false;
+            runner = SequenceMB.Create(steps);
+            runner.OnComplete += s => complete = true;
+            runner.Run();
+            StandIn.Frame(5);
+            Assert.True(complete);
         }
 
         static TweenPosition FadeEffectOn<T>(GameObject go) where T : FadeEffectBase

@@ -32,9 +32,9 @@ namespace PRIRATIX
 		public override bool Run(SequenceMB _sequence)
 		{
 			sequence = _sequence;
-			// Counts down from pauseTime; a zero or negative time never reaches Update's check, so
-			// the step never ends.
-			timeCounter = pauseTime ;
+			// Counts down from pauseTime; a zero or negative time is raised to the smallest positive
+			// value, so the step ends on the next Update.
+			timeCounter = Mathf.Max(pauseTime, float.Epsilon) ;
 			return false ;
 		}
 		
