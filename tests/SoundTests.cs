@@ -97,6 +97,11 @@ namespace Game.Tests
             Assert.InRange(theme.time, 0.9f, 1.2f);
             StandIn.Run(2.1f);
             Assert.Equal(new[] { "Second" }, Music());
+
+            SoundManager.Instance.PauseAll(true);   // a pause longer than the one-second sweep keeps the track
+            StandIn.Run(2f);
+            SoundManager.Instance.PauseAll(false);
+            Assert.Equal(new[] { "Second" }, Music());
         }
 
         static T Local<T>(string name, string location) => Profile.LoadLocalVar<T>(name, location);

@@ -293,7 +293,7 @@ namespace PRIRATIX {
 			{
 				yield return new WaitForSeconds ( 1 ); // every 1 s.
 				
-				for (int i=0; i<musics.Count; ++i) 
+				for (int i=0; !bMusicPaused && i<musics.Count; ++i) 
 				{
 					if ( musics[i].audio_source==null || !musics[i].audio_source.isPlaying ) 
 					{
@@ -305,7 +305,7 @@ namespace PRIRATIX {
 
 				// sound
 
-				for (int i=0; i<sounds.Count; ++i) 
+				for (int i=0; !bSoundPaused && i<sounds.Count; ++i) 
 				{
 					if ( sounds[i].audio_source==null || !sounds[i].audio_source.isPlaying ) 
 					{
