@@ -236,6 +236,13 @@ namespace Game.Tests
             Assert.Null(level.Find("StageClose(Clone)"));
             Assert.False(tutorials.IsTutorialStarted());
             Assert.True(tutorials.IsTutorialEnded("Inventory"));
+
+            Tut("Diary", Stage<Tutorial_ButtonNext>("DiaryNext"));   // next on the last stage, then close
+            Assert.True(tutorials.TutorialStart("Diary"));
+            StandIn.Frame();
+            ClickButton(level.Find("DiaryNext(Clone)"));
+            tutorials.TutorialClose();
+            Assert.True(tutorials.IsTutorialEnded("Diary"));
         }
 
         [Fact]

@@ -204,9 +204,9 @@ namespace PRIRATIX
 				if(OnTutorialClose != null)
 					OnTutorialClose(tut);
 
-				// Closing on the last stage, or after moving past the end (current stage -1 with
-				// one stage), also counts as finishing.
-				if(curStage >= nNumStages-1)
+				// Closing on the last stage, or after moving past the end (current stage -1),
+				// also counts as finishing.
+				if(curStage >= nNumStages-1 || curStage == -1)
 				{
 					_TutorialEnd(tut);
 				}
