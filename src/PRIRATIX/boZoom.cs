@@ -11,6 +11,7 @@ namespace PRIRATIX
         public Camera ZoomCamera;
         public BoxCollider2D ZoomRect;
         tk2dCamera MyTk2dCamera;
+        ZoomableScreen zoomScreen;
 
         public float FadeAnimDuration = 1f;
         /// <summary>
@@ -62,7 +63,7 @@ namespace PRIRATIX
                 }
             }
 
-            ZoomableScreen zoomScreen = GetComponentInParent<ZoomableScreen>();
+            zoomScreen = GetComponentInParent<ZoomableScreen>();
             if (zoomScreen)
                 zoomScreen.OnZoomScreen += HandleOnZoomScreen;
         }
@@ -135,6 +136,8 @@ namespace PRIRATIX
             // Static event, so it is removed here; otherwise a destroyed zoom would still be
             // called.
             GameManager.OnZoomClose -= OnZoomClose;
+            if (zoomScreen)
+                zoomScreen.OnZoomScreen -= HandleOnZoomScreen;
         }
 
         void OnZoomClose(RootObject level)
