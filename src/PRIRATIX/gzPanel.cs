@@ -27,8 +27,12 @@ namespace PRIRATIX
 		/// </summary>
 		void OnEnable()
 		{
-            // The pause is raised on enable and lowered on disable, so two pausing panels open at
-            // once clear it when the first closes.
+            if(UncaptureAllItems)
+            {
+                SingletonMB<GestureManager>.Instance.UncaptureAllObjects();
+            }
+            // The pause is raised on enable and lowered on disable; gzApplication counts the
+            // requests, so another open pausing panel keeps the game paused.
             if(SetPause)
             {
                 gzApplication.IsPaused = true;
@@ -53,8 +57,7 @@ namespace PRIRATIX
         /// </summary>
         void Start()
         {
-            // Runs in Start, so dragged items are released only the first time the panel appears,
-            // not on every later enable.
+            // Dragged items are also released in OnEnable on every showing of the panel.
             if(UncaptureAllItems)
             {
                 SingletonMB<GestureManager>.Instance.UncaptureAllObjects();
