@@ -278,8 +278,9 @@ namespace PRIRATIX
 				{
 					// Drops the last four characters (a ".png"-style extension), since
 					// Resources.Load takes names without an extension; names shorter than four
-					// characters throw.
-					textureName = textureName.Substring(0, textureName.Length - 4);
+					// characters are used as they are.
+					if(textureName.Length >= 4)
+						textureName = textureName.Substring(0, textureName.Length - 4);
 					uitex.mainTexture = Resources.Load("Walkthrough/screens/" + textureName) as Texture;
 				}
 			}
