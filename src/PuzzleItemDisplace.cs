@@ -147,7 +147,7 @@ public class PuzzleItemDisplace : MonoBehaviour
 			// (50,-40).
 			var divide = new Vector2 (vectorOtherItemToBase.x / collider.bounds.extents.x,vectorOtherItemToBase.y / collider.bounds.extents.y);
 
-			var scaledVector = new Vector2 (vectorOtherItemToBase.x / Mathf.Abs(divide.x), vectorOtherItemToBase.y / Mathf.Abs(divide.y) );
+			var scaledVector = new Vector2 (divide.x == 0 ? 0 : vectorOtherItemToBase.x / Mathf.Abs(divide.x), divide.y == 0 ? 0 : vectorOtherItemToBase.y / Mathf.Abs(divide.y) );
 
 			Vector2 extOtherColl = other.bounds.extents;
 			if (vectorOtherItemToBase.x < 0)
