@@ -156,6 +156,7 @@ namespace ZENNOTO
         /// </summary>
         public void SetBackZones(List<PRIRATIX.ClickableObject> clickZones)
         {
+            List<BackZone> oldZones = mBackZones;
             mBackZones = new List<BackZone>();
 
             foreach (PRIRATIX.ClickableObject cz in clickZones)
@@ -163,6 +164,16 @@ namespace ZENNOTO
                 BackZone bz = new BackZone();
                 bz.click = cz;
                 bz.startPos = cz.transform.position;
+
+                // A zone already moved off screen keeps the start position recorded before it was moved.
+                if (oldZones != null && cz.transform.position.y == mYoffset)
+                {
+                    BackZone old = oldZones.Find(o => o.click == cz);
+                    if (old != null)
+                    {
+                        bz.startPos = old.startPos;
+                    }
+                }
 
                 mBackZones.Add(bz);
             }
