@@ -44,6 +44,14 @@ namespace ZENNOTO
 			MyDragable.OnDragStart += OnDragStart;
 		}
 
+		void OnDisable()
+		{
+			MySlider.OnMoveBegin -= OnMoveBegin;
+			MySlider.OnMove -= OnMove;
+			MySlider.OnMoveEnd -= OnMoveEnd;
+			MyDragable.OnDragStart -= OnDragStart;
+		}
+
 		void OnDestroy()
 		{
 			MySlider.OnMoveBegin -= OnMoveBegin;
@@ -79,9 +87,9 @@ namespace ZENNOTO
 			if (DragStarted)
 			{
 
-				// Positive deltaY means this slider moved down; neighbours translate the same
+				// Positive deltaY means this slider moved up; neighbours translate the same
 				// amount, then snap onto their own path.
-				float deltaY = prevPositionY - MySlider.transform.position.y;
+				float deltaY = MySlider.transform.position.y - prevPositionY;
 				foreach (var slider in NearSliders)
 				{
 					slider.transform.Translate(0.0f, deltaY, 0.0f);
