@@ -136,8 +136,8 @@ namespace ZENNOTO
         }
 
         /// <summary>
-        /// Same branches as the timed overload below. Case 1 adds ClicktHandler again on every
-        /// get-up, so a repeated get-up subscribes it more than once.
+        /// Same branches as the timed overload below. Case 1 keeps ClicktHandler subscribed only
+        /// once, however often the get-up runs.
         /// </summary>
         void CheckAnimationComplete()
         {
@@ -147,6 +147,7 @@ namespace ZENNOTO
                     begin_state_animation.SetActive(false);
                     active_state.SetActive(true);
                     active_state.GetComponent<ClickableObject>().enabled = true;
+                    active_state.GetComponent<ClickableObject>().OnClick -= ClicktHandler;
                     active_state.GetComponent<ClickableObject>().OnClick += ClicktHandler;
                     break;
                 case 2:
@@ -173,6 +174,7 @@ namespace ZENNOTO
                     begin_state_animation.SetActive(false);
                     active_state.SetActive(true);
                     active_state.GetComponent<ClickableObject>().enabled = true;
+                    active_state.GetComponent<ClickableObject>().OnClick -= ClicktHandler;
                     active_state.GetComponent<ClickableObject>().OnClick += ClicktHandler;
                     break;
                 case 2:
