@@ -106,7 +106,7 @@ public class advRecordActionsVideo : MonoBehaviour
                         Vector2 v2MousePosition = new Vector3(640f,480f);
                         if (bc)
                         {
-                            v2MousePosition.Set(bc.bounds.center.x, bc.bounds.center.y);
+                            v2MousePosition = Camera.main.WorldToScreenPoint(bc.bounds.center);
                         }
                         gzInputManager.SetMousePosition(v2MousePosition);
 
