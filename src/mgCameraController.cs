@@ -146,6 +146,8 @@ public class mgCameraController : Minigames.mgFindDifferenceController
 			ActivateStage(stage_index);
 			zoom_animation_loop.GetComponent<ClickableObject>().OnClick += ClicktHandlerWin;
 			zoom_animation_loop.SetActive(false);
+			if (IsCompleted())
+				ActivateNextStage();
 		}
 	}
 

@@ -89,7 +89,7 @@ public class MinigameTests2
         GameHost.Boot();
         mgCameraController game = null;
         ClickableObject left = null, right = null, zoom = null;
-        Scene("CameraMG", root =>
+        void Build(Transform root)
         {
             game = A<mgCameraController>(root, "Controller");
             game.ref_analisyng_message = O("analysing", root); game.ref_matches_found_message = O("found", root);
@@ -103,7 +103,8 @@ public class MinigameTests2
             stage.clickableZones = new List<GameObject> { left.gameObject, right.gameObject };
             stage.animations = new List<GameObject> { O("anim", stage.transform) };
             game.stages = new List<mgCameraStage> { stage };
-        });
+        }
+        Scene("CameraMG", Build);
         game.StartMinigame();
         Assert.False(zoom.gameObject.activeSelf);
         Tap(left);
@@ -112,6 +113,11 @@ public class MinigameTests2
         Assert.Equal("0", game.ref_progress_message.GetComponent<UILabel>().text);
         Assert.False(game.IsInWinState());
         StandIn.Run(3.1f);
+        Assert.True(zoom.gameObject.activeSelf);
+        PRIRATIX.SceneManager.Instance.UnloadScene("CameraMG", true);
+        StandIn.Frame(2);
+        Scene("CameraMG", Build);   // reloaded with every zone found: the zoom shows again
+        game.StartMinigame();
         Assert.True(zoom.gameObject.activeSelf);
         Tap(zoom);
         Assert.True(game.IsInWinState());
