@@ -127,7 +127,7 @@ namespace PRIRATIX
     /// <param name="bOn">Включен ли данный чит.</param>
     void OnCheat(string name, bool bOn)
     {
-      // The cheat is registered as "Debug", but here it is compared with "debug".
+      // Cheat names are stored in lower case, so the "Debug" cheat arrives here as "debug".
       if (name == "debug")
       {
         if (DebugPanelButton!=null)
