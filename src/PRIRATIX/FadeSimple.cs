@@ -267,8 +267,8 @@ namespace PRIRATIX {
 			alpha += fadeDir * fadeSpeed * Time.deltaTime;
 			alpha = Mathf.Clamp01(alpha);
 
-			bool fadeOutCondition = (fadeDir > 0) && (alpha >= (float)1);
-			bool fadeInCondition = (fadeDir < 0) && (alpha <= (float)0);
+			bool fadeOutCondition = (fadeDir > 0) && (alpha >= 1f);
+			bool fadeInCondition = (fadeDir < 0) && (alpha <= 0f);
 			if (fadeOutCondition || fadeInCondition)
 			{
 				if (fadeOutCondition) {

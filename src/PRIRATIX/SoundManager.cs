@@ -87,8 +87,8 @@ namespace PRIRATIX {
 			
 			// Turning a channel off zeroes the effective volume but keeps the saved level, so
 			// turning it on again restores it.
-			current_music_volume = bMusicOn?music_volume:(float)0;
-			AudioListener.volume = bSoundOn?sound_volume:(float)0;
+			current_music_volume = bMusicOn?music_volume:0f;
+			AudioListener.volume = bSoundOn?sound_volume:0f;
 
 			_MusicPlayList = gameObject.AddComponent<MusicPlayListsManager>();
 		}
@@ -193,7 +193,7 @@ namespace PRIRATIX {
 		{
 			sound_volume = volume;
 			Profile.SaveGlobalVar <float> (SOUND_VOLUME_VAR, volume, true);
-			AudioListener.volume = bSoundOn?sound_volume:(float)0;
+			AudioListener.volume = bSoundOn?sound_volume:0f;
 			UpdateSounds();
 		}
 
@@ -201,7 +201,7 @@ namespace PRIRATIX {
 		{
 			bSoundOn = bOn;
 			Profile.SaveGlobalVar <bool> (SOUND_VOLUME_ON_VAR, bOn, true);
-			AudioListener.volume = bSoundOn?sound_volume:(float)0;
+			AudioListener.volume = bSoundOn?sound_volume:0f;
 			UpdateSounds();
 		}
 
@@ -236,7 +236,7 @@ namespace PRIRATIX {
 		{
 			music_volume = volume;
 			Profile.SaveGlobalVar <float> (MUSIC_VOLUME_VAR, volume, true);
-			current_music_volume = bMusicOn?music_volume:(float)0;
+			current_music_volume = bMusicOn?music_volume:0f;
 			UpdateMusics();
 		}
 
@@ -244,7 +244,7 @@ namespace PRIRATIX {
 		{
 			bMusicOn = bOn;
 			Profile.SaveGlobalVar <bool> (MUSIC_VOLUME_ON_VAR, bOn, true);
-			current_music_volume = bMusicOn?music_volume:(float)0;
+			current_music_volume = bMusicOn?music_volume:0f;
 			UpdateMusics();
 		}
 

@@ -266,7 +266,7 @@ namespace ZENNOTO
             // from that level's children.
             if (!bZoom && level)
             {
-                PRIRATIX.ClickableObject[] click = level.GetComponentsInChildren<PRIRATIX.ClickableObject>() as PRIRATIX.ClickableObject[];
+                PRIRATIX.ClickableObject[] click = level.GetComponentsInChildren<PRIRATIX.ClickableObject>();
                 SetBackZones(FindBackZones(BackCursorName, click));
             }
         }
