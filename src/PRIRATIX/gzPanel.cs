@@ -52,16 +52,5 @@ namespace PRIRATIX
                 gzApplication.IsPaused = false;
             }
         }
-        /// <summary>
-        /// POST INIT
-        /// </summary>
-        void Start()
-        {
-            // Dragged items are also released in OnEnable on every showing of the panel.
-            if(UncaptureAllItems)
-            {
-                SingletonMB<GestureManager>.Instance.UncaptureAllObjects();
-            }
-        }
     }
 }
