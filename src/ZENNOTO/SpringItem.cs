@@ -52,14 +52,6 @@ namespace ZENNOTO
 			MyDragable.OnDragStart -= OnDragStart;
 		}
 
-		void OnDestroy()
-		{
-			MySlider.OnMoveBegin -= OnMoveBegin;
-			MySlider.OnMove -= OnMove;
-			MySlider.OnMoveEnd -= OnMoveEnd;
-			MyDragable.OnDragStart -= OnDragStart;
-		}
-
 		void Start()
 		{
 		}
