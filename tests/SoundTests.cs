@@ -197,6 +197,13 @@ namespace Game.Tests
             StandIn.Run(change / 2 + 0.1f);
             Assert.NotEqual(first, target); // the next wind eases on from the first, with no jump
             Assert.True(System.Math.Abs(sway.GetFloat("WindSpeed") - first) < System.Math.Abs(target - first) / 4 + 1f);
+
+            // The next level's wind is the one in use once the first level has gone.
+            PRIRATIX.SceneManager.Instance.UnloadAllGameLevels();
+            var next = new GameObject("Wind"); next.SetActive(false);
+            WindManager nextWind = next.AddComponent<WindManager>();
+            Level.Load("Ch1_Lake", next);
+            Assert.Same(nextWind, WindManager.Instance);
         }
 
         [Fact]

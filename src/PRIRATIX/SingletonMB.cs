@@ -72,6 +72,12 @@ namespace PRIRATIX
 
         public void OnDestroy()
         {
+            // A scene's instance may go with its scene while the game runs; the next Instance
+            // call then finds or creates another.
+        }
+
+        public void OnApplicationQuit()
+        {
             applicationIsQuitting = true;
         }
     }
