@@ -412,16 +412,19 @@ namespace Game.Tests
         public void JigsawIsWonWhenEveryPieceSnapsToItsPlace()
         {
             GameHost.Boot();
-            PuzzlePiece piece = null;
+            PuzzlePiece piece = null, fixedPiece = null;
             var obs = Load(root =>
             {
                 var pc = Obj("puzzle", root).AddComponent<PuzzleController>();
                 Board(pc.transform);
                 piece = Piece("piece", pc.transform, 100, false);
-                pc.MovingObjects = new List<MovingObject> { piece, Piece("done", pc.transform, -100, true) };
+                fixedPiece = Piece("fixed", pc.transform, -300, true);
+                fixedPiece.StartPosition = null;
+                pc.MovingObjects = new List<MovingObject> { piece, Piece("done", pc.transform, -100, true), fixedPiece };
                 pc.MoveRestriction = new List<Collider2D>();
                 return pc;
             });
+            Assert.Equal(new Vector3(-300, 50, 0), fixedPiece.transform.localPosition); // placed with no start: stays where it stands
             var start = new Vector3(-250, -150, 0);
             Assert.Equal(start, piece.transform.localPosition);
             Drag(piece, new Vector3(250, 100, 0));     // 100 units short of its place: back it goes

@@ -45,11 +45,11 @@ namespace Minigames {
 			if (!isPlaced)
 				isPlaced = PRIRATIX.Profile.LoadLocalVar<bool>(this.name + "_isPlaced", SceneName);
 
+			// The position the piece is authored at in the scene is treated as the correct
+			// spot; with a StartPosition, the piece then starts from there.
+			RightPosition = transform.localPosition;
 			if (StartPosition != null)
 			{
-				// The position the piece is authored at in the scene is treated as the correct
-				// spot; the piece then starts from StartPosition.
-				RightPosition = transform.localPosition;
 				StartPosition.gameObject.SetActive(false); // if StartPosition was placed
 				if (!isPlaced) // so if it still obj not placed
 					transform.localPosition = StartPosition.localPosition;
