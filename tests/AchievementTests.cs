@@ -357,6 +357,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFirstActsCutsceneAwardIsGivenWhenTheActEnds()
+        {
+            GameHost.Boot();
+            var checker = boAchievementsChecker.Instance;
+            checker.CurrentAct = 1;
+            Assert.False(Achievements.GetInstance().IsItemCollected("CutScene1"));
+            checker.CurrentAct = 2;
+            Assert.True(Achievements.GetInstance().IsItemCollected("CutScene1"));
+        }
+
+        [Fact]
         public void TheMainGameFinishedWithoutHintsCountsOnceHoweverOftenTheMenuOpens()
         {
             GameHost.Boot();

@@ -228,7 +228,7 @@ namespace ZENNOTO
             if (endedAct > 0)
                 OnActEnd(endedAct);
 
-            if (act == 1) //Если в первом акте не были пропущены катсцены
+            if (endedAct == 1) //Если в первом акте не были пропущены катсцены
             {
                 // Only the existence of the variable is checked. Any recorded skip, whatever its
                 // value, blocks the award.
