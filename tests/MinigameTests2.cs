@@ -155,6 +155,10 @@ public class MinigameTests2
         Drag(game.HatchingToolTransform, new Vector2(1, -3));
         Assert.Equal("100%", game.ProgressText.text);
         Assert.True(game.IsInWinState());
+
+        game.SetMinigameActive(false);   // a deactivated game keeps its cover and takes no scratches
+        Drag(game.HatchingToolTransform, new Vector2(-3, 1));
+        Assert.Equal("100%", game.ProgressText.text);
     }
 
     [Fact]

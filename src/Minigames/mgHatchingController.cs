@@ -95,10 +95,16 @@ namespace Minigames
 		public override void SetMinigameActive(bool bActive)
 		{
 			// Only a change of state does any work; a repeated call would subscribe
-			// DragMoveHandler again.
+			// DragMoveHandler again. Deactivating only unsubscribes it.
 			if (mIsActive == bActive) return;
 
 			base.SetMinigameActive(bActive);
+			if (!bActive)
+			{
+				HatchingToolDragableObject.GetComponent<DragableObject>().OnDragMove -= DragMoveHandler;
+				mIsActive = false;
+				return;
+			}
 
 			if (ProgressToWin > 100)
 				ProgressToWin = 100;
