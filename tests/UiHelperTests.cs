@@ -82,7 +82,13 @@ namespace Game.Tests
             GameHost.Boot();
             ButtonCharge button = null;
             UISprite fill = null;
-            ChargerHud((b, f) => { button = b; fill = f; });
+            ChargerHud((b, f) =>
+            {
+                button = b; fill = f;
+                GameObject glow = Obj<UISprite>("Glow", b.transform).gameObject;   // a second charge animation in step with the fill
+                glow.AddComponent<UISpriteAnimation_CustomRate>().atlasSpriteNames = Enumerable.Range(0, 10).Select(i => "glow" + i).ToList();
+                b.ChargeAnimations.Add(glow);
+            });
             PRIRATIX.SceneManager.Instance.LoadPanel("Hud");
             StandIn.Frame(2);
             Assert.True(button.GetComponent<UIButton>().isEnabled);

@@ -335,7 +335,7 @@ namespace PRIRATIX
                         // Spreads the charge over the frames: 30 s with 11 frames gives 3 s per
                         // frame; with one frame or fewer the rate is 0 and the animation does not
                         // advance.
-                        uiAnim.rate = (uiAnim.frames - 1 > 0) ? waitTime / (float)(uiAnim.frames - 1) : 0;
+                        uiAnim.rate = (uiAnim.frames - 1 > 0) ? (float)ChargeTimeInSeconds / (float)(uiAnim.frames - 1) : 0;
                         uiAnim.loop = false;
                         uiAnim.ResetToBegin();
 
@@ -348,9 +348,8 @@ namespace PRIRATIX
                             }
                             uiAnim.SetCurrentFrame(Mathf.Min(uiAnim.frames - 1, frame));
                             // Shortens the wait by the share already charged: 30 s at frame 5 of
-                            // 10 leaves 15 s. With several animations each one subtracts again
-                            // from the already reduced time.
-                            waitTime -= (uiAnim.frames > 0) ? (waitTime * frame / uiAnim.frames) : 0;
+                            // 10 leaves 15 s. Each animation reckons from the whole charge time.
+                            waitTime = (float)ChargeTimeInSeconds - ((uiAnim.frames > 0) ? ((float)ChargeTimeInSeconds * frame / uiAnim.frames) : 0);
                         }
                     }
                 }
