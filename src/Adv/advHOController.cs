@@ -102,11 +102,11 @@ namespace Adv
 				bZoomsLoaded = true;
 			}
 
-			// Scene setup must wait for both the zoom levels started in LoadZooms and, when a menu
+			// Scene setup must wait for every zoom level started in LoadZooms and, when a menu
 			// comparer loads it, the menu; with no zooms found, only the menu is awaited. One frame
 			// passes first, so every Start of the scene has run and the comparer exists.
 			yield return null;
-			while (!bZoomsLoaded || (!bMenuLoaded && SingletonMB<advGameplayMenuManager>.Instance.GetMenuComparer() != null))
+			while (!bZoomsLoaded || !AllZooms.TrueForAll(SceneManager.IsSceneLoaded) || (!bMenuLoaded && SingletonMB<advGameplayMenuManager>.Instance.GetMenuComparer() != null))
 			{
 				yield return null;
 			}
